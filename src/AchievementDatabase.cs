@@ -154,7 +154,7 @@ public class AchievementDatabase : IDatabase<AchievementDatabase>
     /// <summary>
     /// A new key starts at level 1 with the given amount; the record is not saved here.
     /// </summary>
-    public void AccumAchievementGoalCount(string key, int value)
+    public void AccumAchievementGoalCount(string key, int value = 1)
     {
         if (record.data.ContainsKey(key))
         {

@@ -150,7 +150,7 @@ public class AreaManager : MonoBehaviour
 	/// <param name="areaKey"></param>
 	/// <param name="animated"></param>
 	/// <param name="onAwake"></param>
-	public void ChangeArea(string areaKey, bool animated, bool onAwake)
+	public void ChangeArea(string areaKey, bool animated = true, bool onAwake = false)
 	{
 		this.StartCoroutine(this.ChangeAreaUpdate(areaKey, animated, onAwake));
 	}

@@ -18,13 +18,13 @@ public class AutoResearchState : MonoBehaviour {
     }
 
     /// <summary>
-    /// Hides the icon once the cat's state moves past Move.
+    /// Hides the icon once the cat's state moves past Appear.
     /// </summary>
     private void Update() {
         if (strayCat == null) {
             return;
         }
-        if (strayCat.state > StrayCat.CatState.Move && changer.visible) {
+        if (strayCat.state > StrayCat.ResearchState.Appear && changer.visible) {
             Inactive();
         }
     }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using VelvoMex;
 
 /// <summary>
 /// Boss that splits into smaller shells: each time HP reaches zero a new phase begins, until phase

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using VelvoMex;
 
 /// <summary>
 /// Mole boss that rises from a random hole, can be hit for hitTime seconds, then sinks and

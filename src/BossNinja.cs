@@ -128,7 +128,7 @@ public class BossNinja : AreaCat {
                 // The Lerp factor reaches 1 after MOVE_POSITION_TIME, at 2.75 s, and then clamps,
                 // so the copies stay in their slots.
                 childs[i].transform.position = Vector3.Lerp(centerPos,
-                    MeowCamera.camPosition + POSITIONS[positionIndex[i]], (animationElapsedTime - SHAKE_ANIMATION_FRAME) / MOVE_POSITION_TIME);
+                    (Vector3)MeowCamera.camPosition + POSITIONS[positionIndex[i]], (animationElapsedTime - SHAKE_ANIMATION_FRAME) / MOVE_POSITION_TIME);
             }            
         } else if (animationElapsedTime < END_ANIMATION_FRAME) {
             if (animationState != AnimationState.End) {

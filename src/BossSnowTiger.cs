@@ -22,6 +22,8 @@ public class BossSnowTiger : AreaCat
 
     private bool initTouchPosition;
 
+    private enum State { Idle, Attack }
+
     protected override bool isPlayResearchEntryAni { get { return false; } }
     protected override BossDatabase.BossInfo bossInfo { get { return bossDB.SnowTiger; } }
 

@@ -94,7 +94,7 @@ public class BossTrain : AreaCat {
                 stateInitialized = true;
                 Vector3 railDir = (selectPattern.endPos - selectPattern.startPos).normalized;
                 railTargetPos = Vector3.Lerp(selectPattern.startPos, selectPattern.endPos, 0.5f) + railOffset;
-                float angle = selectPattern.startPos.GetAngle(selectPattern.endPos);
+                float angle = GameUtils.GetAngle(selectPattern.startPos, selectPattern.endPos);
                 rail.transform.rotation = Quaternion.Euler(0f, 0f, angle);
                 // Flips the rail vertically for angles in [90, 270) so it is not drawn upside down
                 // when the route runs leftward.

@@ -501,7 +501,7 @@ public class CampManager : MonoBehaviour
         for (int i = 0; i < points.Length; ++i)
         {
             CampPoint.Result place = points[i].IsPlaceableCat(catKey);
-            if (place == CampPoint.Result.Ok)
+            if (place == CampPoint.Result.Nothing)
             {
                 usablePoints.Add(points[i]);
             }

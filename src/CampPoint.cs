@@ -94,7 +94,7 @@ public class CampPoint : MonoBehaviour
 
     public void OnMouseEvent()
     {
-        if (GameManager.inst.gameState != GameState.Camp) return;
+        if (GameManager.inst.gameState != GameManager.GameState.Camp) return;
 
         // In edit mode a tap opens the furniture panel for this spot instead of running the
         // placement callback.

@@ -135,7 +135,7 @@ public abstract class CatAnimation : MonoBehaviour
         speed = 1;
     }
 
-    public void Init(SpriteAtlasGroup group, FunnyCat funnyCat, Interior interior, int sortingOrder)
+    public void Init(SpriteAtlasGroup group, FunnyCat funnyCat = null, Interior interior = null, int sortingOrder = 0)
     {
         this.interior = interior;
         this.funnyCat = funnyCat;

@@ -313,7 +313,7 @@ public class DebugCanvas : MonoBehaviour
                     catInfo = CatScheduleManager.inst.GetRandomCat(new List<string>(IDatabase<CatDatabase>.inst.specialCats), true);
                 }
 
-                if (points[i].IsPlaceableCat(catInfo.key) == CampPoint.PlaceResult.Success)
+                if (points[i].IsPlaceableCat(catInfo.key) == CampPoint.Result.Nothing)
                 {
                     placeCatCount--;
                     

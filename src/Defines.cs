@@ -57,7 +57,7 @@ public struct RareCatData
 	public BuffKind buffKind;
 	public long remainElapsedTicks;
 
-	public RareCatData(string catName, int rank, long expirationTicks, BuffKind buff, long remainElapsedTicks)
+	public RareCatData(string catName, int rank, long expirationTicks, BuffKind buff = default, long remainElapsedTicks = 0)
 	{
 		this.catName = catName;
 		this.rank = rank;

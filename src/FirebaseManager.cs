@@ -250,7 +250,7 @@ public static class FirebaseManager
     /// A null postPath gives prePath/userID. Any other value, including an empty string, gives
     /// prePath/userID/postPath. Requires a signed-in user.
     /// </summary>
-    public static DatabaseReference GetReference(string prePath, string postPath)
+    public static DatabaseReference GetReference(string prePath, string postPath = null)
     {
         if (postPath == null)
             return FirebaseDatabase.DefaultInstance.GetReference(prePath + "/" + userID);
@@ -622,7 +622,7 @@ public static class FirebaseManager
     /// <param name="catGrade">고양이 등급</param>
     /// <param name="catName">고양이 이름</param>
     public static void LogEventResearchCatResult(bool success,
-        bool autoResearch, bool firstResearch, CatGrade catGrade, string catName, int catLv)
+        bool autoResearch, bool firstResearch, CatGrade catGrade, string catName, int catLv = 0)
     {
         // The toy, snack and totem context is gathered once and shared by both events below.
         int playerLv = IDatabase<UserDatabase>.inst.GetUserLevel();

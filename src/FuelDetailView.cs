@@ -47,7 +47,7 @@ public class FuelDetailView : MonoBehaviour, ILayerUI
 
 	void HandleResult(ADManager.AdResult result)
 	{
-		if (result == ADManager.AdResult.Finished)
+		if (result == ADManager.AdResult.Finish)
 		{
 			// Adds a large amount, meant to fill the tank whatever its current level.
 			AreaManager.inst.AccumlateFuel(1000000);

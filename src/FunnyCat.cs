@@ -5,7 +5,6 @@ using VelvoMex;
 using UnityEngine;
 using UnityEngine.U2D;
 using UnityEngine.UI;
-using HeroData = UserDatabase.HeroData;
 
 /// <summary>
 /// A cat placed on a camp point that plays one animation for a set span of ticks, paying fur in

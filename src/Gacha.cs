@@ -205,7 +205,7 @@ public class Gacha : MonoBehaviour
         switch (this.gachaKind)
         {
             // 광고 보기
-            case PalaceDatabase.GachaKind.Jellygacha_Free:
+            case PalaceDatabase.GachaKind.Adgacha:
                 this.gachaComplete = false;
                 ADManager.inst.ShowAds(AdKind.Fortune, HandleShowResult);
                 // The cooldown starts as soon as the ad is requested, even if the ad is later
@@ -227,7 +227,7 @@ public class Gacha : MonoBehaviour
 
     void HandleShowResult(ADManager.AdResult result)
     {
-        if (result != ADManager.AdResult.Finished)
+        if (result != ADManager.AdResult.Finish)
         {
             if (this.gachaCoroutine != null)
             {
@@ -260,7 +260,7 @@ public class Gacha : MonoBehaviour
         // detected by polling in the wait loop below.
         FirebaseManager.GetRequestReference("fortune").Push().SetValueAsync(this.gachaKind.ToString()).ContinueWith(task => { });
 
-        if (this.gachaKind == PalaceDatabase.GachaKind.Jellygacha_Free)
+        if (this.gachaKind == PalaceDatabase.GachaKind.Adgacha)
         {
             RemoteRecordManager.inst.nextFreeFortune = TimeManager.inst.utcNow.Ticks + System.TimeSpan.TicksPerHour;
         }
@@ -404,7 +404,7 @@ public class Gacha : MonoBehaviour
 		QuestManager.inst.CheckQuestTarget("RANDOMBOX_" + this.gachaKind.ToString());
 
 		VelvoMex.MonobehaviourSingleton<SoundManager>.inst.Play2DSE("Sound/Level Up 1");
-        if (this.gachaKind == PalaceDatabase.GachaKind.Jellygacha_Free)
+        if (this.gachaKind == PalaceDatabase.GachaKind.Adgacha)
         {
             // Refreshed after a free draw so the server-side cooldown replaces the local estimate.
             RemoteRecordManager.inst.RefreshInfo();

@@ -14,7 +14,7 @@ public class GachaButton : MonoBehaviour {
 
     private void Awake()
     {
-        if (this.kind == PalaceDatabase.GachaKind.Jellygacha_Free)
+        if (this.kind == PalaceDatabase.GachaKind.Adgacha)
         {
             // Only the free button caches a label; the methods below return early for other kinds,
             // so the null label is never touched.
@@ -40,7 +40,7 @@ public class GachaButton : MonoBehaviour {
 
     private void SetInteractable()
     {
-        if (this.kind != PalaceDatabase.GachaKind.Jellygacha_Free)
+        if (this.kind != PalaceDatabase.GachaKind.Adgacha)
         {
             return;
         }
@@ -50,7 +50,7 @@ public class GachaButton : MonoBehaviour {
 
     private void SetAdGachaText()
     {
-        if (this.kind != PalaceDatabase.GachaKind.Jellygacha_Free)
+        if (this.kind != PalaceDatabase.GachaKind.Adgacha)
         {
             return;
         }

@@ -71,7 +71,7 @@ public class GameInputSystem : MonoBehaviour
 			
 			// Escape closes the topmost layer first; the quit prompt appears only when no layer
 			// was closed.
-			if (UIEventHandler.CloseLastLayer(canvas) != ILayerUI.BackState.None)
+			if (UIEventHandler.CloseLastLayer(canvas) != UIEventHandler.CloseLayerResult.Null)
 			{
 				return;
 			}

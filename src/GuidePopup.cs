@@ -73,7 +73,7 @@ public class GuidePopup : MonoBehaviour, ILayerUI
         if (!gameObject.activeInHierarchy)
             return;
 
-        if (type == QuestDatabase.EventType.complete)
+        if (type == QuestDatabase.EventType.Remove)
         {
             // A completed quest can open a guide, which then appears in the help list.
             string guideKey = IDatabase<QuestDatabase>.inst.GetInfo(key).guide;

@@ -9,7 +9,7 @@ public struct GuideRecord {
     /// <summary>
     /// New players have no current guide and start with Guide_Research already opened.
     /// </summary>
-    public static GuideRecord Create(string json) {
+    public static GuideRecord Create(string json = null) {
         if (string.IsNullOrEmpty(json)) {
             var guide = new GuideRecord();
 

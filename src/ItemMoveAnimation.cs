@@ -21,7 +21,7 @@ public class ItemMoveAnimation : MonoBehaviour
     [SerializeField]
     private float _waitTime = 0.3f;
 
-    public void Init(Sprite sprite, Vector3 startPos, Vector3 targetPos, Vector3 ctrlPos, bool isPauseAni)
+    public void Init(Sprite sprite, Vector3 startPos, Vector3 targetPos, Vector3 ctrlPos, bool isPauseAni = true)
     {
         spriteRenderer.sprite = sprite;
         this.transform.position = startPos;

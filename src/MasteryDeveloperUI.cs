@@ -27,8 +27,7 @@ public class MasteryDeveloperUI : MonoBehaviour, ILayerUI
 	public void Init()
 	{
 		SpriteAtlas atlas = AtlasManager.Get("MasteryAtlas");
-        // Relies on the enum values from FuelTank to Haste running in an unbroken order.
-        for (MasteryKind kind = MasteryKind.FuelTank; kind <= MasteryKind.Haste; ++kind)
+        for (MasteryKind kind = MasteryKind.FuelTank; kind < MasteryKind.Cnt; ++kind)
         {
             MasteryDeveloperElement ele = ObjectPoolManager.inst.GetObjectComponent<MasteryDeveloperElement>("MasteryDeveloperElement");
             ele.transform.SetParent(layoutRoot, false);

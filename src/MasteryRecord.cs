@@ -10,7 +10,7 @@ public struct MasteryRecord {
     /// <summary>
     /// No skill starts with a level. A MasteryKind with no entry has no level recorded.
     /// </summary>
-    public static MasteryRecord Create(string json) {
+    public static MasteryRecord Create(string json = null) {
 		if (string.IsNullOrEmpty(json)) {
 			var mastery = new MasteryRecord();
 

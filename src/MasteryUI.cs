@@ -19,9 +19,9 @@ public class MasteryUI : InfoPanel
     {
         SpriteAtlas atlas = AtlasManager.Get("MasteryAtlas", false);
 
-        // One pooled element is made per MasteryKind value below Count, so Count must stay the
+        // One pooled element is made per MasteryKind value below Cnt, so Cnt must stay the
         // last enum member and each kind's name must match a sprite name in the atlas.
-        for (int i = 0; i < (int)MasteryKind.Count; i++)
+        for (int i = 0; i < (int)MasteryKind.Cnt; i++)
         {
             MasteryElement element = ObjectPoolManager.inst.GetObjectComponent<MasteryElement>("MasteryElement");
             element.transform.SetParent(layoutRoot, false);

@@ -173,10 +173,10 @@ public class PalaceDatabase : IDatabase<PalaceDatabase>
             Debug.LogErrorFormat("가챠 못찾음!!! : Kind - {0}, Group - {1}", gachaKind.ToString(), group.ToString());
 
         Debug.LogFormat("가챠!! : Kind - {0}, Group - {1}, ItemKind - {2}, ItemKey - {3}",
-            gachaKind.ToString().ColorString(JLogger.green),
-            group.ToString().ColorString(JLogger.green),
-            reward.Value.itemKind.ToString().ColorString(JLogger.green),
-            reward.Value.itemKey.ColorString(JLogger.green));
+            JUtility.ColorString(gachaKind.ToString(), JLogger.green),
+            JUtility.ColorString(group.ToString(), JLogger.green),
+            JUtility.ColorString(reward.Value.itemKind.ToString(), JLogger.green),
+            JUtility.ColorString(reward.Value.itemKey, JLogger.green));
 
         return reward.Value;
     }

@@ -187,7 +187,7 @@ public class QuestUI : MonoBehaviour
     /// </summary>
     private void OnQuestChange(QuestDatabase.EventType type, string key)
     {
-        if(type == QuestDatabase.EventType.add)
+        if(type == QuestDatabase.EventType.Add)
         {
 			CheckTutorial();
 
@@ -387,7 +387,7 @@ public class QuestUI : MonoBehaviour
 						deltaTime = 0.5f;
 					}
 				}
-				else if (CatScheduleManager.inst.cat.state == StrayCat.ResearchState.Road)
+				else if (CatScheduleManager.inst.cat.state == StrayCat.ResearchState.Appear)
 				{
 					guide.rectTrans.position = MeowCamera.cam.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height / 2)) + new Vector3(-3.2f, -1f);
 					GameUtils.ResetZPos(guide.rectTrans);

@@ -122,7 +122,7 @@ public class ResourceViewer : MonoBehaviour
 
     void OnChangeArea(AreaKind before, AreaKind after)	
  	{
-		broomCanvasGroup.alpha = after == AreaKind.Base ? 1 : 0;
+		broomCanvasGroup.alpha = after == AreaKind.BaseCamp ? 1 : 0;
 	}
 
 	void OnChangeMoney(MoneyKind kind)

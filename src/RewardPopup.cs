@@ -108,7 +108,7 @@ public class RewardPopup : MonoBehaviour, ILayerUI
 	string itemKey;
 	double reward;
 	bool adButtonClick = false;
-	public void InitSupportBox(Sprite sprite, ItemKind rewardKind, string itemKey, double reward, string title, string explain, bool isCat)
+	public void InitSupportBox(Sprite sprite, ItemKind rewardKind, string itemKey, double reward, string title, string explain, bool isCat = false)
 	{
 		this.rewardKind = rewardKind;
 		this.itemKey = itemKey;
@@ -159,7 +159,7 @@ public class RewardPopup : MonoBehaviour, ILayerUI
 
 	private void HandleShowResult(ADManager.AdResult result)
 	{
-		if (result == ADManager.AdResult.Success)
+		if (result == ADManager.AdResult.Finish)
 		{
 			var supportBoxDB = SupportDatabase.inst;
 			// The ad bonus is the original reward times that box's adRewardRatio, and it is

@@ -495,7 +495,7 @@ public class ShopUI : MonoBehaviour, ILayerUI
 
     private void HandleShowResult(ADManager.AdResult result)
     {
-        if (result == ADManager.AdResult.Finished)
+        if (result == ADManager.AdResult.Finish)
         {
             FirebaseManager.LogEventGetObject(ItemKind.Money,
                                                 ItemNames.Jelly,

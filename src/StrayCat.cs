@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Firebase.Analytics;
+using VelvoMex;
 
 /// <summary>
 /// Visiting cat that runs a per-frame state machine (Appear, Disappear, Research, ResearchFail,
@@ -402,10 +403,9 @@ public class StrayCat : VisitCat
         criticalMag = Calculator.MasteryCritical.CriticalDamageRatio(masteryLevel) + 1f;
 
         var now = TimeManager.inst.utcNow.Ticks;
-        // Walks every SnackKind from Snack_Dmg to BossSnack_Skip inclusive, so it relies on those
-        // enum values being contiguous. It stops at the first active snack, and usedSnack ends
+        // Walks every SnackKind before Cnt. It stops at the first active snack, and usedSnack ends
         // true if any snack is active.
-        for (var snack = SnackKind.Snack_Dmg; snack <= SnackKind.BossSnack_Skip; snack++)
+        for (var snack = SnackKind.Snack_Dmg; snack < SnackKind.Cnt; snack++)
         {
             usedSnack = IDatabase<UserDatabase>.inst.IsActiveSnack(snack, now);
             if (usedSnack) break;

@@ -107,7 +107,7 @@ public class Toast : MonoBehaviour
     /// </summary>
     /// <param name="type"> 표시할 타입.(상단, 하단)</param>
     /// <param name="text"> 표시할 메세지.</param>
-    public void Show(Type type, string text, int instanceID)
+    public void Show(Type type, string text, int instanceID = 0)
     {
         // StrayCat을 해금하면서 문제가 발생하여 STRAYCAT에 걸리면 return.
         if (GameManager.inst.gameState == GameManager.GameState.Research && CatScheduleManager.inst.cat.state == StrayCat.ResearchState.Research)

@@ -428,7 +428,7 @@ public class UI : MonoBehaviour
         escInteriorButton.blocksRaycasts = value;
     }
 
-    public Vector3 ViewReward(Sprite sprite, double value, string title, string explain, bool isCat)
+    public Vector3 ViewReward(Sprite sprite, double value, string title, string explain, bool isCat = false)
     {
         return rewardPopup.AddChainPopup(sprite, value, title, explain, isCat);
     }
@@ -529,7 +529,7 @@ public class UI : MonoBehaviour
 
     public void OnMoveCamp()
     {
-        if (AreaManager.inst.currentAreaInfo.kind != AreaDatabase.AreaKind.BaseCamp)
+        if (AreaManager.inst.currentAreaInfo.kind != AreaKind.BaseCamp)
             AreaManager.inst.ChangeArea(AreaManager.inst.DEFAULT_AREA_KEY, true, false);
     }
 

@@ -10,8 +10,9 @@ public enum UnlockMessage
 	AlertMiniGame,
 	AlertItem,
 	AlertLock,
+	String,
 	/// <summary>
-	/// Cnt is 7 and counts None as well as the six alerts.
+	/// Cnt is 8 and counts None, the six alerts and String.
 	/// </summary>
 	Cnt
 }

@@ -4,7 +4,6 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Advertisements;
-using Tapjoy;
 using Meow.Network;
 
 public class UserDatabase : IDatabase<UserDatabase>
@@ -682,7 +681,7 @@ public class UserDatabase : IDatabase<UserDatabase>
 	}
 
 	#region CAT
-	public void AccumCatResearchCount(string catKey, int value) {
+	public void AccumCatResearchCount(string catKey, int value = 1) {
 		if (record.catResearches.ContainsKey(catKey)) {
 			// The research value is scaled by expMoneyRatio and truncated toward zero, so a value
 			// of 3 with a ratio of 0.5 adds 1.

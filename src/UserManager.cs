@@ -73,7 +73,7 @@ public class UserManager : MonoBehaviour
 	//
 	// 각종 스텟 계산기
 	//
-	public double CalcDamage(bool useTotemBonus, bool useBookBonus, bool useInteriorBonus, bool useSnackBonus)
+	public double CalcDamage(bool useTotemBonus = true, bool useBookBonus = true, bool useInteriorBonus = true, bool useSnackBonus = true)
 	{
 		// Book, interior and totem ratios multiply, e.g. 0.2, 0.5 and 0.1 give 1.2 * 1.5 * 1.1 =
 		// 1.98.
@@ -83,20 +83,20 @@ public class UserManager : MonoBehaviour
 		return (playerDamage + toyDamage + snackBonus) * inGameratio;
 	}
 
-	public double CalcNoHitDamageRatio(bool useSnackBonus)
+	public double CalcNoHitDamageRatio(bool useSnackBonus = true)
 	{
 		double snackBonus = useSnackBonus ? snackBonusNoHitDamageRatio + 1 : 1;
 		return noHitDamageRatio * snackBonus;
 	}
 
-	public double CalcHPDown(double originHp, bool useInteriorBonus)
+	public double CalcHPDown(double originHp, bool useInteriorBonus = true)
 	{
 		// The HP-down ratio is a direct multiplier, 1 when off, unlike the additive +1 ratios.
 		double interiorBonus = useInteriorBonus ? bonusInteriorHPDownRatio : 1;
 		return originHp * interiorBonus;
 	}
 
-	public float CalcResearchTime(float defaultResearchTime, bool useInteriorBonus, bool useSnackBonus, bool useMastery)
+	public float CalcResearchTime(float defaultResearchTime, bool useInteriorBonus = true, bool useSnackBonus = true, bool useMastery = true)
 	{
 		// 모든 보너스 추가
 		double bonusResearchTime = (useInteriorBonus ? bonusInteriorResearchTime : 0) +
@@ -113,14 +113,14 @@ public class UserManager : MonoBehaviour
 		return (float)(originAppearTime * interiorBonus);
 	}
 
-	public double CalcExpBonus(double originExp, bool useInteriorBonus, bool useSnackBonus)
+	public double CalcExpBonus(double originExp, bool useInteriorBonus = true, bool useSnackBonus = true)
 	{
 		double bonusRatio = (useInteriorBonus ? bonusInteriorExpRatio + 1 : 1) * (useSnackBonus ? snackBonusExpRatio + 1 : 1);
 		// expMoneyRatio scales both exp and money, e.g. 100 exp * 2 * (1 + 0.3) = 260.
 		return (originExp * expMoneyRatio) * bonusRatio;
 	}
 
-	public double CalcMoneyBonus(double originMoney, bool useInteriorBonus, bool useSnackBonus)
+	public double CalcMoneyBonus(double originMoney, bool useInteriorBonus = true, bool useSnackBonus = true)
 	{
 		double bonusRatio = (useInteriorBonus ? bonusInteriorMoneyRatio + 1 : 1) * (useSnackBonus ? snackBonusMoneyRatio + 1 : 1);
 		return (originMoney * expMoneyRatio) * bonusRatio;

@@ -90,7 +90,7 @@ public struct UserRecord {
     /// Null or empty json yields a new player. Otherwise the JSON is parsed as it stands, and none
     /// of the defaults below are applied to it.
     /// </summary>
-    public static UserRecord Create(string json) {
+    public static UserRecord Create(string json = null) {
         if (string.IsNullOrEmpty(json)) {
             var user = new UserRecord();
 
@@ -188,7 +188,7 @@ public struct UserRecord {
         /// <summary>
         /// Unlike SnackRecord, this constructor does not rekey. Call RandomizeKey for that.
         /// </summary>
-        public GoodsRecord(int count, long expirationTicks, long startTicks, bool use) {
+        public GoodsRecord(int count, long expirationTicks, long startTicks, bool use = false) {
             this.count           = count;
             this.expirationTicks = expirationTicks;
             this.startTicks      = startTicks;
@@ -215,7 +215,7 @@ public struct UserRecord {
         /// <summary>
         /// Only count is rekeyed here. isUse keeps the key it got on assignment.
         /// </summary>
-        public TotemRecord(int count, bool use) {
+        public TotemRecord(int count, bool use = false) {
             this.count = count;
             this.isUse = use;
 

@@ -73,7 +73,7 @@ namespace VelvoMex
 
 		public void Clear(bool persistentToo)
 		{
-			for(var cycle = EventCycle.Allways; cycle <EventCycle._Max; ++cycle)
+			for(var cycle = EventCycle.Allways; cycle <EventCycle.Cnt; ++cycle)
 				Clear(cycle, persistentToo);
 		}
 
@@ -156,7 +156,7 @@ namespace VelvoMex
 
 		public void Clear(bool persistentToo)
 		{
-			for (var cycle = EventCycle.Allways; cycle < EventCycle._Max; ++cycle)
+			for (var cycle = EventCycle.Allways; cycle < EventCycle.Cnt; ++cycle)
 				Clear(cycle, persistentToo);
 		}
 

@@ -1,0 +1,113 @@
+// Stand-in for the Unity player loop, for the host program (not a Unity API): runs one frame at a time
+// in Unity's order, advances Time by a fixed step, and passes application pause and quit to the game.
+using System;
+using System.Collections;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public static class EngineHost
+	{
+		/// <summary>Seconds of game time per frame.</summary>
+		public static float frameStep = 1f / 30f;
+		/// <summary>Set by Quit() and Application.Quit().</summary>
+		public static bool quitRequested;
+
+		internal static int holdCount;
+		internal static bool holding { get { return holdCount > 0; } }
+		internal static bool inFrame, atEndOfFrame;
+		internal static readonly List<Object> destroyQueue = new List<Object>();
+		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
+		internal static readonly List<Behaviour> live = new List<Behaviour>(), pendingStart = new List<Behaviour>();
+		static readonly ConcurrentQueue<Action> posted = new ConcurrentQueue<Action>();
+		const double fixedStep = 0.02;
+		static double fixedTime;
+
+		/// <summary>Runs an action on the main thread at the start of the next frame (thread-safe).</summary>
+		public static void Post(Action a) { posted.Enqueue(a); }
+
+		public static void Frame()
+		{
+			inFrame = true;
+			Time.frameCount++;
+			Time.unscaledDeltaTime = frameStep;
+			Time.deltaTime = frameStep * Time.timeScale;
+			Time.unscaled += frameStep;
+			Time.scaled += Time.deltaTime;
+			Input.NextFrame();
+			SceneManagement.SceneManager.LoadPending();
+			while (posted.TryDequeue(out Action a))
+				try { a(); } catch (Exception e) { LogException(e, null); }
+
+			Behaviour[] starting = pendingStart.ToArray();
+			pendingStart.Clear();
+			foreach (Behaviour b in starting)
+			{
+				if (b.started || !b.enableCalled || b.destroyed) continue;
+				b.started = true;
+				if (Messages.Send(b, "Start") is IEnumerator routine && b is MonoBehaviour m) m.StartCoroutine(routine);
+			}
+			if (Time.frameCount == 1) SendAll("OnApplicationFocus", true); // the app gains focus as it starts
+			for (; fixedTime + fixedStep <= Time.scaled; fixedTime += fixedStep) Broadcast("FixedUpdate");
+			Broadcast("Update");
+			RunCoroutines(false);
+			Broadcast("LateUpdate");
+			atEndOfFrame = true;
+			RunCoroutines(true);
+			atEndOfFrame = false;
+			Object[] dying = destroyQueue.ToArray();
+			destroyQueue.Clear();
+			foreach (Object o in dying) Object.DestroyImmediate(o);
+			inFrame = false;
+		}
+
+		/// <summary>Runs frames until the given game time (unscaled) has passed.</summary>
+		public static void Advance(float seconds)
+		{
+			double end = Time.unscaled + seconds - 1e-6;
+			while (Time.unscaled < end) Frame();
+		}
+
+		static void Broadcast(string message)
+		{
+			live.RemoveAll(b => { bool gone = !b.enableCalled || b.destroyed; if (gone) b.inLive = false; return gone; });
+			foreach (Behaviour b in live.ToArray())
+				if (b.enableCalled && b.started && !b.destroyed) Messages.Send(b, message);
+		}
+
+		static void RunCoroutines(bool endOfFrame)
+		{
+			coroutines.RemoveAll(c => c.done);
+			foreach (Coroutine c in coroutines.ToArray()) if (c.Ready(endOfFrame)) c.Step();
+		}
+
+		/// <summary>Sends a message to every awake component of the active objects.</summary>
+		static void SendAll(string message, params object[] args)
+		{
+			foreach (GameObject root in GameObject.roots.ToArray())
+				if (root.activeSelf)
+					foreach (GameObject go in root.Walk(true).ToArray())
+						foreach (Component c in go.components.ToArray())
+							if (c.awoken && !c.destroyed) Messages.Send(c, message, args);
+		}
+
+		/// <summary>The app goes to the background (true) or comes back (false).</summary>
+		public static void Pause(bool paused)
+		{
+			Application.isFocused = !paused;
+			SendAll("OnApplicationPause", paused);
+			SendAll("OnApplicationFocus", !paused);
+		}
+
+		public static void Quit()
+		{
+			SendAll("OnApplicationQuit");
+			quitRequested = true;
+		}
+
+		internal static void LogException(Exception e, Object context) { Debug.LogException(e, context); }
+		internal static void LogError(string message, Object context) { Debug.LogError(message, context); }
+	}
+}
