@@ -133,7 +133,7 @@ public class AreaDatabase : IDatabase<AreaDatabase>
     }
 
     /// <summary>
-    /// The first visit to an area counts toward "AreaUnlock", except None and EventArea kinds.
+    /// The first visit to an area counts toward "AreaUnlock", except EventArea kinds.
     /// </summary>
     public void SetCurrentArea(string key)
     {
@@ -145,7 +145,7 @@ public class AreaDatabase : IDatabase<AreaDatabase>
 
             // Throws if key is missing from areaInfo, after currentArea has already been changed.
             var kind = areaInfo[key].kind;
-            if(kind != AreaKind.None && kind != AreaKind.EventArea)
+            if(kind != AreaKind.EventArea)
                 IDatabase<AchievementDatabase>.inst.AccumAchievementGoalCount("AreaUnlock", 1);
         }
 

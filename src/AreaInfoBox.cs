@@ -161,8 +161,6 @@ public class AreaInfoBox : MonoBehaviour, IPointerClickHandler {
         } else if (state == MoveState.MoveOutBaseCamp){
             // Kept before the change so the event logs where the player came from.
             var fromArea = AreaManager.inst.DEFAULT_AREA_KEY;
-            AreaManager.inst.ChangeArea(key, true);
-                       
             if(AreaManager.inst.IsBoughtCamp(key) == true) {
                 AreaManager.inst.ChangeArea(key, true);
             }

@@ -476,6 +476,7 @@ public class CampManager : MonoBehaviour
         }
 
         UI.inst.SetEscInteriorButton(true);
+        GameManager.inst.gameState = GameManager.GameState.Camp;
     }
 
     /// <summary>
@@ -488,6 +489,7 @@ public class CampManager : MonoBehaviour
 
         for (int i = 0; i < points.Length; ++i)
             points[i].HidePlaceIcon();
+        GameManager.inst.gameState = GameManager.GameState.Normal;
     }
 
     /// <summary>
@@ -680,7 +682,7 @@ public class CampManager : MonoBehaviour
         }
 
         // 빗자루 보유 여부 확인.
-        if (userDB.GetGoodsCount(ItemNames.Broom) >= 0)
+        if (userDB.GetGoodsCount(ItemNames.Broom) > 0)
         {
             UseBroom();
             return true;

@@ -44,8 +44,8 @@ public class EditCampPointUI : MonoBehaviour {
     }
 
     public void ViewEditCampPoint() {
-        // Opens only when the game state is None; otherwise nothing is shown.
-        if (GameManager.inst.gameState != GameManager.GameState.None) { return; }
+        // Opens only in the normal game state; otherwise nothing is shown.
+        if (GameManager.inst.gameState != GameManager.GameState.Normal) { return; }
         xButtonTrans.SetActive(true);
         campButtons.SetActive(true);
         RefreshMenu();

@@ -6,7 +6,7 @@ using UnityEngine;
 public class GameManager : MonoBehaviour
 {
 	public enum GameState { None, Normal, Camp, Research, Area, MiniGame }
-	public enum EditState { None, Default, Edit }
+	public enum EditState { None, Edit }
 
 	public static GameManager inst { get; private set; }
 

@@ -276,14 +276,14 @@ public class InteriorUI : MonoBehaviour, ILayerUI
             // remains active.
             group.alpha = 0;
             group.blocksRaycasts = false;
-			if(GameManager.inst.editState == GameManager.EditState.Default)
+			if(GameManager.inst.editState == GameManager.EditState.None)
 				UI.inst.SetState(HidableUI.UIState.Placed);
 		}
         else
         {
             group.alpha = 1;
             group.blocksRaycasts = true;
-			if (GameManager.inst.editState == GameManager.EditState.Default)
+			if (GameManager.inst.editState == GameManager.EditState.None)
 				UI.inst.SetState(HidableUI.UIState.Normal);
 		}
     }

@@ -322,7 +322,7 @@ public class RemoteRecordManager : MonoBehaviour
             IDatabase<UserDatabase>.inst.SetTotems((Dictionary<string, object>)statsSnapshot.Value);
         });
 
-        FirebaseManager.GetUserReference("totel_slot").GetValueAsync().ContinueWith(task =>
+        FirebaseManager.GetUserReference("totem_slot").GetValueAsync().ContinueWith(task =>
         {
             if (task.IsCanceled || task.IsFaulted)
                 return;

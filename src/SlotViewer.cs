@@ -212,7 +212,7 @@ public class SlotViewer : MonoBehaviour
                 }
             }, 15));
 
-            FirebaseManager.GetRequestReference("totemslot").Push().SetValueAsync(true);
+            FirebaseManager.GetRequestReference("totem_slot").Push().SetValueAsync(true);
             // These logs run straight after the request starts, before its callback, so they
             // normally record the slot count from before the purchase.
             FirebaseManager.LogEventSpendVirtualCurrency(MoneyKind.jelly, extensionCost, VirtualCurrencySpendingPoint.totemSlot, new Parameter("slot_count", (long)IDatabase<UserDatabase>.inst.GetTotemSlotCount()));

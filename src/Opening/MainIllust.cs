@@ -1,10 +1,11 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.EventSystems;
 
 namespace Opening
 {
-    public class MainIllust : OpeningScene
+    public class MainIllust : OpeningScene, IPointerClickHandler
     {
         public CanvasGroup mainLogo;
         public CanvasGroup subLogo;
@@ -35,6 +36,12 @@ namespace Opening
             yield return new WaitForSecondsDuring(1f, (WaitForSecondsDuring w) => {
                 startButton.alpha = w.passedRatio;
             });
+        }
+
+        /// <summary> A tap on the start panel, once it shows, ends the title. </summary>
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            finished |= startEventPanel.gameObject.activeSelf;
         }
     }
 }

@@ -2,6 +2,7 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using IgaworksUnityAOS;
 
 namespace Opening
@@ -10,7 +11,7 @@ namespace Opening
     /// Drives the whole first-launch intro: background fade, scene01, scene02, title illustration,
     /// king dialogue, then loads the "Game" scene.
     /// </summary>
-    public class OpeningManager : MonoBehaviour
+    public class OpeningManager : MonoBehaviour, IPointerClickHandler
     {
         /// <summary> 현재 오프닝매니저 인스턴스 </summary>
         public static OpeningManager inst { get; private set; }
@@ -208,10 +209,23 @@ namespace Opening
 
         private IEnumerator SkipCoroutine()
         {
-            // Clears its own handle at once, so the main coroutine sees skipCo as null and goes
-            // past both skip checks.
-            skipCo = null;
-            yield break;
+            // The first tap shows the skip text, the second fades out and goes to the game.
+            skipText.SetActive(false);
+            yield return new WaitUntil(() => skipState >= SkipState.DisplayText);
+            skipText.SetActive(true);
+            yield return new WaitUntil(() => skipState >= SkipState.Skip);
+            StopCoroutine(mainCo);
+            yield return new WaitForSecondsDuring(skipCrossFadeTime, (w) =>
+            {
+                frontPanel.alpha = w.passedRatio;
+            });
+            SceneManager.inst.Load("Game");
+        }
+
+        /// <summary> The skip panel's tap. </summary>
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            OnNextSkipState();
         }
 
         public void OnNextSkipState()

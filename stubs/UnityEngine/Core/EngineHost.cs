@@ -5,6 +5,8 @@ using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace UnityEngine
 {
@@ -28,7 +30,19 @@ namespace UnityEngine
 		/// <summary>Runs an action on the main thread at the start of the next frame (thread-safe).</summary>
 		public static void Post(Action a) { posted.Enqueue(a); }
 
+		/// <summary>Frames run as a task on this scheduler, so a ContinueWith that game code starts in a
+		/// frame runs its continuation on the main thread at the next frame start.</summary>
+		static readonly MainThreadScheduler scheduler = new MainThreadScheduler();
+
 		public static void Frame()
+		{
+			scheduler.main = Thread.CurrentThread;
+			var frame = new Task(FrameBody);
+			frame.RunSynchronously(scheduler);
+			if (frame.IsFaulted) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(frame.Exception.InnerException).Throw();
+		}
+
+		static void FrameBody()
 		{
 			inFrame = true;
 			Time.frameCount++;
@@ -105,6 +119,17 @@ namespace UnityEngine
 		{
 			SendAll("OnApplicationQuit");
 			quitRequested = true;
+		}
+
+		sealed class MainThreadScheduler : TaskScheduler
+		{
+			internal Thread main;
+			protected override void QueueTask(Task t)
+			{
+				Post(() => { TryExecuteTask(t); if (t.IsFaulted) LogException(t.Exception.InnerException, null); });
+			}
+			protected override bool TryExecuteTaskInline(Task t, bool queued) { return Thread.CurrentThread == main && TryExecuteTask(t); }
+			protected override IEnumerable<Task> GetScheduledTasks() { return null; }
 		}
 
 		internal static void LogException(Exception e, Object context) { Debug.LogException(e, context); }

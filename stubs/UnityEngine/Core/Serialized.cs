@@ -93,6 +93,9 @@ namespace UnityEngine
 				}
 				return list;
 			}
+			// a child the scene list or prefab named after the field is what the field points at
+			GameObject named = t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) ? owner.transform.Find(name)?.gameObject : null;
+			if (named != null && (t == typeof(GameObject) || named.GetComponent(t) != null)) return t == typeof(GameObject) ? named : (object)named.GetComponent(t);
 			if (t == typeof(GameObject)) return NewChild(owner, name).gameObject;
 			if (typeof(Component).IsAssignableFrom(t))
 			{
@@ -103,11 +106,13 @@ namespace UnityEngine
 					if (t == typeof(RectTransform)) child.gameObject.MakeRect();
 					return child.transform;
 				}
-				// an object up the tree with that component stops cycles; a scene's root is what a scene would hold
+				// an object up the tree with that component stops cycles; a scene's root, or for the game's own
+				// types any object of the scene list, is what a scene would hold
 				for (Transform p = owner.transform.parent; p != null; p = p.parent)
 					if (p.gameObject.GetComponent(t) is Component up) return up;
 				if (!prefab)
-					foreach (GameObject r in GameObject.roots.Where(r => r.scene == SceneManagement.SceneManager.activeIndex).Concat(GameObject.roots))
+					foreach (GameObject r in GameObject.roots.Where(r => r.scene == SceneManagement.SceneManager.activeIndex)
+						.Concat(t.Assembly == engine ? new GameObject[0] : SceneManagement.SceneManager.listed).Concat(GameObject.roots))
 						if (!r.destroyed && r.GetComponent(t) is Component found) return found;
 				GameObject go = NewChild(owner, name).gameObject;
 				Component c = go.Attach(t);
@@ -126,6 +131,39 @@ namespace UnityEngine
 			object plain = New(t);
 			Fill(plain, owner, prefab, depth + 1);
 			return plain;
+		}
+
+		/// <summary>Sets the fields a scene list or prefab gives values for ("Type.field", Type the component's class or the field's).</summary>
+		internal static void SetValues(GameObject go, Dictionary<string, object> values)
+		{
+			foreach (Component c in go.components)
+				for (Type t = c.GetType(); t != null && t != typeof(Component); t = t.BaseType)
+					foreach (FieldInfo f in t.GetFields(Declared))
+						if (values.TryGetValue(c.GetType().Name + "." + f.Name, out object v) || values.TryGetValue(t.Name + "." + f.Name, out v))
+							f.SetValue(c, Value(v, f.FieldType, go.transform));
+		}
+
+		static object Value(object v, Type t, Transform at)
+		{
+			if (v == null || t.IsInstanceOfType(v)) return v;
+			if (t.IsArray && v is Array a)
+			{
+				Array arr = Array.CreateInstance(t.GetElementType(), a.Length);
+				for (int i = 0; i < a.Length; i++) arr.SetValue(Value(a.GetValue(i), t.GetElementType(), at), i);
+				return arr;
+			}
+			if (v is string s && (typeof(Component).IsAssignableFrom(t) || t == typeof(GameObject)))
+			{
+				Transform found = s == "" ? at : at.Find(s);
+				return t == typeof(GameObject) ? found?.gameObject : (object)found?.gameObject.GetComponent(t);
+			}
+			if (v is string n && typeof(Object).IsAssignableFrom(t))
+			{
+				var asset = (Object)New(t);
+				asset.name = n;
+				return asset;
+			}
+			return Convert.ChangeType(v, t);
 		}
 
 		static Transform NewChild(GameObject owner, string name)

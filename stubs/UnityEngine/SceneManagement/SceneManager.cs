@@ -10,15 +10,22 @@ using System.Reflection;
 
 namespace UnityEngine.SceneManagement
 {
-	/// <summary>One object of a scene list (stand-in only): name, tag, component types, children, and
-	/// "Type.field" -> element count for array/list fields a job needs filled.</summary>
+	/// <summary>One object of a scene list or prefab (stand-in only): name, tag, component types, children,
+	/// "Type.field" -> element count for array/list fields a job needs filled, and "Type.field" -> value
+	/// for this object's fields where a count is not enough: a string gives a string field that text, an
+	/// asset field (Sprite...) a blank asset so named and a reference field the object at that path
+	/// below this one ("" is this one); an array gives an array element by element; a number a number
+	/// field; anything else is set as it is. A serialized reference field that nothing set takes the
+	/// child named after the field when it carries the type.</summary>
 	public class SceneRoot
 	{
 		public string name;
 		public string tag;
+		public bool active = true; // false: saved inactive (built, not woken, until something activates it)
 		public Type[] components = new Type[0];
 		public List<SceneRoot> children = new List<SceneRoot>();
 		public Dictionary<string, int> counts = new Dictionary<string, int>();
+		public Dictionary<string, object> values = new Dictionary<string, object>();
 	}
 
 	public enum LoadSceneMode { Single, Additive }
@@ -40,6 +47,8 @@ namespace UnityEngine.SceneManagement
 		/// <summary>"Type.field" -> elements, merged from every registered list (used for prefabs too).</summary>
 		internal static readonly Dictionary<string, int> counts = new Dictionary<string, int>();
 		internal static int activeIndex = -1;
+		/// <summary>The objects the loaded scene's list names (not those made by filling).</summary>
+		internal static readonly List<GameObject> listed = new List<GameObject>();
 		static int pending = -1;
 		static bool loadedOnce;
 
@@ -62,7 +71,7 @@ namespace UnityEngine.SceneManagement
 			foreach (SceneRoot r in roots) AddCounts(r);
 		}
 
-		static void AddCounts(SceneRoot r)
+		internal static void AddCounts(SceneRoot r)
 		{
 			if (r.counts != null) foreach (var kv in r.counts) counts[kv.Key] = kv.Value;
 			if (r.children != null) foreach (SceneRoot c in r.children) AddCounts(c);
@@ -98,10 +107,12 @@ namespace UnityEngine.SceneManagement
 			if (old.IsValid()) sceneUnloaded?.Invoke(old);
 			activeIndex = index;
 			var built = new List<GameObject>();
+			listed.Clear();
 			EngineHost.holdCount++;
 			try
 			{
 				foreach (SceneRoot r in scenes[index].roots) built.Add(Build(r, null));
+				listed.AddRange(built.SelectMany(go => go.Walk(false)));
 				foreach (GameObject go in built) Serialized.FillTree(go, false);
 			}
 			finally { EngineHost.holdCount--; }
@@ -114,10 +125,11 @@ namespace UnityEngine.SceneManagement
 			sceneLoaded?.Invoke(GetActiveScene(), LoadSceneMode.Single);
 		}
 
-		static GameObject Build(SceneRoot r, Transform parent)
+		internal static GameObject Build(SceneRoot r, Transform parent)
 		{
 			var go = new GameObject(r.name ?? "GameObject");
 			if (r.tag != null) go.tag = r.tag;
+			go.active = r.active;
 			if (parent != null)
 			{
 				go.transform.SetParent(parent, false);
@@ -125,6 +137,7 @@ namespace UnityEngine.SceneManagement
 			}
 			foreach (Type t in r.components ?? new Type[0]) go.Attach(t);
 			if (r.children != null) foreach (SceneRoot c in r.children) Build(c, go.transform);
+			if (r.values != null) Serialized.SetValues(go, r.values);
 			return go;
 		}
 

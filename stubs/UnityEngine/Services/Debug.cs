@@ -23,8 +23,9 @@ namespace UnityEngine
 		public static void LogException(Exception exception, Object context = null)
 		{
 			string condition = exception.GetType().Name + ": " + exception.Message;
-			Console.Error.WriteLine("[Exception] " + condition + Environment.NewLine + exception.StackTrace);
-			Application.RaiseLog(condition, exception.StackTrace ?? "", LogType.Exception);
+			string trace = exception.StackTrace ?? "";
+			Console.Error.WriteLine("[Exception] " + condition + (trace.Length > 0 ? Environment.NewLine + trace : ""));
+			Application.RaiseLog(condition, trace, LogType.Exception);
 		}
 
 		static void Write(LogType type, object message)

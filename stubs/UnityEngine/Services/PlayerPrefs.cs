@@ -55,12 +55,6 @@ namespace UnityEngine
 		public static void SetFloat(string key, float value) { Change(s => { DeleteFrom(s, key); s.floats[key] = value; }); }
 		public static void SetString(string key, string value) { Change(s => { DeleteFrom(s, key); s.strings[key] = value; }); }
 
-		public static bool HasKey(string key)
-		{
-			lock (gate) { Store s = Current(); return s.ints.ContainsKey(key) || s.floats.ContainsKey(key) || s.strings.ContainsKey(key); }
-		}
-		public static void DeleteKey(string key) { Change(s => DeleteFrom(s, key)); }
-		public static void DeleteAll() { Change(s => { s.ints.Clear(); s.floats.Clear(); s.strings.Clear(); }); }
 		/// <summary>Every change is already on disk.</summary>
 		public static void Save() { }
 

@@ -1,0 +1,215 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+/// <summary>
+/// The example host: does Unity's part for the game in a console. It loads the first scene, runs
+/// frames, and turns typed commands (one a line on standard input) into a person's touches and keys.
+/// </summary>
+static class Program
+{
+	static readonly CultureInfo inv = CultureInfo.InvariantCulture;
+
+	static int Main(string[] args)
+	{
+		string data = "player-data";
+		for (int i = 0; i + 1 < args.Length; i++) if (args[i] == "--data") data = args[i + 1];
+		Directory.CreateDirectory(data);
+		Application.persistentDataPath = Path.GetFullPath(data);
+
+		Prefabs.Register();
+		Scenes.Register();
+		SceneManager.LoadScene(0);
+		// The boot: until the first scene has handed over to Opening or Game (bounded), then a second more.
+		for (int i = 0; i < 60 * 30 && SceneManager.GetActiveScene().buildIndex == 0 && !EngineHost.quitRequested; i++) EngineHost.Frame();
+		EngineHost.Advance(1f);
+		Console.WriteLine("scene " + SceneManager.GetActiveScene().name);
+
+		string line;
+		while (!EngineHost.quitRequested && (line = Console.ReadLine()) != null)
+		{
+			line = line.Trim();
+			if (line.Length == 0 || line.StartsWith("#")) continue;
+			try { Console.WriteLine(Run(line)); }
+			catch (Exception e) { Console.WriteLine("error: " + e.Message); }
+			Console.Out.Flush();
+		}
+		if (!EngineHost.quitRequested) EngineHost.Quit();
+		return 0;
+	}
+
+	static string Run(string line)
+	{
+		string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		string Rest(int from) { return string.Join(" ", w.Skip(from)); }
+		float F(int i) { return float.Parse(w[i], inv); }
+		switch (w[0])
+		{
+			case "tap": return Press(Find(w[1]), 0f, Vector2.zero);
+			case "hold": return Press(Find(w[1]), F(2), Vector2.zero);
+			case "drag": return Press(Find(w[1]), 0f, new Vector2(F(2), F(3)));
+			case "type":
+				{
+					InputField field = Find(w[1]).GetComponent<InputField>();
+					if (field == null) return "error: " + w[1] + " is no input field";
+					field.text = Rest(2);
+					Frames(5);
+					return "typed " + field.text;
+				}
+			case "key":
+				Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true));
+				Frames(5);
+				return "key " + w[1] + Scene();
+			case "wait":
+				EngineHost.Advance(F(1));
+				return "waited " + w[1] + Scene();
+			case "show": return Show(w.Length > 1 ? Find(w[1]) : null).TrimEnd();
+			case "db":
+				{
+					string uid = Firebase.Auth.FirebaseAuth.DefaultInstance.CurrentUser?.UserId;
+					string path = w[1].Replace("{uid}", uid);
+					if (w.Length > 2) { Firebase.Database.FirebaseDatabase.HostWrite(path, Rest(2)); Frames(5); }
+					return Firebase.Database.FirebaseDatabase.HostRead(path);
+				}
+			case "quit":
+				EngineHost.Quit();
+				return "quit";
+			default: return "error: unknown command " + w[0];
+		}
+	}
+
+	static string Scene() { return " (scene " + SceneManager.GetActiveScene().name + ")"; }
+
+	static void Frames(int n) { for (int i = 0; i < n && !EngineHost.quitRequested; i++) EngineHost.Frame(); }
+
+	// ---- the active tree ----
+
+	static IEnumerable<Transform> Roots()
+	{
+		return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.root).Distinct().OrderBy(t => t.GetSiblingIndex());
+	}
+
+	static IEnumerable<Transform> Walk(Transform t)
+	{
+		yield return t;
+		for (int i = 0; i < t.childCount; i++)
+			if (t.GetChild(i).gameObject.activeSelf)
+				foreach (Transform c in Walk(t.GetChild(i))) yield return c;
+	}
+
+	static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
+
+	/// <summary>The active object whose name or path ends with NAME (NAME#2 for the second one).</summary>
+	static GameObject Find(string name)
+	{
+		int nth = 1, hash = name.LastIndexOf('#');
+		if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth)) name = name.Substring(0, hash);
+		Transform found = Roots().SelectMany(Walk).Where(t => { string p = PathOf(t); return p == name || p.EndsWith("/" + name); }).Skip(nth - 1).FirstOrDefault();
+		if (found == null) throw new Exception("no active object " + name);
+		return found.gameObject;
+	}
+
+	// ---- touches ----
+
+	static T Handler<T>(GameObject go) where T : class
+	{
+		for (Transform t = go.transform; t != null; t = t.parent)
+			foreach (Component c in t.GetComponentsInChildren<Component>(true))
+				if (c.transform == t && c is T h && (!(c is Behaviour b) || b.isActiveAndEnabled)) return h;
+		return null;
+	}
+
+	/// <summary>A press on the object, held for some seconds and moved by a drag, then released,
+	/// as Unity's input module would send it to a UI object, or through the pointer to a world object.</summary>
+	static string Press(GameObject go, float seconds, Vector2 drag)
+	{
+		string path = PathOf(go.transform);
+		if (go.transform is RectTransform rt) UIPress(go, rt, seconds, drag);
+		else
+		{
+			Collider2D col2 = go.GetComponent<Collider2D>();
+			Collider col = go.GetComponent<Collider>();
+			if (col2 == null && col == null) return "error: " + path + " is neither UI nor has a collider";
+			Vector3 p = Camera.main.WorldToScreenPoint(col2 != null ? col2.bounds.center : col.bounds.center);
+			Input.SetMouse(p, true);
+			Frames(2);
+			EngineHost.Advance(seconds);
+			const int steps = 10;
+			if (drag != Vector2.zero)
+				for (int i = 1; i <= steps; i++) { Input.SetMouse(p + (Vector3)(drag * i / steps), true); Frames(1); }
+			Input.SetMouse(p + (Vector3)drag, false);
+		}
+		Frames(5);
+		return (drag != Vector2.zero ? "dragged " : seconds > 0 ? "held " : "tapped ") + path + Scene();
+	}
+
+	static void UIPress(GameObject go, RectTransform rt, float seconds, Vector2 drag)
+	{
+		Canvas canvas = go.GetComponentInParent<Canvas>();
+		Vector2 p = RectTransformUtility.WorldToScreenPoint(canvas == null || canvas.renderMode == RenderMode.ScreenSpaceOverlay ? null : canvas.worldCamera, rt.position);
+		var e = new PointerEventData(EventSystem.current) { position = p, pressPosition = p };
+		var down = Handler<IPointerDownHandler>(go);
+		object press = (object)down ?? Handler<IPointerClickHandler>(go);
+		down?.OnPointerDown(e);
+		Frames(1);
+		EngineHost.Advance(seconds);
+		if (drag != Vector2.zero)
+		{
+			var begin = Handler<IBeginDragHandler>(go);
+			var dragging = Handler<IDragHandler>(go);
+			var end = Handler<IEndDragHandler>(go);
+			begin?.OnBeginDrag(e);
+			const int steps = 10;
+			for (int i = 1; i <= steps; i++) { e.position = p + drag * i / steps; dragging?.OnDrag(e); Frames(1); }
+			end?.OnEndDrag(e);
+		}
+		(press as IPointerUpHandler)?.OnPointerUp(e);
+		if (drag == Vector2.zero && press != null && press == Handler<IPointerClickHandler>(go)) ((IPointerClickHandler)press).OnPointerClick(e);
+	}
+
+	// ---- the screen in words ----
+
+	static string Show(GameObject from)
+	{
+		var sb = new StringBuilder();
+		components = UnityEngine.Object.FindObjectsOfType<Component>().ToLookup(c => c.transform);
+		foreach (Transform t in from != null ? new[] { from.transform } : Roots()) Describe(t, 0, sb);
+		return sb.Length == 0 ? "(nothing to show)" : sb.ToString();
+	}
+
+	static ILookup<Transform, Component> components;
+
+	/// <summary>Writes the object and its active children when something in that subtree shows.</summary>
+	static bool Describe(Transform t, int depth, StringBuilder sb)
+	{
+		var own = new List<string>();
+		foreach (Component c in components[t])
+		{
+			if (c is Behaviour b && !b.enabled) continue;
+			switch (c)
+			{
+				case Text x: if (x.text.Length > 0) own.Add("\"" + x.text.Replace("\n", "\\n") + "\""); break;
+				case Button x: own.Add(x.interactable ? "[button]" : "[button, off]"); break;
+				case Toggle x: own.Add(x.isOn ? "[x]" : "[ ]"); break;
+				case Slider x: own.Add("[slider " + x.value.ToString("0.##", inv) + "]"); break;
+				case InputField x: own.Add("[input \"" + x.text + "\"]"); break;
+			}
+		}
+		int at = sb.Length;
+		sb.Append(new string(' ', depth * 2)).Append(t.name);
+		if (own.Count > 0) sb.Append(' ').Append(string.Join(" ", own));
+		sb.Append('\n');
+		bool shows = own.Count > 0;
+		for (int i = 0; i < t.childCount; i++)
+			if (t.GetChild(i).gameObject.activeSelf) shows |= Describe(t.GetChild(i), depth + 1, sb);
+		if (!shows) sb.Length = at;
+		return shows;
+	}
+}
