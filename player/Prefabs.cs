@@ -1,7 +1,249 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+/// <summary>
+/// What the prefabs under Resources hold, as the stand-in builds them in place of the missing files
+/// (Resources.prefabProvider, asked once per path): the pooled objects, the stray cat, the bosses and
+/// rare cats by their cat keys, the camps, the furniture, the cat animations, and the sprite atlases
+/// with blank sprites named as the code looks them up, drawn from the databases when first asked for.
+/// A path not described here is a blank prefab.
+/// </summary>
 static class Prefabs
 {
+	/// <summary>Blank frames of a SpriteChanger or an animation atlas: the animations show frames 0 to 5.</summary>
+	const int FRAMES = 6;
+
+	/// <summary>Furniture spots of a camp and totem spots of its item point (ItemDatabase.slotCost has 7 steps).</summary>
+	const int CAMP_POINTS = 8, TOTEM_POINTS = 7;
+
+	/// <summary>The atlases each cat animation reads from its cat's "Cat/&lt;key&gt;AtlasGroup"; a part without a
+	/// capital is "&lt;Anim&gt;_&lt;part&gt;".</summary>
+	static readonly Dictionary<string, string[]> animationAtlases = (
+		"Sleep:body Meatloafing:body,ear,head Kkukkuk:body,hand Grooming:body,head,arm GroomingSit:body,head,arm " +
+		"Stand:body Scratching:body,tail,left_hand,right_hand Rolling:body,head,right_arm Playing:body Swipe:body,arm " +
+		"Magic:body,arm,head Floundering:body,tail,leg Overturn:body PillowSleep:body,head,arm HammockLife:arm,body,head,tail " +
+		"BatSet:BatIdle_body,BatIdle_eye,BatIdle_fly,BatIdle_tail,BatTwinkle_body,BatTwinkle_eye,BatTwinkle_fly,BatTwinkle_tail " +
+		"Comment:arm,body,ear,tail PirateSleep:Pirate_Sleep_body PirateRolling:Pirate_Rolling_body BossIdle:BossIdle_body " +
+		"Manekineko:body,arm,face Matryoshka:head,body MovingHead:body,head Singer:body,arm,head,mouth,guitar Tiger:body " +
+		"ThreeCat:red,green,blue Train:body,arm Dancer:body,stick,arm,janggu MovingArm:body,head,default_arm,hand " +
+		"Exorcist:body,eye Whisper:body ThiefCat:Thief_body SnowTiger:Shudder_body")
+		.Split(' ').Select(e => e.Split(':')).ToDictionary(e => e[0],
+			e => e[1].Split(',').Select(p => char.IsUpper(p[0]) ? p : e[0] + "_" + p).ToArray());
+
 	public static void Register()
 	{
-		UnityEngine.Resources.prefabProvider = (p, t) => { System.Console.Error.WriteLine("PREFAB " + p + " " + t); return null; };
+		Resources.prefabProvider = Provide;
+	}
+
+	static SceneRoot Provide(string path, Type type)
+	{
+		string name = path.Substring(path.LastIndexOf('/') + 1);
+		if (path == CatScheduleManager.STRAY_CAT_PREFAB) return Cat(typeof(StrayCat));
+		if (IDatabase<CatDatabase>.inst.cats.ContainsKey(path)) return Cat(path);
+		if (path.EndsWith("_CampManager")) return Camp();
+		if (path.StartsWith("Interior/")) return Furniture(name.Substring(0, name.Length - "Interior".Length));
+		if (path.StartsWith("Animation/UIAnimation/")) return Animation(name.Substring(0, name.Length - "UIAnimation".Length), true);
+		if (name.EndsWith("Animation") && animationAtlases.ContainsKey(name.Substring(0, name.Length - "Animation".Length)))
+			return Animation(name.Substring(0, name.Length - "Animation".Length), false);
+		if (type == typeof(SpriteAtlasGroup)) return AtlasGroup(path, name);
+		if (type == typeof(SpriteAtlas)) return Atlas(name, SpriteNames(path));
+		switch (path)
+		{
+			case "FunnyCat": return R("FunnyCat", typeof(FunnyCat), typeof(BoxCollider2D));
+			case "Shadow": return R("Shadow", typeof(SpriteRenderer));
+			case "ItemMoveAnimation":
+			case "UIItemMoveAnimation":
+				return Set(Auto(Type.GetType(path + ", Assembly-CSharp"), path == "UIItemMoveAnimation"),
+					"timeCurve", Flat(), "scaleCurve", Flat());
+			case "StarEffect": case "StarEffect2": case "StarEffect_Small": case "TouchEffect": case "WaterEffect": case "FertilizerEffect":
+				return Set(R(path, typeof(ParticleSystem)), "ParticleSystem.loop", false);
+		}
+		return ElementTypes.Contains(path) ? Auto(Type.GetType(path + ", Assembly-CSharp"), true) : null;
+	}
+
+	/// <summary>UI list elements whose SpriteChangers show on an Image.</summary>
+	static readonly HashSet<string> ElementTypes = new HashSet<string> {
+		"InteriorElement", "AchievementElement", "BookElement", "EventElement", "QuestElement", "ToyElement" };
+
+	// ---- building blocks ----
+
+	static SceneRoot R(string name, params Type[] components) { return new SceneRoot { name = name, components = components }; }
+
+	static SceneRoot With(this SceneRoot r, params SceneRoot[] children) { r.children.AddRange(children); return r; }
+
+	/// <summary>Field values: pairs of "field" (of the root's first component) or "Type.field", and value.</summary>
+	static SceneRoot Set(this SceneRoot r, params object[] pairs)
+	{
+		for (int i = 0; i < pairs.Length; i += 2)
+		{
+			string key = (string)pairs[i];
+			r.values[key.Contains('.') ? key : r.components[0].Name + "." + key] = pairs[i + 1];
+		}
+		return r;
+	}
+
+	/// <summary>A curve holding 1 over [0, 1]: a rate or scale that runs the item-move animations to their end.</summary>
+	static AnimationCurve Flat() { return new AnimationCurve(new Keyframe(0f, 1f, 0f, 0f), new Keyframe(1f, 1f, 0f, 0f)); }
+
+	static string[] Frames(string name, int count = FRAMES) { return Enumerable.Range(0, count).Select(i => name + "_" + i).ToArray(); }
+
+	/// <summary>A SpriteChanger object: its frames and the renderer it changes (an Image in the UI).</summary>
+	static SceneRoot Changer(string name, bool ui)
+	{
+		return R(name, typeof(SpriteChanger), ui ? typeof(Image) : typeof(SpriteRenderer)).Set("sprites", Frames(name));
+	}
+
+	const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+	/// <summary>An object carrying the type, with a SpriteChanger child for each SpriteChanger field the
+	/// game's classes of the type save, named after the field (so the filling links it).</summary>
+	static SceneRoot Auto(Type type, bool ui, params Type[] more)
+	{
+		var r = R(type.Name, new[] { type }.Concat(more).ToArray());
+		for (Type t = type; t != typeof(MonoBehaviour); t = t.BaseType)
+			foreach (FieldInfo f in t.GetFields(Declared))
+				if (f.FieldType == typeof(SpriteChanger) && (f.IsPublic || f.IsDefined(typeof(SerializeField))))
+					r.children.Add(Changer(f.Name, ui));
+		return r;
+	}
+
+	// ---- cats ----
+
+	/// <summary>The visiting cats: the root takes the taps (collider) and bounces (touch animation) and the
+	/// body shows the picture. A boss or rare cat key gives its class: Boss_X is BossX (Boss_Unknown
+	/// UnknownBoss); a rare cat with buff ratios gives those buffs (BuffRareCat), else coins (MoneyRareCat).</summary>
+	static SceneRoot Cat(string key)
+	{
+		if (key.StartsWith("Boss_"))
+			return Cat(Type.GetType("Boss" + key.Substring(5) + ", Assembly-CSharp") ?? typeof(UnknownBoss));
+		var info = IDatabase<RareCatDatabase>.inst.info[key];
+		var buffs = new[] { (BuffKind.ExpUp, info.buffExpUpRatio), (BuffKind.CoinUp, info.buffCoinUpRatio), (BuffKind.FurUp, info.buffFurUpRatio) }
+			.Where(b => b.Item2 > 0).Select(b => b.Item1).ToArray();
+		SceneRoot r = Auto(buffs.Length > 0 ? typeof(BuffRareCat) : typeof(MoneyRareCat), false, typeof(BoxCollider2D), typeof(SpriteRenderer))
+			.Set("RareCat.spriteRenderer", "");
+		return buffs.Length > 0 ? r.Set("buffList", buffs) : r.Set("moneyKind", MoneyKind.coin);
+	}
+
+	static SceneRoot Cat(Type type)
+	{
+		SceneRoot r = Auto(type, false, typeof(Rigidbody2D), typeof(ResearchTouchAnimation), typeof(BoxCollider2D));
+		r.children.RemoveAll(c => c.name == "spriteChanger");
+		r.children.Insert(0, Changer("body", false));
+		return r.Set("StrayCat.body", "body", "StrayCat.spriteChanger", "body", "StrayCat.rigid2D", "", "StrayCat.touchAni", "",
+			"ResearchTouchAnimation.target", "body");
+	}
+
+	// ---- camp ----
+
+	/// <summary>A base camp: its ground (first child, scaled to the screen) with the furniture spots laid
+	/// out in two columns, the rare cat's way in (a loop of points), the totem spots and the camp effect.</summary>
+	static SceneRoot Camp()
+	{
+		var ground = R("ground");
+		for (int i = 0; i < CAMP_POINTS; i++)
+			ground.children.Add(R("point" + i, typeof(CampPoint)).Set("Transform.lp", new Vector3(i % 2 == 0 ? -1.5f : 1.5f, 2.5f - i / 2 * 1.7f, 0f)));
+		var way = R("movePointRoot");
+		foreach (float x in new[] { -2f, 0f, 2f }) way.children.Add(R("movePoint", typeof(Transform)).Set("Transform.lp", new Vector3(x, -3f, 0f)));
+		var totems = R("itemPoint", typeof(ItemPoint));
+		for (int i = 0; i < TOTEM_POINTS; i++) totems.children.Add(R("totem" + i, typeof(CampTotem)));
+		return R("CampManager", typeof(CampManager)).With(ground, R("_rareRegenPoint", typeof(CatRegenPoint)).With(way), totems,
+			R("CampParticlePlayer", typeof(CampParticlePlayer)));
+	}
+
+	/// <summary>Names every cat animation that needs no particular furniture; each furniture offers them on
+	/// each of its seats (several on the kinds for many cats, the pirate's own on a particular one) and
+	/// has the pieces ("body", "head"...) the animations move.</summary>
+	static readonly string[] commonAnimations = { "Sleep", "Meatloafing", "Kkukkuk", "Grooming", "GroomingSit", "Stand", "Scratching",
+		"Rolling", "Playing", "Magic", "Floundering", "Overturn", "PillowSleep", "HammockLife", "Comment" };
+
+	static SceneRoot Furniture(string key)
+	{
+		var info = IDatabase<ItemDatabase>.inst.GetInteriorInfo(key);
+		bool particular = info.kind == InteriorKind.Particular;
+		string[] names = particular ? IDatabase<CatDatabase>.inst.catAnimations[info.kindData[0]] : commonAnimations;
+		var seat = names.Select(n => new CatAnimationInfo { name = n, probability = 1f }).ToArray();
+		int seats = info.kind == InteriorKind.Cats ? 3 : 1;
+		var r = R(key + "Interior", typeof(Interior)).Set("_placeCatCount", seats);
+		for (int i = 0; i < Interior.ANIMATION_INFO_COUNT; i++) r.Set("animationInfo" + (i == 0 ? "" : i.ToString()), i < seats ? seat : new CatAnimationInfo[0]);
+		foreach (string piece in new[] { "body", "head", "piece", "cloth", "monitor" }) r.children.Add(Changer(piece, false));
+		return r;
+	}
+
+	static SceneRoot Animation(string anim, bool ui)
+	{
+		var r = Auto(Type.GetType(anim + "Animation, Assembly-CSharp"), ui);
+		if (ui) r.components = r.components.Append(typeof(RectTransform)).ToArray();
+		return r;
+	}
+
+	// ---- atlases ----
+
+	static SceneRoot Atlas(string name, IEnumerable<string> sprites)
+	{
+		return R(name, typeof(SpriteAtlas)).Set("_atlasName", name, "_sprites", sprites.Distinct().ToArray());
+	}
+
+	/// <summary>The small and big cat pictures, one atlas a grade ("&lt;cat&gt;_Small02"/"_Big02"); a cat's own
+	/// atlases, one a part of each animation it plays (and "Buff" for a rare cat).</summary>
+	static SceneRoot AtlasGroup(string path, string name)
+	{
+		var cats = IDatabase<CatDatabase>.inst.cats.Values;
+		var group = R(name, typeof(SpriteAtlasGroup));
+		if (name == AtlasNames.BIG_CAT_ATLAS_GROUP || name == AtlasNames.SMALL_CAT_ATLAS_GROUP)
+		{
+			string suffix = name == AtlasNames.BIG_CAT_ATLAS_GROUP ? "_Big02" : "_Small02";
+			foreach (CatGrade grade in Enum.GetValues(typeof(CatGrade)))
+				if (grade != CatGrade.Cnt) group.children.Add(Atlas(grade.ToString(), cats.Where(c => c.grade == grade).Select(c => c.key + suffix)));
+		}
+		else if (path.StartsWith("Cat/") && name.EndsWith("AtlasGroup"))
+		{
+			string key = name.Substring(0, name.Length - "AtlasGroup".Length);
+			var atlases = IDatabase<CatDatabase>.inst.catAnimations[key].Where(animationAtlases.ContainsKey).SelectMany(a => animationAtlases[a]).ToList();
+			if (IDatabase<CatDatabase>.inst.cats[key].grade == CatGrade.Rare) atlases.Add("Buff");
+			foreach (string atlas in atlases.Distinct()) group.children.Add(Atlas(atlas, Frames(atlas)));
+		}
+		return group;
+	}
+
+	/// <summary>The sprite names inside each single atlas, as the code asks for them (data.md §3).</summary>
+	static IEnumerable<string> SpriteNames(string path)
+	{
+		var items = IDatabase<ItemDatabase>.inst;
+		IEnumerable<string> snacks = Enum.GetNames(typeof(SnackKind)), money = Enum.GetNames(typeof(MoneyKind));
+		switch (path)
+		{
+			case AtlasNames.MONEY: return money.Append("cash");
+			case AtlasNames.BUFF: return snacks.Concat(Enum.GetNames(typeof(BuffKind)).Select(b => "Buff_" + b));
+			case AtlasNames.INTERIOR_ICON: return items.interior.Select(i => i.key);
+			case AtlasNames.TOY: return items.toy.Select(t => t.key);
+			case AtlasNames.TOTEM: return items.totem.Select(t => t.key);
+			case AtlasNames.SHOP_ICON: return Shop(items).Select(s => s.sprite);
+			case AtlasNames.MASTERY: return Enum.GetNames(typeof(MasteryKind));
+			case AtlasNames.GLYPH: return Enumerable.Range(0, 10).Select(i => i.ToString()).Append("dot");
+			case AtlasNames.MINIGAME: return IDatabase<AreaDatabase>.inst.areaInfo.Values.Where(a => a.kind == AreaKind.MiniGame).Select(a => a.key);
+			case AtlasNames.UNLOCK_ICON:
+				return IDatabase<UnlockDatabase>.inst.unlockInfo.Values.Select(u => u.unlockMessageValue).Where(v => !string.IsNullOrEmpty(v))
+					.Concat(Enum.GetNames(typeof(UnlockMessage))).Append(Define.CATNIP);
+			case AtlasNames.ITEM_ICON:
+				return snacks.Concat(money).Concat(money.Select(m => "icon_" + m)).Concat(new[] { "Fertilizer", "new_cat" })
+					.Concat(items.toy.Select(t => t.key)).Concat(items.goods.Select(g => g.key)).Concat(items.totem.Select(t => t.key))
+					.Concat(Shop(items).SelectMany(s => s.item ?? new string[0]))
+					.Concat(IDatabase<QuestDatabase>.inst.mainQuest.Values.Concat(IDatabase<QuestDatabase>.inst.normalQuest.Values).SelectMany(q => q.rewardKeys ?? new string[0]))
+					.Concat(IDatabase<SupportDatabase>.inst.supportBoxes.Keys);
+		}
+		if (path.StartsWith(AtlasNames.GUIDE_PATH))
+			return IDatabase<GuideDatabase>.inst.info.Values.Where(g => path == AtlasNames.GUIDE_PATH + g.key).SelectMany(g => g.sprites ?? new string[0]);
+		if (path.StartsWith("Language/")) return new[] { "boss_dung", "boss_gi", "boss_duct", "boss_kung" };
+		return new string[0];
+	}
+
+	static IEnumerable<ItemDatabase.ShopInfo> Shop(ItemDatabase items)
+	{
+		return items.specialPackage.Concat(items.jelly).Concat(items.exchange).Concat(items.goodsSet).Concat(items.etc);
 	}
 }

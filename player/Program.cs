@@ -200,6 +200,7 @@ static class Program
 				case Toggle x: own.Add(x.isOn ? "[x]" : "[ ]"); break;
 				case Slider x: own.Add("[slider " + x.value.ToString("0.##", inv) + "]"); break;
 				case InputField x: own.Add("[input \"" + x.text + "\"]"); break;
+				case IPointerClickHandler _: own.Add("[tap]"); break;
 			}
 		}
 		int at = sb.Length;

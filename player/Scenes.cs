@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Opening;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -22,8 +23,29 @@ static class Scenes
 
 	static SceneRoot Tag(this SceneRoot r, string tag) { r.tag = tag; return r; }
 
+	static SceneRoot At(this SceneRoot r, float x, float y) { r.values["RectTransform.anchored"] = new Vector2(x, y); return r; }
+
+	/// <summary>The bottom bar's tabs, named as BottomUI.OnChange takes them.</summary>
+	static readonly string[] tabs = { "Interior", "ToyDetailView", "Snack", "Goods", "Info" };
+
+	/// <summary>What a saved scene's buttons call (their persistent listeners), added once the scene is built.</summary>
+	static void Bind(Scene scene, LoadSceneMode mode)
+	{
+		if (scene.name != "Game") return;
+		BottomUI bottom = UnityEngine.Object.FindObjectOfType<BottomUI>();
+		foreach (string tab in tabs) bottom.transform.Find(tab + "Button").GetComponent<Button>().onClick.AddListener(() => bottom.OnChange(tab));
+		On(UI.inst, "mapButton", UI.inst.OnMap);
+		On(UI.inst, "moveCampButton", UI.inst.OnMoveCamp);
+		foreach (AreaPoint p in AreaUI.inst.GetComponentsInChildren<AreaPoint>(true)) p.GetComponent<Button>().onClick.AddListener(p.OnClick);
+		On(AreaUI.inst, "detailView/yesButton", AreaUI.inst.GetComponentInChildren<BuyCampDetailView>(true).OnYesButton);
+		On(FuelUI.inst, "detailView/adButton", FuelUI.inst.GetComponentInChildren<FuelDetailView>(true).OnAd);
+	}
+
+	static void On(Component root, string path, UnityEngine.Events.UnityAction call) { root.transform.Find(path).GetComponent<Button>().onClick.AddListener(call); }
+
 	public static void Register()
 	{
+		UnityEngine.SceneManagement.SceneManager.sceneLoaded += Bind;
 		UnityEngine.SceneManagement.SceneManager.AddScene("Loading",
 			R("LoadingManager", typeof(LoadingManager), typeof(StringTableManager)),
 			R("Canvas", typeof(Canvas), typeof(CanvasScaler)).Tag("MainCanvas"),
@@ -46,19 +68,25 @@ static class Scenes
 				R("kingScene", typeof(OpeningScene_King), group).Off()),
 			R("EventSystem", typeof(EventSystem), typeof(EventSystemInitSetter)));
 
-		// EditCampPointUI wakes before AreaManager; the panels that fill lists and hide themselves start active.
+		// EditCampPointUI and UI wake before AreaManager, AreaManager (the camp) before the panels; the panels that fill lists and hide themselves start active.
 		UnityEngine.SceneManagement.SceneManager.AddScene("Game",
 			R("GameManager", typeof(GameManager), typeof(QuestManager), typeof(CatScheduleManager)),
+			// one cat button per camp point (the camps in Prefabs hold 8)
+			R("EditCampPointUI", typeof(EditCampPointUI)).With(R("catButtonRoot").With(Enumerable.Range(0, 8).Select(i => R("cat" + i, typeof(Image), typeof(Button))).ToArray())),
 			R("Canvas", typeof(Canvas), typeof(CanvasScaler)).Tag("MainCanvas").With(
-				R("EditCampPointUI", typeof(EditCampPointUI)),
-				R("UI", typeof(UI)),
+				R("UI", typeof(UI)).With(R("moveCampButton", typeof(Button))),
 				R("ResourceViewer", typeof(ResourceViewer)).Count("ResourceViewer.moneyLabels", 4).With(R("broomRoot", group)),
 				R("StatusBar", typeof(StatusBar)),
-				R("BottomUI", typeof(BottomUI)),
 				R("QuestUI", typeof(QuestUI)),
 				R("QuestDetailView", typeof(QuestDetailView)),
-				R("AreaUI", typeof(AreaUI)),
-				R("FuelUI", typeof(FuelUI)),
+				// The map: its first child is the background it blocks while flying; points are named by area key, apart enough for a path.
+				R("AreaUI", typeof(AreaUI)).With(R("background", group), R("areaPointRoot").With(
+					R("BaseCamp", typeof(Image), typeof(Button), typeof(AreaPoint)), R("Area_Manekineko", typeof(Image), typeof(Button), typeof(AreaPoint)).At(400, 0),
+					R("BaseCamp2", typeof(Image), typeof(Button), typeof(AreaPoint)).At(-400, 0))).Count("AreaPoint.campSprites", 2).Count("AreaPoint.ribonSprites", 2),
+				R("FuelUI", typeof(FuelUI)).Count("FuelUI.sprites", 2).With(R("layout").With(Enumerable.Range(0, 10).Select(i => R("fuel" + i, typeof(Image))).ToArray()))),
+			R("AreaManager", typeof(AreaManager)).With(R("_itemRoot").With(R(ItemNames.IncenseBurner))),
+			R("Panels", typeof(Canvas), typeof(CanvasScaler)).With(
+				R("BottomUI", typeof(BottomUI)).With(tabs.Select(t => R(t + "Button", typeof(Button))).ToArray()),
 				R("InteriorUI", typeof(InteriorUI)),
 				R("GoodsInventory", typeof(GoodsInventory)),
 				R("ShopUI", typeof(ShopUI)),
@@ -66,14 +94,14 @@ static class Scenes
 				R("MasteryDeveloperUI", typeof(MasteryDeveloperUI)),
 				R("RewardPopup", typeof(RewardPopup)),
 				R("BuffState", typeof(BuffState)),
-				R("MiniGameUI", typeof(MiniGameUI)),
+				R("MiniGameUI", typeof(MiniGameUI)).With(R("catnip", typeof(Catnip)).Count("Catnip.catnipPointPositions", Catnip.POINT_COUNT).With(R("MenuButtons").With(
+					new[] { "FlowerPot", "Seed", "Water", "Fertilizer" }.Select(k => R(k, typeof(Image), typeof(Button)).With(R("price", typeof(Text)))).ToArray()))),
 				R("ResearchResult", typeof(ResearchResult)),
 				R("LevelupPopup", typeof(LevelupPopup)),
 				R("GuidePopup", typeof(GuidePopup)),
 				R("MeowAlert", typeof(MeowAlert)),
 				R("Toast", typeof(Toast)),
 				R("DamageViewer", typeof(DamageViewer))),
-			R("AreaManager", typeof(AreaManager)),
 			R("CampParticlePlayer", typeof(CampParticlePlayer)),
 			R("Main Camera", typeof(Camera), typeof(MeowCamera), typeof(GameInputSystem)).Tag("MainCamera"),
 			R("EventSystem", typeof(EventSystem), typeof(EventSystemInitSetter)));

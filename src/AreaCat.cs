@@ -94,6 +94,7 @@ public abstract class AreaCat : StrayCat
             // Queues a follow-up visit that waits bossCatWaitTime seconds from now.
             CatScheduleManager.inst.AddBossQueue(new BossCatData(catInfo.key, now, now + (long)(catDB.property.bossCatWaitTime * 1e+7f)), now);
             BossDB.inst.SetAreaCatCoolDownTime(catInfo.key, (long)(IDatabase<CatDatabase>.inst.property.bossCooltime * 1e+7f));
+            BossDB.inst.AccumBossLevel(catInfo.key, 1);
         }
 
         return updated;

@@ -55,10 +55,12 @@ public class CatScheduleManager : MonoBehaviour
 		if (cat != null && !cat.gameObject.activeSelf)
 			cat = null;
 
+System.Console.Error.WriteLine("DBG0 "+QuestManager.inst.stopCatScheduling+" "+(GuidePopup.inst != null && GuidePopup.inst.stoppedCatSchedule));
 		if (QuestManager.inst.stopCatScheduling || (GuidePopup.inst != null && GuidePopup.inst.stoppedCatSchedule))
 			return;
 
 		UpdateRareCat(deltaTime);
+System.Console.Error.WriteLine("DBG cat="+(cat!=null)+" rt="+remainingTime+" ap="+AreaManager.inst.IsAppearableCat()+" kind="+AreaManager.inst.currentAreaInfo.kind);
 
 		if (cat != null || remainingTime < 0f || !AreaManager.inst.IsAppearableCat())
 			return;
