@@ -13,7 +13,7 @@ using UnityEngine.UI;
 /// with blank sprites named as the code looks them up, drawn from the databases when first asked for.
 /// A path not described here is a blank prefab.
 /// </summary>
-static class Prefabs
+static partial class Prefabs
 {
 	/// <summary>Blank frames of a SpriteChanger or an animation atlas: the animations show frames 0 to 5.</summary>
 	const int FRAMES = 6;
@@ -134,8 +134,8 @@ static class Prefabs
 		SceneRoot r = Auto(type, false, typeof(Rigidbody2D), typeof(ResearchTouchAnimation), typeof(BoxCollider2D));
 		r.children.RemoveAll(c => c.name == "spriteChanger");
 		r.children.Insert(0, Changer("body", false));
-		return r.Set("StrayCat.body", "body", "StrayCat.spriteChanger", "body", "StrayCat.rigid2D", "", "StrayCat.touchAni", "",
-			"ResearchTouchAnimation.target", "body");
+		return Boss(type, r.Set("StrayCat.body", "body", "StrayCat.spriteChanger", "body", "StrayCat.rigid2D", "", "StrayCat.touchAni", "",
+			"ResearchTouchAnimation.target", "body"));
 	}
 
 	// ---- camp ----
@@ -146,7 +146,7 @@ static class Prefabs
 	{
 		var ground = R("ground");
 		for (int i = 0; i < CAMP_POINTS; i++)
-			ground.children.Add(R("point" + i, typeof(CampPoint)).Set("Transform.lp", new Vector3(i % 2 == 0 ? -1.5f : 1.5f, 2.5f - i / 2 * 1.7f, 0f)));
+			ground.children.Add(R("point" + i, typeof(CampPoint), typeof(BoxCollider2D), typeof(Rigidbody2D)).Set("col2D", "", "rigid2D", "", "Transform.lp", new Vector3(i % 2 == 0 ? -1.5f : 1.5f, 2.5f - i / 2 * 1.7f, 0f)));
 		var way = R("movePointRoot");
 		foreach (float x in new[] { -2f, 0f, 2f }) way.children.Add(R("movePoint", typeof(Transform)).Set("Transform.lp", new Vector3(x, -3f, 0f)));
 		var totems = R("itemPoint", typeof(ItemPoint));

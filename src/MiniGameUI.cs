@@ -145,7 +145,7 @@ public class MiniGameUI : MonoBehaviour
         UpdateScore(0);
     }
 
-    private void LoadGame()
+    public void LoadGame()
     {
         if (currentArea == Define.SAME_CAT)
             this.gameKind = MiniGameKind.SameCat;
