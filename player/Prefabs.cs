@@ -31,7 +31,8 @@ static partial class Prefabs
 		"Comment:arm,body,ear,tail PirateSleep:Pirate_Sleep_body PirateRolling:Pirate_Rolling_body BossIdle:BossIdle_body " +
 		"Manekineko:body,arm,face Matryoshka:head,body MovingHead:body,head Singer:body,arm,head,mouth,guitar Tiger:body " +
 		"ThreeCat:red,green,blue Train:body,arm Dancer:body,stick,arm,janggu MovingArm:body,head,default_arm,hand " +
-		"Exorcist:body,eye Whisper:body ThiefCat:Thief_body SnowTiger:Shudder_body")
+		"Exorcist:body,eye Whisper:body ThiefCat:Thief_body SnowTiger:Shudder_body Ninja:BossIdle_body Mole:BossIdle_body " +
+		"Spihinx:BossIdle_body Slime:BossIdle_body Effect:BossIdle_body")
 		.Split(' ').Select(e => e.Split(':')).ToDictionary(e => e[0],
 			e => e[1].Split(',').Select(p => char.IsUpper(p[0]) ? p : e[0] + "_" + p).ToArray());
 
@@ -52,17 +53,39 @@ static partial class Prefabs
 			return Animation(name.Substring(0, name.Length - "Animation".Length), false);
 		if (type == typeof(SpriteAtlasGroup)) return AtlasGroup(path, name);
 		if (type == typeof(SpriteAtlas)) return Atlas(name, SpriteNames(path));
+		if (ProgressPrefab(path) is SceneRoot progress) return progress;
 		switch (path)
 		{
 			case "FunnyCat": return R("FunnyCat", typeof(FunnyCat), typeof(BoxCollider2D));
+			// a quest row is a button that opens its detail
+			case "QuestElement": return Auto(typeof(QuestElement), true, typeof(Button)).Set("Button.m_OnClick", "QuestElement.OnClick");
+			// the dialog's button template: the label Init writes
+			case "System/DialogBox": return R("DialogBox", typeof(DialogBox)).With(R("_prefab", typeof(Image), typeof(Button)).With(R("label", typeof(Text))));
+			case "InteriorElement": return Auto(typeof(InteriorElement), true).With(R("priceLabel", typeof(Text), typeof(UnityEngine.UI.Extensions.NicerOutline)));
 			case "Shadow": return R("Shadow", typeof(SpriteRenderer));
+			// exp and money written in glyphs, a sprite a character
+			case "ExpMoneyViewer": return R(path, typeof(ExpMoneyViewer)).With(Glyphs("expLabel"), Glyphs("moneyLabel"));
+			// a bundle is picked up by a drag over its collider; it rises and falls as it flies out
+			case "MoneyBundle":
+				return R(path, typeof(MoneyBundle), typeof(SpriteRenderer), typeof(BoxCollider2D))
+					.Set("spriteRenderer", "", "curve", new AnimationCurve(new Keyframe(0f, 1f, -1f, -1f), new Keyframe(1f, 0f, -1f, -1f)));
+			// a buff icon's tip is keyed by its picture's name; the progress shows over it
+			case "BuffElement": return R(path, typeof(BuffElement), typeof(Image)).Set("image", "").With(R("progressImage", typeof(Image)));
 			case "ItemMoveAnimation":
 			case "UIItemMoveAnimation":
-				return Set(Auto(Type.GetType(path + ", Assembly-CSharp"), path == "UIItemMoveAnimation"),
+				return Set(path == "UIItemMoveAnimation" ? Auto(typeof(UIItemMoveAnimation), true, typeof(RectTransform)) : Auto(typeof(ItemMoveAnimation), false),
 					"timeCurve", Flat(), "scaleCurve", Flat());
 			case "StarEffect": case "StarEffect2": case "StarEffect_Small": case "TouchEffect": case "WaterEffect": case "FertilizerEffect":
-				return Set(R(path, typeof(ParticleSystem)), "ParticleSystem.loop", false);
+				// a one-shot effect that goes back to the pool when it has played
+				return Set(R(path, typeof(ParticleSystem), typeof(ReturnedParticle)), "ParticleSystem.loop", false, "ReturnedParticle.particles", "");
+			case "ShopElement": case "ShopElementExtend": case "EventElement": return ShopElement(path);
+			case "PuzzlePiece": return R(path, typeof(PuzzlePieceInfo), typeof(Image)).With(R("Image", typeof(Image)), R("Text", typeof(Text)));
+			// the plant's looks from empty to bloom (FlowerStep 0 to 4)
+			case "CatnipPoint": return Set(R(path, typeof(CatnipPoint), typeof(Image)), "plantSprites", Frames("plant", 5));
+			case "FlowerpotInfo": return R(path, typeof(FlowerpotInfo), typeof(RectTransform));
 		}
+		// a harvest shows the reward's icon, named as the reward
+		if (path.StartsWith("CatnipRewards/")) return R(name, typeof(RectTransform)).With(Set(R("icon", typeof(Image)), "Image.m_Sprite", name));
 		return ElementTypes.Contains(path) ? Auto(Type.GetType(path + ", Assembly-CSharp"), true) : null;
 	}
 
@@ -75,6 +98,26 @@ static partial class Prefabs
 	static SceneRoot R(string name, params Type[] components) { return new SceneRoot { name = name, components = components }; }
 
 	static SceneRoot With(this SceneRoot r, params SceneRoot[] children) { r.children.AddRange(children); return r; }
+
+	/// <summary>Children in place of any of the same names.</summary>
+	static SceneRoot Put(this SceneRoot r, params SceneRoot[] children)
+	{
+		r.children.RemoveAll(c => children.Any(n => n.name == c.name));
+		return r.With(children);
+	}
+
+	/// <summary>The elements of an array field of the root's first component, as children named after it.</summary>
+	static SceneRoot Array(this SceneRoot r, string field, params SceneRoot[] elements)
+	{
+		r.counts[r.components[0].Name + "." + field] = elements.Length;
+		for (int i = 0; i < elements.Length; i++) elements[i].name = field + i;
+		return r.Put(elements);
+	}
+
+	static SceneRoot Off(this SceneRoot r) { r.active = false; return r; }
+
+	/// <summary>On the layer the bosses' own ray casts look for.</summary>
+	static SceneRoot Hit(this SceneRoot r) { r.layer = hittable; return r; }
 
 	/// <summary>Field values: pairs of "field" (of the root's first component) or "Type.field", and value.</summary>
 	static SceneRoot Set(this SceneRoot r, params object[] pairs)
@@ -107,10 +150,26 @@ static partial class Prefabs
 		var r = R(type.Name, new[] { type }.Concat(more).ToArray());
 		for (Type t = type; t != typeof(MonoBehaviour); t = t.BaseType)
 			foreach (FieldInfo f in t.GetFields(Declared))
-				if (f.FieldType == typeof(SpriteChanger) && (f.IsPublic || f.IsDefined(typeof(SerializeField))))
-					r.children.Add(Changer(f.Name, ui));
+			{
+				if (!f.IsPublic && !f.IsDefined(typeof(SerializeField))) continue;
+				Type e = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
+				int n = f.FieldType.IsArray ? arrays.GetValueOrDefault(t.Name + "." + f.Name) : 1;
+				if (f.FieldType.IsArray && n > 0) r.counts[t.Name + "." + f.Name] = n;
+				for (int i = 0; i < n; i++)
+				{
+					string name = f.FieldType.IsArray ? f.Name + i : f.Name;
+					if (e == typeof(SpriteChanger)) r.children.Add(Changer(name, ui));
+					// a particle system draws with its renderer, a mask with a sprite renderer
+					else if (e == typeof(ParticleSystem)) r.children.Add(R(name, e, typeof(ParticleSystemRenderer)));
+					else if (e == typeof(SpriteMask)) r.children.Add(R(name, e, typeof(SpriteRenderer)));
+				}
+			}
 		return r;
 	}
+
+	/// <summary>Elements of the array fields that the cat animations index ("Class.field").</summary>
+	static readonly Dictionary<string, int> arrays = new Dictionary<string, int> { ["NinjaAnimation.childs"] = 3,
+		["ThreeCatAnimation.childs"] = 3, ["ExorcistAnimation.wisp"] = 3, ["WhisperAnimation.childs"] = 3, ["MovingArmAnimation.armParticles"] = 2 };
 
 	// ---- cats ----
 
@@ -134,8 +193,62 @@ static partial class Prefabs
 		SceneRoot r = Auto(type, false, typeof(Rigidbody2D), typeof(ResearchTouchAnimation), typeof(BoxCollider2D));
 		r.children.RemoveAll(c => c.name == "spriteChanger");
 		r.children.Insert(0, Changer("body", false));
-		return Boss(type, r.Set("StrayCat.body", "body", "StrayCat.spriteChanger", "body", "StrayCat.rigid2D", "", "StrayCat.touchAni", "",
-			"ResearchTouchAnimation.target", "body"));
+		return MoreBoss(type, Boss(type, r.Set("StrayCat.body", "body", "StrayCat.spriteChanger", "body", "StrayCat.rigid2D", "", "StrayCat.touchAni", "",
+			"ResearchTouchAnimation.target", "body")));
+	}
+
+	static readonly int hittable = LayerMask.NameToLayer("Hittable");
+
+	/// <summary>The bosses BossPrefabs.cs leaves: the parts each one's code reaches, steps through and waits on.</summary>
+	static SceneRoot MoreBoss(Type type, SceneRoot r)
+	{
+		switch (type.Name)
+		{
+			case nameof(BossCatRobot2):
+				return r.Put(R("defaultArm").With(Changer("arm", false)))
+					.Array("moveableArms", R("", typeof(Animator)), R("", typeof(Animator)))
+					.Array("armParticles", R("", typeof(ParticleSystem)), R("", typeof(ParticleSystem)))
+					.Array("armPaths", Way("", 3f), Way("", 2f));
+			case nameof(BossBitCoin): return r.Put(R("particle", typeof(ParticleSystem)).Set("ParticleSystem.loop", false));
+			case nameof(BossExorcist):
+				// a wisp's sibling index is its index, so they sit alone under one parent
+				var wisps = R("wisps").With(Enumerable.Range(0, 5).Select(i => Changer("wisp" + i, false).Hit()).ToArray());
+				return r.Put(wisps).Set("wisp", Enumerable.Range(0, 5).Select(i => "wisps/wisp" + i).ToArray());
+			case nameof(BossSnowTiger): return r.Array("_campfire", Enumerable.Range(0, 3).Select(i => R("").With(Changer("fire", false))).ToArray());
+			case nameof(BossWhisper):
+				return r.Put(R("childRoot").With(Enumerable.Range(0, 10).Select(i => R("whisper" + i, typeof(SpriteRenderer), typeof(BoxCollider2D)).Hit()).ToArray()))
+					.Set("sprites", Frames("whisper", 2));
+			case nameof(BossSlime):
+				// the most a research can split into: 2^splitCount at the top level (4)
+				return r.Put(R("slimePools").With(Enumerable.Range(0, 16).Select(i => R("slime" + i, typeof(MiniSlime)).Off()).ToArray()));
+			case nameof(BossBartender):
+				var slots = Enumerable.Range(0, 6);
+				return r.Put(R("ui", typeof(RectTransform)).With(
+						R("recipeRoot", typeof(RectTransform)).With(slots.Select(i => R("recipe" + i, typeof(Image))).ToArray()),
+						R("materialRoot", typeof(GridLayoutGroup)).With(slots.Select(i => R(i.ToString(), typeof(RectTransform)).With(R("image", typeof(Image)))).ToArray()),
+						R("touchGuidePos", typeof(RectTransform))),
+					R("glass", typeof(SpriteRenderer)).With(slots.Select(i => R("material" + i).Off()).ToArray()))
+					.Set("ui", "ui", "recipeRoot", "ui/recipeRoot", "materialRoot", "ui/materialRoot", "touchGuidePos", "ui/touchGuidePos")
+					.Array("moveTargets", R(""), R(""));
+			case nameof(BossDancer):
+				// as the singer's stage; each note shows one of the four words of the language atlas
+				string[] words = { "boss_dung", "boss_gi", "boss_duct", "boss_kung" };
+				r.Put(Words("text"), R("slider", typeof(Slider)), R("noteRoot").With(Enumerable.Range(0, 6).Select(i => R("note" + i, typeof(SpriteRenderer))).ToArray()),
+					Changer("timingObject", false).With(Enumerable.Range(0, 6).Select(i => R("circle" + i, typeof(SpriteRenderer))).ToArray()),
+					R("rhythmRoot").With(Enumerable.Range(0, 4).Select(i => R("rhythm" + i, typeof(SpriteRenderer)).With(R("word", typeof(SpriteRenderer)))).ToArray()));
+				for (int level = 1; level <= 3; level++)
+					r.Set("level" + level + "Pattern", new[] { new BossDancer.Pattern { noteInfo = Enumerable.Range(0, level + 3)
+						.Select(i => new BossDancer.Pattern.Note { timming = 0.5f * (i + 1), banbak = i % 2 == 1, spriteName = words[i % 4] }).ToArray() } });
+				return r;
+		}
+		return r;
+	}
+
+	/// <summary>A closed way of four points around the centre, for the paths the bosses fly.</summary>
+	static SceneRoot Way(string name, float size)
+	{
+		return R(name).With(new[] { (-size, 0f), (0f, size), (size, 0f), (0f, -size) }
+			.Select(p => R("point", typeof(Transform)).Set("Transform.lp", new Vector3(p.Item1, p.Item2, 0f))).ToArray());
 	}
 
 	// ---- camp ----
@@ -178,10 +291,21 @@ static partial class Prefabs
 	{
 		var r = Auto(Type.GetType(anim + "Animation, Assembly-CSharp"), ui);
 		if (ui) r.components = r.components.Append(typeof(RectTransform)).ToArray();
+		switch (anim)
+		{
+			// dolls whose first child is the head, its changer before the body's
+			case "Matryoshka": return r.Array("childs", R("").With(Changer("head", ui), Changer("body", ui)), R("").With(Changer("head", ui), Changer("body", ui))).Set("curve", Flat());
+			case "Slime": return r.Array("childs", Changer("", ui), Changer("", ui));
+			case "MovingHead": return r.Put(Way("keyPointRoot", 3f));
+			case "MovingArm": return r.Array("moveableArms", R("").With(Changer("arm", ui)), R("").With(Changer("arm", ui))).Array("armPaths", Way("", 3f), Way("", 2f));
+		}
 		return r;
 	}
 
 	// ---- atlases ----
+
+	/// <summary>A MeowText with a renderer for each character of the longest number it shows.</summary>
+	static SceneRoot Glyphs(string name) { return R(name, typeof(MeowText)).Array("sprites", Enumerable.Range(0, 8).Select(i => R("", typeof(SpriteRenderer))).ToArray()); }
 
 	static SceneRoot Atlas(string name, IEnumerable<string> sprites)
 	{
@@ -218,13 +342,14 @@ static partial class Prefabs
 		switch (path)
 		{
 			case AtlasNames.MONEY: return money.Append("cash");
-			case AtlasNames.BUFF: return snacks.Concat(Enum.GetNames(typeof(BuffKind)).Select(b => "Buff_" + b));
+			case AtlasNames.BUFF: return snacks.Concat(Enum.GetNames(typeof(BuffKind)).Select(b => "Buff_" + b)).Concat(items.goods.Select(g => g.key));
 			case AtlasNames.INTERIOR_ICON: return items.interior.Select(i => i.key);
 			case AtlasNames.TOY: return items.toy.Select(t => t.key);
 			case AtlasNames.TOTEM: return items.totem.Select(t => t.key);
 			case AtlasNames.SHOP_ICON: return Shop(items).Select(s => s.sprite);
 			case AtlasNames.MASTERY: return Enum.GetNames(typeof(MasteryKind));
-			case AtlasNames.GLYPH: return Enumerable.Range(0, 10).Select(i => i.ToString()).Append("dot");
+			// digits, the point and the metric suffixes of GameUtils.NumberToUnitString
+			case AtlasNames.GLYPH: return Enumerable.Range(0, 10).Select(i => i.ToString()).Concat(new[] { "dot", "k", "M", "G", "T", "P", "E" });
 			case AtlasNames.MINIGAME: return IDatabase<AreaDatabase>.inst.areaInfo.Values.Where(a => a.kind == AreaKind.MiniGame).Select(a => a.key);
 			case AtlasNames.UNLOCK_ICON:
 				return IDatabase<UnlockDatabase>.inst.unlockInfo.Values.Select(u => u.unlockMessageValue).Where(v => !string.IsNullOrEmpty(v))

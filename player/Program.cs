@@ -131,11 +131,13 @@ static class Program
 	static string Press(GameObject go, float seconds, Vector2 drag)
 	{
 		string path = PathOf(go.transform);
-		if (go.transform is RectTransform rt) UIPress(go, rt, seconds, drag);
+		// an object with a collider is in the world, even on a RectTransform (a boss saving a UI part)
+		Collider2D col2 = go.GetComponent<Collider2D>();
+		Collider col = go.GetComponent<Collider>();
+		if (go.GetComponent<Graphic>() is Graphic g && !g.raycastTarget && col2 == null) return "error: " + path + " takes no touches";
+		if (go.transform is RectTransform rt && col2 == null && col == null) UIPress(go, rt, seconds, drag);
 		else
 		{
-			Collider2D col2 = go.GetComponent<Collider2D>();
-			Collider col = go.GetComponent<Collider>();
 			if (col2 == null && col == null) return "error: " + path + " is neither UI nor has a collider";
 			Vector3 p = Camera.main.WorldToScreenPoint(col2 != null ? col2.bounds.center : col.bounds.center);
 			Input.SetMouse(p, true);
@@ -153,8 +155,10 @@ static class Program
 	static void UIPress(GameObject go, RectTransform rt, float seconds, Vector2 drag)
 	{
 		Canvas canvas = go.GetComponentInParent<Canvas>();
-		Vector2 p = RectTransformUtility.WorldToScreenPoint(canvas == null || canvas.renderMode == RenderMode.ScreenSpaceOverlay ? null : canvas.worldCamera, rt.position);
-		var e = new PointerEventData(EventSystem.current) { position = p, pressPosition = p };
+		Camera cam = canvas == null || canvas.renderMode == RenderMode.ScreenSpaceOverlay ? null : canvas.worldCamera;
+		Vector2 p = RectTransformUtility.WorldToScreenPoint(cam, rt.position);
+		Input.SetMouse(p, false); // the pointer is where the finger presses, as Input reports a touch on the UI too
+		var e = new PointerEventData(EventSystem.current) { position = p, pressPosition = p, pressEventCamera = cam };
 		var down = Handler<IPointerDownHandler>(go);
 		object press = (object)down ?? Handler<IPointerClickHandler>(go);
 		down?.OnPointerDown(e);

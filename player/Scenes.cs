@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Opening;
@@ -11,7 +12,7 @@ using UnityEngine.UI;
 /// The three scenes as root lists: what a saved scene would hold at the top. Everything the roots'
 /// serialized fields point at is made by the stand-in's filling.
 /// </summary>
-static class Scenes
+static partial class Scenes
 {
 	static SceneRoot R(string name, params Type[] components) { return new SceneRoot { name = name, components = components }; }
 
@@ -36,13 +37,20 @@ static class Scenes
 	{
 		if (scene.name != "Game") return;
 		BottomUI bottom = UnityEngine.Object.FindObjectOfType<BottomUI>();
+		BindShop();
+		BindProgress();
 		foreach (string tab in tabs) bottom.transform.Find(tab + "Button").GetComponent<Button>().onClick.AddListener(() => bottom.OnChange(tab));
+		BindCamp(bottom);
 		On(UI.inst, "mapButton", UI.inst.OnMap);
+		On(StatusBar.inst, "cancelButton", StatusBar.inst.OnCancelResearch);
+		On(ResearchResult.inst, "closeButton", ResearchResult.inst.OnClose);
+		On(LevelupPopup.inst, "okButton", LevelupPopup.inst.OnClick);
 		On(UI.inst, "moveCampButton", UI.inst.OnMoveCamp);
 		foreach (AreaPoint p in AreaUI.inst.GetComponentsInChildren<AreaPoint>(true)) p.GetComponent<Button>().onClick.AddListener(p.OnClick);
 		On(AreaUI.inst, "detailView/yesButton", AreaUI.inst.GetComponentInChildren<BuyCampDetailView>(true).OnYesButton);
 		On(FuelUI.inst, "detailView/adButton", FuelUI.inst.GetComponentInChildren<FuelDetailView>(true).OnAd);
 		MiniGameUI mini = MiniGameUI.inst;
+		mini.GetComponentInParent<Canvas>().worldCamera = Camera.main;
 		On(mini, "_startButton", mini.LoadGame);
 		On(mini, "_esc", mini.OnEscape);
 		On(mini, "catnipButton", mini.OnCatnip);
@@ -54,6 +62,8 @@ static class Scenes
 		Catnip catnip = mini.GetComponentInChildren<Catnip>(true);
 		UnityEngine.Events.UnityAction[] tools = { catnip.OnToggleFlowerPot, catnip.OnToggleSeed, catnip.OnToggleWater, catnip.OnToggleFertilizer };
 		for (int i = 0; i < tools.Length; i++) On(catnip, "MenuButtons/" + catnipTools[i], tools[i]);
+		Gacha gacha = UnityEngine.Object.FindObjectOfType<Gacha>();
+		foreach (GachaButton b in gacha.GetComponentsInChildren<GachaButton>(true)) b.GetComponent<Button>().onClick.AddListener(() => gacha.OnClick((int)b.kind));
 	}
 
 	/// <summary>The mini-game panel, parked off screen: the start, escape and catnip buttons, the countdown texts
@@ -79,14 +89,73 @@ static class Scenes
 				catnipTools.Select(k => R(k, image, typeof(Button)).With(R("price", typeof(Text)))).ToArray())));
 	}
 
+	static readonly string[] bossAreas = { "Area_Matryoshka", "Area_Ninja", "Area_Mole", "Area_CatRobot", "Area_Singer", "Area_Tiger", "Area_ThreeCat",
+		"Area_Spihinx", "Area_Train", "Area_Opera", "Area_Dancer", "Area_Slime", "Area_CatRobot2", "Area_Bartender", "Area_Exorcist", "Area_Whisper",
+		"Area_ThiefCat", "Area_SnowTiger", "Area_BitCoin", "Area_Unknown" };
+
 	/// <summary>The catnip garden's tool buttons, in CatnipProductKind order.</summary>
 	static readonly string[] catnipTools = { "FlowerPot", "Seed", "Water", "Fertilizer" };
+
+	/// <summary>The palace fortune: on screen in the palace, a draw button per kind; the panel that shows
+	/// the prizes (five swimming samples) and the beads that spin while the server draws.</summary>
+	static SceneRoot GachaPanel()
+	{
+		SceneRoot r = R("Gacha", typeof(Gacha));
+		foreach (string part in new[] { "buttons", "gachaRoot", "gachaPanelGroup", "beadGroup" }) r.Set("Gacha." + part, "gachaSystem/" + part);
+		return r.With(R("gachaSystem").With(
+			R("buttons").With(Enum.GetNames(typeof(PalaceDatabase.GachaKind)).Take((int)PalaceDatabase.GachaKind.Cnt).Select(k =>
+				R("fortune_" + k, typeof(GachaButton), typeof(Image), typeof(Button)).Set("GachaButton.kind", Enum.Parse<PalaceDatabase.GachaKind>(k)).With(R("label", typeof(Text)))).ToArray()),
+			R("gachaRoot").With(Enumerable.Range(0, 5).Select(i => R("sample" + i, typeof(Swimmer), typeof(Rigidbody2D), typeof(Image))).ToArray()),
+			R("gachaPanelGroup", typeof(CanvasGroup)), R("beadGroup", typeof(CanvasGroup)).With(R("beads", typeof(PingPongRotation)))));
+	}
+
+	/// <summary>The camp panels (interiors, toys, snacks, goods, totems, edit mode); their list elements, made in the
+	/// panels' Start, take their clicks (a button on the element, as the element prefabs hold) two frames later.</summary>
+	static void BindCamp(BottomUI bottom)
+	{
+		InteriorDetailViewer interior = bottom.transform.root.GetComponentInChildren<InteriorDetailViewer>(true);
+		On(interior, "yesButton", interior.OnYesButton);
+		On(ToyUI.inst, "upgrade", ToyUI.inst.OnTryUpgrade);
+		On(ToyUI.inst, "changeButton", ToyUI.inst.OnToyChangeUI);
+		On(MeowAlert.inst, "okButton", MeowAlert.inst.OnOkButton);
+		SnackInventory snacks = bottom.GetComponentInChildren<SnackInventory>(true);
+		SnackDetailView snack = snacks.GetComponentInChildren<SnackDetailView>(true);
+		On(snack, "okButton", snack.OnOK);
+		GoodsInventory goods = GoodsInventory.inst;
+		GoodsDetailView detail = goods.GetComponentInChildren<GoodsDetailView>(true);
+		On(detail, "yesButton", detail.OnYesButton);
+		On(detail, "noButton", detail.OnNoButton);
+		TotemDetailView totem = goods.GetComponentInChildren<TotemDetailView>(true);
+		On(totem, "yesButton", totem.OnYesButton);
+		foreach (Toggle t in goods.GetComponentsInChildren<Toggle>(true)) t.onValueChanged.AddListener(on => goods.OnChange(t));
+		foreach (SlotElement e in goods.GetComponentsInChildren<SlotElement>(true)) Click(e, e.OnClick);
+		foreach (Button b in EditCampPointUI.inst.catButtons) b.onClick.AddListener(() => EditCampPointUI.inst.OnRemoveCatPoint(b));
+		IEnumerator Elements()
+		{
+			yield return null;
+			yield return null;
+			foreach (InteriorElement e in interior.transform.parent.GetComponentsInChildren<InteriorElement>(true)) Click(e, e.OnClick);
+			foreach (SnackElement e in snacks.GetComponentsInChildren<SnackElement>(true)) Click(e, e.OnClick);
+			foreach (GoodsElement e in goods.GetComponentsInChildren<GoodsElement>(true)) Click(e, e.OnClick);
+			foreach (TotemElement e in goods.GetComponentsInChildren<TotemElement>(true)) Click(e, e.OnClick);
+		}
+		GameManager.inst.StartCoroutine(Elements());
+		// the toy list is made when the toy panel first opens
+		On(bottom, "ToyDetailViewButton", () => { foreach (ToyElement e in ToyUI.inst.GetComponentsInChildren<ToyElement>(true)) if (e.GetComponent<Button>() == null) { Click(e, e.OnChange); On(e, "button", e.OnTryUpgrade); } });
+	}
+
+	/// <summary>A goods or totem detail view: its yes and no buttons carry the labels it writes.</summary>
+	static SceneRoot DetailView(string name, Type type) { return R(name, type).With(R("noButton", typeof(Button)).With(R("label", typeof(Text))), R("yesButton", typeof(Button)).With(R("label", typeof(Text)))); }
+
+	static void Click(Component c, UnityEngine.Events.UnityAction call) { (c.GetComponent<Button>() ?? c.gameObject.AddComponent<Button>()).onClick.AddListener(call); }
 
 	static void On(Component root, string path, UnityEngine.Events.UnityAction call) { root.transform.Find(path).GetComponent<Button>().onClick.AddListener(call); }
 
 	public static void Register()
 	{
 		UnityEngine.SceneManagement.SceneManager.sceneLoaded += Bind;
+		// The project's script execution order: SpriteChanger wakes first (its owners use its renderer in their Awake).
+		EngineHost.earlyScripts.Add(typeof(SpriteChanger));
 		UnityEngine.SceneManagement.SceneManager.AddScene("Loading",
 			R("LoadingManager", typeof(LoadingManager), typeof(StringTableManager)),
 			R("Canvas", typeof(Canvas), typeof(CanvasScaler)).Tag("MainCanvas"),
@@ -113,38 +182,80 @@ static class Scenes
 		UnityEngine.SceneManagement.SceneManager.AddScene("Game",
 			R("GameManager", typeof(GameManager), typeof(QuestManager), typeof(CatScheduleManager)),
 			// one cat button per camp point (the camps in Prefabs hold 8)
-			R("EditCampPointUI", typeof(EditCampPointUI)).With(R("catButtonRoot").With(Enumerable.Range(0, 8).Select(i => R("cat" + i, typeof(Image), typeof(Button))).ToArray())),
+			R("EditCampPointUI", typeof(EditCampPointUI)).Set("EditCampPointUI.catButtonRoot", "campButtons/catButtonRoot")
+				.With(R("campButtons").With(R("catButtonRoot").With(Enumerable.Range(0, 8).Select(i => R("cat" + i, typeof(Image), typeof(Button))).ToArray()))),
 			R("Canvas", typeof(Canvas), typeof(CanvasScaler), typeof(ResponseHandler)).Tag("MainCanvas").With(
-				R("UI", typeof(UI)).With(R("moveCampButton", typeof(Button))),
-				R("ResearchResult", typeof(ResearchResult)), // under UI's parent, where UI.DisableAll looks for it
-				R("ResourceViewer", typeof(ResourceViewer)).Count("ResourceViewer.moneyLabels", 4).With(R("broomRoot", group)),
-				R("StatusBar", typeof(StatusBar)),
+				R("UI", typeof(UI)).With(R("moveCampButton", typeof(Button)), R("letterBoxButton", typeof(Button)), R("shopButton", typeof(Button)), R("couponButton", typeof(Button)), R("menuButton", typeof(Button))),
+				// ResearchResult and MenuUI sit under UI's parent, where UI.DisableAll looks for them
+				R("ResearchResult", typeof(ResearchResult)).With(R("closeButton", typeof(Button))), MenuPanel(),
+				R("ResourceViewer", typeof(ResourceViewer)).Count("ResourceViewer.moneyLabels", 4).With(R("broomRoot", group), EventMoney())
+					.Set("ResourceViewer.eventKind", "eventRoot/eventKind").Set("ResourceViewer.eventValue", "eventRoot/eventValue"),
+				NoticeIcons(), R("AdBanner", typeof(AdBanner)),
+				// The research status: the grade picture (a frame a grade) and the cancel button.
+				R("StatusBar", typeof(StatusBar)).With(R("gradeImage", typeof(SpriteChanger), typeof(Image)).Set("SpriteChanger.sprites", Enum.GetNames(typeof(CatGrade))), R("cancelButton", typeof(Button))),
+				// The research taps: the default area (0) and the numbered ones (area normal cats use 1, the slime boss up to 16);
+				// the active snacks' icons in SnackKind order. The areas are the tool's only children, so that each one's sibling
+				// index, its id, is its number once Inactive has moved them last; the background and the item tools sit in area 0.
+				R("ResearchTool", typeof(ResearchTool)).Set("ResearchTool._rectTransform", "").Set("ResearchTool.backgound", "touchArea0/backgound")
+					.Set("ResearchTool.itemTools", "touchArea0/itemTools").With(Enumerable.Range(0, 17).Select(i =>
+					R("touchArea" + i, typeof(Image), typeof(ResearchTouchArea)).Set("ResearchTouchArea._image", "").Set("ResearchTouchArea._rectTransform", "")
+					.With(i > 0 ? new SceneRoot[0] : new[] { R("backgound"),
+					R("itemTools", typeof(ResearchItemTool)).With(R("snackRoot").With(Enumerable.Range(0, (int)SnackKind.Snack_Catnip).Select(j => R("snack" + j, typeof(SpriteRenderer))).ToArray())) })).ToArray()),
+				R("LevelViewer", typeof(LevelViewer)),
+				// The support box: its present (shown when a box is due) and its look by the SupportBonus mastery (3 stages).
+				R("SupportBox", typeof(SupportBox)).With(R("presentButton", typeof(Button)).Set("Button.m_OnClick", "SupportBox.OnClick"),
+					R("changer", typeof(SpriteChanger), typeof(Image)).Set("SpriteChanger.sprites", new[] { "box0", "box1", "box2" })),
 				R("QuestUI", typeof(QuestUI)),
-				R("QuestDetailView", typeof(QuestDetailView)),
+				QuestDetailPanel(),
 				// The map: its first child is the background it blocks while flying; points are named by area key, apart enough for a path.
 				R("AreaUI", typeof(AreaUI)).With(R("background", group), R("areaPointRoot").With(
 					R("BaseCamp", typeof(Image), typeof(Button), typeof(AreaPoint)), R("Area_Manekineko", typeof(Image), typeof(Button), typeof(AreaPoint)).At(400, 0),
-					R("BaseCamp2", typeof(Image), typeof(Button), typeof(AreaPoint)).At(-400, 0))).Count("AreaPoint.campSprites", 2).Count("AreaPoint.ribonSprites", 2),
+					R("BaseCamp2", typeof(Image), typeof(Button), typeof(AreaPoint)).At(-400, 0),
+					R("SameCat", typeof(Image), typeof(Button), typeof(AreaPoint)).At(0, 400), R("SameBox", typeof(Image), typeof(Button), typeof(AreaPoint)).At(0, -400),
+					R("Puzzle2048", typeof(Image), typeof(Button), typeof(AreaPoint)).At(400, 400), R("Palace", typeof(Image), typeof(Button), typeof(AreaPoint)).At(-400, 400))
+					// the other boss areas, in rows further out
+					.With(bossAreas.Select((a, i) => R(a, typeof(Image), typeof(Button), typeof(AreaPoint)).At(-800 + i % 5 * 400, 800 + i / 5 * 400)).ToArray()),
+					R("detailView", typeof(BuyCampDetailView)).With(new[] { "basecampImage", "basecampSlotImage", "titleImage" }.Select(n => R(n, typeof(Image), typeof(SpriteChanger))).ToArray()))
+					.Count("AreaPoint.campSprites", 2).Count("AreaPoint.ribonSprites", 2),
 				R("FuelUI", typeof(FuelUI)).Count("FuelUI.sprites", 2).With(R("layout").With(Enumerable.Range(0, 10).Select(i => R("fuel" + i, typeof(Image))).ToArray()))),
-			R("AreaManager", typeof(AreaManager)).With(R("_itemRoot").With(R(ItemNames.IncenseBurner))),
+			// The boss grounds (topography): the mole's nine holes; the opera's drop curtain and three stages, each with a
+			// left and a right curtain of eight frames.
+			R("AreaManager", typeof(AreaManager)).With(R("_itemRoot").With(R(ItemNames.IncenseBurner)),
+				R("topography0").With(Enumerable.Range(0, 9).Select(i => R("hole" + i, typeof(BossMap), typeof(SpriteRenderer))).ToArray()),
+				R("topography1").With(new[] { R("Curtain") }.Concat(Enumerable.Range(0, 3).Select(i => R("stage" + i, typeof(BossMap)).With(
+					new[] { "left", "right" }.Select(c => R(c, typeof(SpriteChanger), typeof(SpriteRenderer))
+					.Set("SpriteChanger.sprites", Enumerable.Range(0, 8).Select(f => "curtain_" + f).ToArray())).ToArray()))).ToArray()))
+				.Count("AreaManager.topography", 2),
 			R("Panels", typeof(Canvas), typeof(CanvasScaler)).With(
 				R("BottomUI", typeof(BottomUI)).With(tabs.Select(t => R(t + "Button", typeof(Button))).ToArray()),
 				R("InteriorUI", typeof(InteriorUI)),
-				R("GoodsInventory", typeof(GoodsInventory)),
-				R("ShopUI", typeof(ShopUI)),
-				R("EventUI", typeof(EventUI)),
-				R("MasteryDeveloperUI", typeof(MasteryDeveloperUI)),
-				R("RewardPopup", typeof(RewardPopup)),
+				R("ToyUI", typeof(ToyUI)).With(R("changeButton", typeof(Button))),
+				// the two tabs (NonConsumable, Consumable by their order) and a totem slot a step of ItemDatabase.slotCost
+				R("GoodsInventory", typeof(GoodsInventory)).With(R("scroll", typeof(ScrollRect)), R("toggleGroup", typeof(ToggleGroup)).With(R("NonConsumable", typeof(Toggle)), R("Consumable", typeof(Toggle))),
+					R("slotViewer", typeof(SlotViewer)).With(Enumerable.Range(0, 7).Select(i => R("slot" + i, typeof(SlotElement), typeof(Button))
+						.Set("SlotElement.price", "lockRoot/price").With(R("lockRoot").With(R("price", typeof(Text))))).ToArray()),
+					DetailView("goodsDetailView", typeof(GoodsDetailView)), DetailView("totemDetailView", typeof(TotemDetailView))),
+				ShopPanel(), EventPanel(), LetterPanel(), CouponPanel(),
+				MasteryPanel(),
+				InfoPanel(),
+				HelpPanel(),
+				R("RewardPopup", typeof(RewardPopup)).With(R("defaultButtonLayout").With(R("okButton", typeof(Button)).Set("Button.m_OnClick", "RewardPopup.OnOk")),
+					R("adButtonLayout").With(R("adButton", typeof(Button)).Set("Button.m_OnClick", "RewardPopup.OnAd"), R("okButton", typeof(Button)).Set("Button.m_OnClick", "RewardPopup.OnOk"))),
 				R("BuffState", typeof(BuffState)).With(R("bossBuffElement", typeof(BossBuffElement), typeof(LayoutElement))),
-				MiniGamePanel(),
-				R("LevelupPopup", typeof(LevelupPopup)),
+				GachaPanel(),
+				R("LevelupPopup", typeof(LevelupPopup)).With(R("okButton", typeof(Button))),
 				// Guides have up to two pages: a dot and a frame (picture and text) for each.
-				R("GuidePopup", typeof(GuidePopup), typeof(SnapScroller)).With(R("indexer").With(R("dot0", typeof(Image)), R("dot1", typeof(Image))),
+				R("GuidePopup", typeof(GuidePopup), typeof(SnapScroller)).Set("SnapScroller.content", "group").With(R("leftArrow", typeof(Image), typeof(Button)),
+					R("rightArrow", typeof(Image), typeof(Button)), R("closeButton", typeof(Button)), R("indexer").With(R("dot0", typeof(Image)), R("dot1", typeof(Image))),
 					R("group").With(Enumerable.Range(0, 2).Select(i => R("frame" + i).With(R("Image", typeof(Image)), R("Explain", typeof(Text)))).ToArray())),
 				R("MeowAlert", typeof(MeowAlert)),
 				R("Toast", typeof(Toast)),
 				R("DamageViewer", typeof(DamageViewer))),
+			// Puzzle2048 reads its drags in the camera's world: the mini games sit on a canvas drawn by the main camera.
+			R("MiniGameCanvas", typeof(Canvas), typeof(CanvasScaler)).Set("Canvas.m_RenderMode", RenderMode.ScreenSpaceCamera).With(MiniGamePanel()),
 			R("CampParticlePlayer", typeof(CampParticlePlayer)),
+			// the auto-research icon where base camp cats come in: frame 0 would fail, 1 would succeed
+			R("AutoResearchState", typeof(AutoResearchState)).With(R("changer", typeof(SpriteChanger), typeof(SpriteRenderer)).Set("SpriteChanger.sprites", new[] { "autoFail", "autoSuccess" })),
 			R("Main Camera", typeof(Camera), typeof(MeowCamera), typeof(GameInputSystem)).Tag("MainCamera"),
 			R("EventSystem", typeof(EventSystem), typeof(EventSystemInitSetter)));
 	}

@@ -30,6 +30,11 @@ public class CatScheduleManager : MonoBehaviour
 
 	UnityAction onChangeBossQueue;
 	float rareCatElapsedTime;
+	/// <summary>
+	/// Once auto-research is unlocked, the icon over a base camp cat that has just come tells whether
+	/// it would be auto-researched if left untapped.
+	/// </summary>
+	[SerializeField] AutoResearchState autoResearchState;
 
 	CatDatabase catDB { get { return IDatabase<CatDatabase>.inst; } }
 
@@ -55,12 +60,10 @@ public class CatScheduleManager : MonoBehaviour
 		if (cat != null && !cat.gameObject.activeSelf)
 			cat = null;
 
-System.Console.Error.WriteLine("DBG0 "+QuestManager.inst.stopCatScheduling+" "+(GuidePopup.inst != null && GuidePopup.inst.stoppedCatSchedule));
 		if (QuestManager.inst.stopCatScheduling || (GuidePopup.inst != null && GuidePopup.inst.stoppedCatSchedule))
 			return;
 
 		UpdateRareCat(deltaTime);
-System.Console.Error.WriteLine("DBG cat="+(cat!=null)+" rt="+remainingTime+" ap="+AreaManager.inst.IsAppearableCat()+" kind="+AreaManager.inst.currentAreaInfo.kind);
 
 		if (cat != null || remainingTime < 0f || !AreaManager.inst.IsAppearableCat())
 			return;
@@ -142,6 +145,8 @@ System.Console.Error.WriteLine("DBG cat="+(cat!=null)+" rt="+remainingTime+" ap=
 			newCat.transform.SetParent(AreaManager.inst.bossRegenPoint.transform, false);
 		newCat.Init(info, level, Calculator.CatHP(info.grade, level));
 		cat = newCat;
+		if (AreaManager.inst.IsBaseCamp() && IDatabase<UnlockDatabase>.inst.IsUnlockKey("Auto_Research"))
+			autoResearchState.Active(newCat, newCat.IsPossibleAutoResearchSuccess(false));
 	}
 
 	/// <summary>

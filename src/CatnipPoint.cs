@@ -260,7 +260,8 @@ public class CatnipPoint : MonoBehaviour, IPointerClickHandler
 
 		flowerpotInfo = newFlowerpotInfo.GetComponent<FlowerpotInfo>();
 		flowerpotInfo.Init();
-		ChangePlant(flowerStep);
+		// A new pot starts ready for a seed, as a pot does after a harvest.
+		ChangePlant(onAwake ? flowerStep : (int)FlowerStep.Seed);
 
 		beginTicks = TimeSpan.FromTicks(miniDB.GetCatnipBeginTime(key));
 

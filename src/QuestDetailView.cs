@@ -292,8 +292,8 @@ public class QuestDetailView : MonoBehaviour, ILayerUI
         if(this.linkIndex != -1)
         {
             this.linkButton.gameObject.SetActive(true);
-            // Sprite 0 is the Palace trip; every other area shows sprite 1.
-            this.linkButton.GetComponentInChildren<SpriteChanger>().Change(info.shortCut[linkIndex] == "Palace" ? 0 : 1);
+            // Sprite 0 is the Palace trip; every other area shows sprite 1. The view itself may still be hidden here.
+            this.linkButton.GetComponentInChildren<SpriteChanger>(true).Change(info.shortCut[linkIndex] == "Palace" ? 0 : 1);
         }
         else
         {

@@ -111,6 +111,7 @@ public class ResourceViewer : MonoBehaviour
     {
         if(GameDatabase.inst.useEvent)
         {
+			eventRoot.gameObject.SetActive(true);
 			eventKind.sprite = AtlasManager.Get(ItemKind.Money).Find(GameDatabase.inst.property.activeEventKey);
 			eventValue.text = GameUtils.CommaString(Mathf.RoundToInt((float)UserDatabase.inst.GetMoney(GameDatabase.inst.GetEventMoneyKind())));
         }

@@ -60,7 +60,7 @@ public class ShopElement : MonoBehaviour
         
         Refresh();
         
-		UIImageLocalizer localizer = GetComponentInChildren<UIImageLocalizer>();
+		UIImageLocalizer localizer = GetComponentInChildren<UIImageLocalizer>(true);
 		localizer.Init();
 		localizer.RefreshImage();
     }

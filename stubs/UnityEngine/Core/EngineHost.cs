@@ -16,6 +16,9 @@ namespace UnityEngine
 		public static float frameStep = 1f / 30f;
 		/// <summary>Set by Quit() and Application.Quit().</summary>
 		public static bool quitRequested;
+		/// <summary>The project's script execution order, as far as it goes here: these scripts wake before the
+		/// others of an object tree that becomes active.</summary>
+		public static readonly HashSet<Type> earlyScripts = new HashSet<Type>();
 
 		internal static int holdCount;
 		internal static bool holding { get { return holdCount > 0; } }

@@ -82,14 +82,15 @@ namespace UnityEngine
 
 		static readonly Dictionary<Type, bool> rectTypes = new Dictionary<Type, bool>();
 
-		/// <summary>UI components and scripts holding a RectTransform live on objects with a RectTransform.</summary>
+		/// <summary>UI components and scripts saving a RectTransform live on objects with a RectTransform (one the script
+		/// only looks up, as a cat animation asking whether it is in the UI, says nothing).</summary>
 		static bool NeedsRect(Type type)
 		{
 			if (rectTypes.TryGetValue(type, out bool r)) return r;
 			const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 			for (Type t = type; t != null && t != typeof(MonoBehaviour) && !r; t = t.BaseType)
 				r = t.Namespace?.StartsWith("UnityEngine.UI") == true || t.Name == "Canvas" || t.Name == "CanvasGroup"
-					|| t.GetFields(all).Any(f => f.FieldType == typeof(RectTransform))
+					|| t.GetFields(all).Any(f => f.FieldType == typeof(RectTransform) && Serialized.IsSerialized(f))
 					|| t.GetProperties(all).Any(p => p.PropertyType == typeof(RectTransform));
 			return rectTypes[type] = r;
 		}

@@ -33,20 +33,21 @@ namespace UnityEngine
 		}
 
 		/// <summary>Awake (first time) and OnEnable for the components of one active object.</summary>
-		internal static void ActivateObject(GameObject go)
+		internal static void ActivateObject(GameObject go, bool earlyOnly = false)
 		{
 			foreach (Component c in go.components.ToArray())
 			{
 				if (!go.activeInHierarchy) return;
-				if (c.destroyed) continue;
+				if (c.destroyed || earlyOnly && !EngineHost.earlyScripts.Contains(c.GetType())) continue;
 				if (!c.awoken) { c.awoken = true; Send(c, "Awake"); }
 				if (c is Behaviour b && b.enabled && !b.enableCalled && !b.destroyed && go.activeInHierarchy) Enable(b);
 			}
 		}
 
-		/// <summary>Activation of an object that just became active in the hierarchy, with its active children.</summary>
+		/// <summary>Activation of an object that just became active in the hierarchy, with its active children (the early scripts first).</summary>
 		internal static void Activate(GameObject root)
 		{
+			if (EngineHost.earlyScripts.Count > 0) foreach (GameObject go in root.Walk(true).ToArray()) ActivateObject(go, true);
 			foreach (GameObject go in root.Walk(true)) ActivateObject(go);
 		}
 

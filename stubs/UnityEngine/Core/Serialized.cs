@@ -157,6 +157,16 @@ namespace UnityEngine
 				Transform found = s == "" ? at : at.Find(s);
 				return t == typeof(GameObject) ? found?.gameObject : (object)found?.gameObject.GetComponent(t);
 			}
+			// an event's inspector listener, "Type.Method": that component on this object or above
+			if (v is string call && typeof(Events.UnityEventBase).IsAssignableFrom(t))
+			{
+				var e = (Events.UnityEventBase)New(t);
+				int dot = call.LastIndexOf('.');
+				Component target = null;
+				for (Transform p = at; target == null && p != null; p = p.parent) target = p.gameObject.components.FirstOrDefault(c => c.GetType().Name == call.Substring(0, dot));
+				e.AddPersistentListener(target, call.Substring(dot + 1));
+				return e;
+			}
 			if (v is string n && typeof(Object).IsAssignableFrom(t))
 			{
 				var asset = (Object)New(t);

@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.Events (UnityEvent, UnityEvent<T0>, UnityAction delegates).
-// Only runtime listeners exist: without saved scenes there are no persistent (inspector) listeners.
+// The inspector's (persistent) listeners are those a scene list or prefab gives (a target and its method's name);
+// they are saved with the object, so a copy calls the copy's target, and they are called before the runtime ones.
 using System;
 using System.Collections.Generic;
 
@@ -17,18 +18,28 @@ namespace UnityEngine.Events
 		// Runtime listeners are not serialized, so a copied object starts with none (as in Unity).
 		[NonSerialized] private List<Delegate> calls;
 
+		[Serializable]
+		private class PersistentCall { public Object target; public string method; public UnityEventCallState state = UnityEventCallState.RuntimeOnly; }
+		[SerializeField] private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
+		/// <summary>Stand-in only: what the inspector would save, a public method of the target without arguments.</summary>
+		public void AddPersistentListener(Object target, string method) { m_PersistentCalls.Add(new PersistentCall { target = target, method = method }); }
+
+		private protected void InvokePersistent()
+		{
+			foreach (PersistentCall c in m_PersistentCalls.ToArray())
+				if (c.state != UnityEventCallState.Off && c.target != null) ((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), c.target, c.method))();
+		}
+
 		private protected void Add(Delegate d) { (calls ??= new List<Delegate>()).Add(d); }
 		private protected void Remove(Delegate d) { calls?.RemoveAll(c => c.Equals(d)); }
 
 		// A snapshot, so listeners added or removed while invoking do not disturb the round.
 		private protected Delegate[] Snapshot() { return calls == null ? Array.Empty<Delegate>() : calls.ToArray(); }
 
-		public int GetPersistentEventCount() { return 0; }
+		public int GetPersistentEventCount() { return m_PersistentCalls.Count; }
 
-		public void SetPersistentListenerState(int index, UnityEventCallState state)
-		{
-			throw new ArgumentOutOfRangeException(nameof(index), "no persistent listeners");
-		}
+		public void SetPersistentListenerState(int index, UnityEventCallState state) { m_PersistentCalls[index].state = state; }
 
 		public void RemoveAllListeners() { calls?.Clear(); }
 	}
@@ -38,7 +49,7 @@ namespace UnityEngine.Events
 	{
 		public void AddListener(UnityAction call) { Add(call); }
 		public void RemoveListener(UnityAction call) { Remove(call); }
-		public void Invoke() { foreach (UnityAction a in Snapshot()) a(); }
+		public void Invoke() { InvokePersistent(); foreach (UnityAction a in Snapshot()) a(); }
 	}
 
 	[Serializable]

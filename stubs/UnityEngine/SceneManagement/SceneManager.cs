@@ -16,7 +16,8 @@ namespace UnityEngine.SceneManagement
 	/// asset field (Sprite...) a blank asset so named and a reference field the object at that path
 	/// below this one ("" is this one); an array gives an array element by element; a number a number
 	/// field; anything else is set as it is. A serialized reference field that nothing set takes the
-	/// child named after the field when it carries the type.</summary>
+	/// child named after the field (an array's element: the field's name and index) when it carries
+	/// the type.</summary>
 	public class SceneRoot
 	{
 		public string name;
@@ -26,6 +27,7 @@ namespace UnityEngine.SceneManagement
 		public List<SceneRoot> children = new List<SceneRoot>();
 		public Dictionary<string, int> counts = new Dictionary<string, int>();
 		public Dictionary<string, object> values = new Dictionary<string, object>();
+		public int layer; // the object's layer, for the game's own ray casts by layer
 	}
 
 	public enum LoadSceneMode { Single, Additive }
@@ -130,6 +132,7 @@ namespace UnityEngine.SceneManagement
 			var go = new GameObject(r.name ?? "GameObject");
 			if (r.tag != null) go.tag = r.tag;
 			go.active = r.active;
+			go.layer = r.layer;
 			if (parent != null)
 			{
 				go.transform.SetParent(parent, false);

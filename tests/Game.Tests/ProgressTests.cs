@@ -1,0 +1,147 @@
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Issue 13: quests, achievements, the cat book, status, masteries, unlock notices, guides and help.</summary>
+	public class ProgressTests
+	{
+		/// <summary>Through the opening to the main screen, where the first quest's row is tapped (the tutorial's
+		/// finger asks for it) and its detail and guide are closed, so the cats come.</summary>
+		static readonly string[] start = { "tap skipPanel", "tap skipPanel", "wait 2", "tap QuestElement(Clone)", "wait 1",
+			"tap QuestDetailView/closeButton", "wait 1", "tap GuidePopup/closeButton" };
+
+		/// <summary>Some seconds of playing: each half second, tap the cat if one came, tap the research area,
+		/// and close the result and level-up popups.</summary>
+		static string[] Research(int seconds)
+		{
+			return Enumerable.Repeat(new[] { "wait 0.5", "tap StrayCat(Clone)", "tap touchArea0", "tap ResearchResult/closeButton", "tap LevelupPopup/okButton" },
+				seconds * 2).SelectMany(c => c).ToArray();
+		}
+
+		static string[] Play(params string[][] parts) { return parts.SelectMany(p => p).ToArray(); }
+
+		/// <summary>A saved record, read from the data folder.</summary>
+		static JsonElement Record(Player p, string name)
+		{
+			using var prefs = JsonDocument.Parse(File.ReadAllText(Path.Combine(p.data, "playerprefs.json")));
+			return JsonDocument.Parse(prefs.RootElement.GetProperty("strings").GetProperty(name).GetString()).RootElement.Clone();
+		}
+
+		/// <summary>Unlocks that come late in the story, added to the saved game between two runs.</summary>
+		static void Unlock(Player p, params string[] keys)
+		{
+			string prefs = Path.Combine(p.data, "playerprefs.json");
+			string added = string.Join(", ", keys.Select(k => "\\u0022" + k + "\\u0022"));
+			string text = File.ReadAllText(prefs);
+			text = text.Contains("\\u0022unlockKeys\\u0022: []") ? text.Replace("\\u0022unlockKeys\\u0022: []", "\\u0022unlockKeys\\u0022: [" + added + "]")
+				: text.Replace("\\u0022unlockKeys\\u0022: [", "\\u0022unlockKeys\\u0022: [" + added + ", ");
+			File.WriteAllText(prefs, text);
+		}
+
+		static int Money(string output, int label)
+		{
+			return int.Parse(Regex.Matches(output, "moneyLabels" + label + " \"(\\d+)\"").Last().Groups[1].Value);
+		}
+
+		/// <summary>J57 and J62: the first quest fills by researching a cat, its reward is claimed (coins, the Info
+		/// unlock's notice) and the next quest shows; a daily quest is given up.</summary>
+		[Fact]
+		public void TutorialQuestFillsIsClaimedAndTheNextComes()
+		{
+			using var p = new Player();
+			string o = p.Run(new[] { "tap skipPanel", "tap skipPanel", "wait 2", "show TouchGuide(Clone)", "tap QuestElement(Clone)", "wait 1", "show QuestDetailView" }
+				.Concat(start.Skip(5)).Concat(Research(15)).Concat(new[] { "show ResourceViewer", "tap QuestElement(Clone)", "wait 1", "show QuestDetailView",
+				"tap rewardButton", "wait 3", "show", "show TouchGuide(Clone)" }).ToArray());
+			Assert.Contains("waited 2 (scene Game)\n(nothing to show)\ntapped Canvas/QuestUI", o);
+			Assert.Contains("target0 \"<color=#452100>● 고양이 탐사하기 (0/1)</color>\"\n  nameLabel \"첫 번째 탐사\"", o);
+			Assert.Contains("rewardButton [button, off]", o);
+			Assert.Contains("target0 \"<color=#FF8200FF>● 고양이 탐사하기 (1/1)</color>\"", o);
+			string after = o.Substring(o.IndexOf("tapped Canvas/QuestDetailView/rewardButton"));
+			Assert.Equal(Money(o.Substring(0, o.IndexOf("tapped Canvas/QuestDetailView/rewardButton")), 0) + 50, Money(after, 0));
+			Assert.Contains("nameLabel \"연구 계속하기\"", after);
+			Assert.Contains("titleLabel \"새 기능!\"\n    explainLabel \"정보 메뉴가 열렸어요! 도감과 상태를 볼 수 있어요.\"", after);
+			Assert.EndsWith("error: no active object TouchGuide(Clone)\n", o);
+			Assert.Equal("Main_Tutorial01", Record(p, "QuestRecord").GetProperty("clearQuestKeys")[0].GetString());
+
+			Unlock(p, "Open_NormalQuest");
+			o = p.Run("wait 2", "tap QuestElement(Clone)#2", "wait 1", "show QuestDetailView", "tap cancelButton", "wait 1", "tap _container/1", "wait 2", "show QuestUI");
+			string given = Regex.Match(o, "nameLabel \"([^\"]+)\"").Groups[1].Value;
+			Assert.Contains("cancelButton [button]", o);
+			Assert.Equal(2, Regex.Matches(o.Substring(o.IndexOf("\nQuestUI")), "QuestElement").Count);
+			JsonElement daily = Record(p, "QuestRecord").GetProperty("normalQuestKeys").EnumerateArray().Single(q => q.GetProperty("isClear").GetBoolean());
+			Assert.True(daily.GetProperty("coolTime").GetSingle() > 0, given);
+		}
+
+		/// <summary>J58: the first achievement's reward, claimed once the count passes its goal: medals paid, the
+		/// count above the goal carried to the next level, the record saved.</summary>
+		[Fact]
+		public void AchievementRewardPaysMedalsAndCarriesTheSurplus()
+		{
+			using var p = new Player();
+			p.Run(Play(start, Research(60)));
+			Unlock(p, "UI_Achievement");
+			string o = p.Run("wait 1", "tap InfoButton", "wait 1", "tap toggles/Achievement", "wait 1", "show AchievementElement(Clone)", "tap rewardButton", "wait 2",
+				"show AchievementElement(Clone)", "show ResourceViewer");
+			int count = int.Parse(Regex.Match(o, "고양이 탐사하기 <color=#FFD2D2FF>Lv 1</color> \\((\\d+)/5\\)").Groups[1].Value);
+			Assert.True(count > 5, o);
+			Assert.Contains("고양이 탐사하기 <color=#FFD2D2FF>Lv 2</color> (" + (count - 5) + "/20)", o);
+			Assert.Equal(2, Money(o, 2));
+			JsonElement all = Record(p, "AchievementRecord").GetProperty("data").GetProperty("AllResearch");
+			Assert.Equal(2, all.GetProperty("level").GetInt32());
+			Assert.Equal(count - 5, all.GetProperty("goal").GetInt32());
+		}
+
+		/// <summary>J59 and J60: after researching cats, the book's detail of a researched cat shows its level and
+		/// damage bonus, which the status view counts in the damage; hidden rare cats stay out of the list.</summary>
+		[Fact]
+		public void BookShowsResearchedCatsAndStatusCountsTheirBonus()
+		{
+			using var p = new Player();
+			string o = p.Run(Play(start, Research(25), new[] { "tap InfoButton", "wait 1", "show UserStatusUI", "tap toggles/Book", "wait 1" },
+				Enumerable.Range(1, 6).SelectMany(i => new[] { "tap BookElement(Clone)#" + i, "wait 1" }).ToArray(),
+				new[] { "show detailViewer", "tap detailViewer/closeButton", "tap grades/Rare", "wait 1", "show BookUI" }));
+			Assert.Contains("rankText \"캠프 등급 1\"", o);
+			Assert.Matches("\\\\n도감 x1.0[1-9]\\\\n", o);
+			Assert.Contains("totalResearch \"탐사 시간 15초\"", o);
+			Assert.Matches("count \"탐사 \\d+/\\d+\"\n  currLevelText \"[^\"]+\"\n  nextLevelText \"[^\"]+\"\n  currBonus \"공격력 \\+\\d+%\"\n  nextBonus \"공격력 \\+\\d+%\"", o);
+			Assert.DoesNotContain("BookElement", o.Substring(o.LastIndexOf("\nBookUI")));
+		}
+
+		/// <summary>J61: medals from two achievements buy the fuel tank's first level, which fills the bigger tank.</summary>
+		[Fact]
+		public void MasteryLevelsUpWithMedalsAndTheFuelTankRefills()
+		{
+			using var p = new Player();
+			p.Run(Play(start, Research(60)));
+			Unlock(p, "UI_Achievement", "UI_Mastery");
+			string o = p.Run("wait 1", "tap InfoButton", "wait 1", "tap toggles/Achievement", "wait 1", "tap rewardButton", "wait 2", "tap rewardButton#2", "wait 2",
+				"tap toggles/Mastery", "wait 1", "tap developButton", "wait 1", "tap MasteryDeveloperElement(Clone)", "wait 1", "show detailView",
+				"tap detailView/costButton", "wait 1", "show MasteryDeveloperUI", "show ResourceViewer");
+			Assert.Contains("currName \"연료 탱크 Lv 0\"", o);
+			Assert.Contains("nextName \"연료 탱크 Lv 1\"", o);
+			Assert.Contains("costButton [button]\n  costLabel \"3\"", o);
+			Assert.Contains("title \"연료 탱크 Lv 1\"", o);
+			Assert.Equal(1, Money(o, 2));
+			Assert.Equal(1, Record(p, "MasteryRecord").GetProperty("levels").GetProperty("FuelTank").GetInt32());
+			Assert.Equal(6f, Record(p, "AreaRecord").GetProperty("fuel").GetSingle());
+		}
+
+		/// <summary>J63: a quest's help opens its guide's pages, and the help list holds the guides seen.</summary>
+		[Fact]
+		public void GuidesOpenFromAQuestAndFromTheHelpList()
+		{
+			using var p = new Player();
+			string o = p.Run("tap skipPanel", "tap skipPanel", "wait 2", "tap QuestElement(Clone)", "wait 1", "tap guideButton", "wait 1", "show GuidePopup",
+				"tap GuidePopup/closeButton", "tap QuestDetailView/closeButton", "wait 1", "tap menuButton", "wait 1", "tap helpButton", "wait 1", "show HelpUI",
+				"tap HelpElement(Clone)", "wait 1", "show GuidePopup");
+			const string pages = "frame0\n      Explain \"고양이가 나타나면 눌러서 탐사를 시작해요.\"\n    frame1\n      Explain \"시간 안에 계속 두드려 연구를 끝내요.\"";
+			Assert.Equal(2, Regex.Matches(o, pages).Count);
+			Assert.Contains("HelpElement(Clone) [button]\n      helpText \"탐사하기\"", o);
+			Assert.Equal("Guide_Research", Record(p, "GuideRecord").GetProperty("openedGuide")[0].GetString());
+		}
+	}
+}
