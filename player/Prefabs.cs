@@ -86,12 +86,9 @@ static partial class Prefabs
 		}
 		// a harvest shows the reward's icon, named as the reward
 		if (path.StartsWith("CatnipRewards/")) return R(name, typeof(RectTransform)).With(Set(R("icon", typeof(Image)), "Image.m_Sprite", name));
-		return ElementTypes.Contains(path) ? Auto(Type.GetType(path + ", Assembly-CSharp"), true) : null;
+		// a toy's frame is a SpriteChanger on an Image
+		return path == "ToyElement" ? Auto(typeof(ToyElement), true) : null;
 	}
-
-	/// <summary>UI list elements whose SpriteChangers show on an Image.</summary>
-	static readonly HashSet<string> ElementTypes = new HashSet<string> {
-		"InteriorElement", "AchievementElement", "BookElement", "EventElement", "QuestElement", "ToyElement" };
 
 	// ---- building blocks ----
 
@@ -143,8 +140,9 @@ static partial class Prefabs
 
 	const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-	/// <summary>An object carrying the type, with a SpriteChanger child for each SpriteChanger field the
-	/// game's classes of the type save, named after the field (so the filling links it).</summary>
+	/// <summary>An object carrying the type, with a child for each SpriteChanger, ParticleSystem and SpriteMask
+	/// field its classes save (each element of such an array in the table below), named after the field
+	/// so the filling links it, carrying the renderer the game reads beside it.</summary>
 	static SceneRoot Auto(Type type, bool ui, params Type[] more)
 	{
 		var r = R(type.Name, new[] { type }.Concat(more).ToArray());

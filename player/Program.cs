@@ -19,6 +19,9 @@ static class Program
 
 	static int Main(string[] args)
 	{
+		int? relaunched = DeviceClock.Relaunch();
+		if (relaunched != null) return relaunched.Value;
+		DeviceClock.Follow();
 		string data = "player-data";
 		for (int i = 0; i + 1 < args.Length; i++) if (args[i] == "--data") data = args[i + 1];
 		Directory.CreateDirectory(data);

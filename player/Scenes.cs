@@ -213,19 +213,20 @@ static partial class Scenes
 					R("BaseCamp2", typeof(Image), typeof(Button), typeof(AreaPoint)).At(-400, 0),
 					R("SameCat", typeof(Image), typeof(Button), typeof(AreaPoint)).At(0, 400), R("SameBox", typeof(Image), typeof(Button), typeof(AreaPoint)).At(0, -400),
 					R("Puzzle2048", typeof(Image), typeof(Button), typeof(AreaPoint)).At(400, 400), R("Palace", typeof(Image), typeof(Button), typeof(AreaPoint)).At(-400, 400))
-					// the other boss areas, in rows further out
-					.With(bossAreas.Select((a, i) => R(a, typeof(Image), typeof(Button), typeof(AreaPoint)).At(-800 + i % 5 * 400, 800 + i / 5 * 400)).ToArray()),
+					// the other boss areas, round the first camp as far as the first boss
+					.With(bossAreas.Select((a, i) => R(a, typeof(Image), typeof(Button), typeof(AreaPoint))
+						.At(400 * Mathf.Cos((i + 0.5f) * Mathf.PI / 10), 400 * Mathf.Sin((i + 0.5f) * Mathf.PI / 10))).ToArray()),
 					R("detailView", typeof(BuyCampDetailView)).With(new[] { "basecampImage", "basecampSlotImage", "titleImage" }.Select(n => R(n, typeof(Image), typeof(SpriteChanger))).ToArray()))
 					.Count("AreaPoint.campSprites", 2).Count("AreaPoint.ribonSprites", 2),
 				R("FuelUI", typeof(FuelUI)).Count("FuelUI.sprites", 2).With(R("layout").With(Enumerable.Range(0, 10).Select(i => R("fuel" + i, typeof(Image))).ToArray()))),
-			// The boss grounds (topography): the mole's nine holes; the opera's drop curtain and three stages, each with a
+			// The boss's cool time shows in its layout. The boss grounds (topography): the mole's nine holes; the opera's drop curtain and three stages, each with a
 			// left and a right curtain of eight frames.
-			R("AreaManager", typeof(AreaManager)).With(R("_itemRoot").With(R(ItemNames.IncenseBurner)),
+			R("AreaManager", typeof(AreaManager)).With(R("_itemRoot").With(R(ItemNames.IncenseBurner)), R("cooltimeLayout", typeof(RectTransform)).With(R("cooltimeText", typeof(Text))),
 				R("topography0").With(Enumerable.Range(0, 9).Select(i => R("hole" + i, typeof(BossMap), typeof(SpriteRenderer))).ToArray()),
 				R("topography1").With(new[] { R("Curtain") }.Concat(Enumerable.Range(0, 3).Select(i => R("stage" + i, typeof(BossMap)).With(
 					new[] { "left", "right" }.Select(c => R(c, typeof(SpriteChanger), typeof(SpriteRenderer))
 					.Set("SpriteChanger.sprites", Enumerable.Range(0, 8).Select(f => "curtain_" + f).ToArray())).ToArray()))).ToArray()))
-				.Count("AreaManager.topography", 2),
+				.Count("AreaManager.topography", 2).Set("AreaManager.cooltimeText", "cooltimeLayout/cooltimeText"),
 			R("Panels", typeof(Canvas), typeof(CanvasScaler)).With(
 				R("BottomUI", typeof(BottomUI)).With(tabs.Select(t => R(t + "Button", typeof(Button))).ToArray()),
 				R("InteriorUI", typeof(InteriorUI)),

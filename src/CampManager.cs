@@ -489,7 +489,8 @@ public class CampManager : MonoBehaviour
 
         for (int i = 0; i < points.Length; ++i)
             points[i].HidePlaceIcon();
-        GameManager.inst.gameState = GameManager.GameState.Normal;
+        if (GameManager.inst.gameState == GameManager.GameState.Camp)
+            GameManager.inst.gameState = GameManager.GameState.Normal;
     }
 
     /// <summary>

@@ -16,8 +16,9 @@ namespace Game.Tests
 		}
 
 		/// <summary>A player past the opening whose save the server gives back by the game's own restore (a "recover"
-		/// response, applied at the next start) with the interior and goods menus unlocked, as later in the game.</summary>
-		static Player Restored()
+		/// response, applied at the next start) with the interiors, goods, map and bosses unlocked, as later in the game,
+		/// and the given change.</summary>
+		static Player Restored(System.Action<JsonObject> change = null)
 		{
 			var player = new Player();
 			player.Run("tap skipPanel", "tap skipPanel", "wait 2");
@@ -26,7 +27,8 @@ namespace Game.Tests
 			var records = new JsonObject();
 			foreach (string name in new[] { "User", "Guide", "Quest", "Camp", "Area", "Catnip", "Mastery", "Boss", "Achievement", "Unlock" })
 				records[char.ToLower(name[0]) + name.Substring(1) + "Record"] = JsonNode.Parse((string)saved[name + "Record"]);
-			records["unlockRecord"]["unlockKeys"] = new JsonArray("UI_Interior", "UI_Item");
+			records["unlockRecord"]["unlockKeys"] = new JsonArray("UI_Interior", "UI_Item", "UI_Map", "AppearBoss");
+			change?.Invoke(records);
 			var response = new JsonObject { ["category"] = "recover", ["success"] = true, ["msg"] = records.ToJsonString() };
 			player.Run("db responses/{uid}/restore " + response.ToJsonString());
 			return player;
@@ -46,15 +48,35 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void BroomSwitchedOnSweepsEachCycleAndTheIncenseBurnerWaitsForABossArea()
+		public void BroomSweepsTheCampAndTheIncenseBurnerAndBossTicketServeInABossArea()
 		{
-			using Player player = Restored();
-			string output = player.Run("wait 2", "db gifts/{uid}/g1 {\"kind\":\"Item\",\"items\":{\"Broom\":2,\"IncenseBurner\":1}}", "wait 1",
+			// the area's boss researched lately: an hour before it comes again
+			using Player player = Restored(r => r["bossRecord"]["coolDownTicks"]["Boss_Manekineko"] = 36_000_000_000L);
+			string output = player.Run("wait 2", "db gifts/{uid}/g1 {\"kind\":\"Item\",\"items\":{\"Broom\":2,\"IncenseBurner\":1,\"CallBossCat\":1}}", "wait 1",
 				"tap GoodsButton", "tap Consumable", "tap GoodsElement(Clone)", "tap goodsDetailView/yesButton", "wait 11", "show GoodsInventory/layout",
-				"tap GoodsElement(Clone)#2", "show goodsDetailView/message");
-			// the broom's cycle is 10 s; a sweep uses one broom
-			Assert.Contains("layout\n  GoodsElement(Clone) [button]\n    value \"1\"\n  GoodsElement(Clone) [button]\n    value \"1\"", output);
-			Assert.EndsWith("message \"캠프에서는 쓸 수 없어요.\"\n", output);
+				"tap GoodsElement(Clone)#2", "show goodsDetailView/message", "tap goodsDetailView/yesButton",
+				"tap UI/mapButton", "tap Area_Manekineko", "tap Area_Manekineko", "wait 6", "tap BossManekineko(Clone)", "show BuffState",
+				"tap GoodsButton", "tap GoodsElement(Clone)#2", "tap goodsDetailView/yesButton", "tap GoodsElement(Clone)#2", "tap goodsDetailView/yesButton",
+				"wait 1", "show BuffState", "tap BossManekineko(Clone)");
+			// the broom's cycle is 10 s and a sweep uses one broom; the burner and the ticket only serve in a boss area
+			Assert.Contains("layout\n  GoodsElement(Clone) [button]\n    value \"1\"\n  GoodsElement(Clone) [button]\n    value \"1\"\n  GoodsElement(Clone) [button]\n    value \"1\"", output);
+			Assert.Contains("message \"캠프에서는 쓸 수 없어요.\"", output);
+			Assert.Contains("error: no active object BossManekineko(Clone)\n(nothing to show)", output);
+			Assert.Contains("BuffState\n  layout\n    BuffElement(Clone) [tap]\ntapped AreaManager/_bossRegenPoint/BossManekineko(Clone)", output);
+		}
+
+		[Fact]
+		public void LongPressOnASeatedCatEntersEditModeWhereTheCatIsSentAway()
+		{
+			// a cat on the first spot, that came a moment ago to play 5 minutes
+			using Player player = Restored(r => r["campRecord"]["campData"][0]["cats"] = JsonNode.Parse("[{\"catKey\":\"Common_Solid_Yellow\",\"startTicks\":" +
+				System.DateTime.UtcNow.Ticks + ",\"aniTicks\":3000000000,\"totalRewardFloccus\":10,\"areaLevel\":1}]"));
+			string output = player.Run("wait 2", "show EditCampPointUI", "hold FunnyCat(Clone) 1.5", "show EditCampPointUI", "tap cat0", "wait 1",
+				"show EditCampPointUI", "tap FunnyCat(Clone)");
+			// the spot's button shows only in edit mode and while a cat sits there
+			Assert.Contains("waited 2 (scene Game)\n(nothing to show)\nheld", output);
+			Assert.Contains("EditCampPointUI\n  campButtons\n    catButtonRoot\n      cat0 [button]\ntapped", output);
+			Assert.EndsWith("(nothing to show)\nerror: no active object FunnyCat(Clone)\n", output);
 		}
 
 		[Fact]

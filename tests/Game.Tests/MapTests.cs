@@ -40,10 +40,13 @@ namespace Game.Tests
 		public void BalloonFliesToAnAreaForOneFuel()
 		{
 			using var p = new Player();
-			string o = FromMap(p, "tap UI/mapButton", "tap Area_Manekineko", "show AreaUI", "tap Area_Manekineko", "wait 4", "show UI");
+			string o = FromMap(p, "tap UI/mapButton", "tap Area_Manekineko", "show AreaUI", "tap Area_Manekineko", "wait 4", "show UI", "show GuidePopup", "show QuestUI");
 			Assert.Contains("areaText \"마네키네코 신사\"", o);
 			Assert.Contains("buttonText \"이동\"", o);
 			Assert.Contains("mapLabel \"마네키네코 신사\"", o);
+			// the area's guide, and the quest's trip done
+			Assert.Contains("Explain \"보스는 특별한 방법으로 탐사해야 해요.\"", o);
+			Assert.Contains("progress [slider 1]", o);
 			JsonElement area = Area(p);
 			Assert.Equal("Area_Manekineko", area.GetProperty("currentArea").GetString());
 			Assert.False(area.GetProperty("moving").GetBoolean());
@@ -64,6 +67,34 @@ namespace Game.Tests
 			Assert.Equal("BaseCamp2", area.GetProperty("defaultAreaKey").GetString());
 			Assert.Equal("BaseCamp2", area.GetProperty("currentArea").GetString());
 			Assert.Contains("Area_Manekineko", area.GetProperty("visitedArea").EnumerateArray().Select(e => e.GetString()));
+		}
+
+		/// <summary>Short of jelly the purchase can't be asked; a purchase the server refuses leaves the player home.</summary>
+		[Fact]
+		public void CampIsNotBoughtShortOfJellyNorWhenTheServerRefuses()
+		{
+			using var p = new Player();
+			string o = FromMap(p, "db users/{uid}/money/jelly 10", "wait 1", "tap UI/mapButton", "tap BaseCamp2", "show detailView", "tap yesButton", "wait 1",
+				"db requests/{uid}/buy_camp", "db users/{uid}/money/jelly 80", "wait 1", "tap noButton", "tap BaseCamp2", "tap yesButton", "wait 1",
+				"db responses/{uid}/r1 {\"category\":\"buy_camp\",\"success\":false}", "wait 6", "show UI");
+			Assert.Contains("yesButton [button, off]\ntapped Canvas/AreaUI/detailView/yesButton (scene Game)\nwaited 1 (scene Game)\nnull", o);
+			Assert.Contains("mapLabel \"숲속 캠프\"", o.Substring(o.LastIndexOf("\nUI")));
+			JsonElement area = Area(p);
+			Assert.Equal("BaseCamp", area.GetProperty("currentArea").GetString());
+			Assert.Equal(1, area.GetProperty("boughtCamp").GetArrayLength());
+		}
+
+		/// <summary>A trip cut off by quitting ends at its target on the next start, one fuel spent in all.</summary>
+		[Fact]
+		public void TripCutOffByQuittingEndsAtTheTargetOnTheNextStart()
+		{
+			using var p = new Player();
+			FromMap(p, "tap UI/mapButton", "tap Area_Manekineko", "tap Area_Manekineko", "wait 0.6");
+			Assert.True(Area(p).GetProperty("moving").GetBoolean());
+			p.Run("wait 3");
+			JsonElement area = Area(p);
+			Assert.Equal("Area_Manekineko", area.GetProperty("currentArea").GetString());
+			Assert.InRange(area.GetProperty("fuel").GetSingle(), 4f, 4.2f);
 		}
 
 		[Fact]

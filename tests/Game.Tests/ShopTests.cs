@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Loader;
 using Xunit;
 
 namespace Game.Tests
@@ -20,7 +21,7 @@ namespace Game.Tests
 			string[] lines = output.Split('\n');
 			int at = -1;
 			for (int i = 0, n = 0; i < lines.Length; i++)
-				if (lines[i] == name && ++n == nth) { at = i; break; }
+				if ((lines[i] == name || lines[i].StartsWith(name + " ")) && ++n == nth) { at = i; break; }
 			Assert.True(at >= 0, "no show of " + name + "\n" + output);
 			return string.Join("\n", lines.Skip(at).TakeWhile((l, i) => i == 0 || l.StartsWith(" ")));
 		}
@@ -40,8 +41,21 @@ namespace Game.Tests
 			Assert.DoesNotContain("ProcessPurchase", player.lastLog);
 		}
 
+		/// <summary>The game's assemblies loaded apart, so that their static state is this run's own (DataTests keeps
+		/// the engine loaded in the test process).</summary>
+		sealed class Apart : AssemblyLoadContext
+		{
+			public Apart() : base("paid", true) { }
+
+			protected override Assembly Load(AssemblyName name)
+			{
+				return new[] { "player", "Assembly-CSharp", "UnityEngine" }.Contains(name.Name)
+					? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
+			}
+		}
+
 		/// <summary>The one game run inside the test process: only a test's own call may make the billing stand-in
-		/// answer paid, and the player never does. The same player, the same commands.</summary>
+		/// answer paid, and the player never does. The same player and commands, its assemblies loaded apart.</summary>
 		[Fact]
 		public void PaidPurchaseSendsTheReceiptRemovesTheBannerAndShowsTheServersJelly()
 		{
@@ -50,19 +64,21 @@ namespace Game.Tests
 			TextWriter output = Console.Out, error = Console.Error;
 			var printed = new StringWriter();
 			var log = new StringWriter();
-			UnityEngine.Purchasing.UnityPurchasing.testAnswersPaid = true;
+			var apart = new Apart();
 			try
 			{
+				using var reflection = apart.EnterContextualReflection();
+				Assembly player = apart.LoadFromAssemblyName(new AssemblyName("player"));
+				apart.LoadFromAssemblyName(new AssemblyName("UnityEngine")).GetType("UnityEngine.Purchasing.UnityPurchasing").GetField("testAnswersPaid").SetValue(null, true);
 				Console.SetIn(new StringReader(string.Join("\n", start.Concat(new[] { "tap shopButton", "tap toggleGroup/Exchange", buyJelly100,
 					"tap detailViewer/yesButton", "wait 1", "db requests/{uid}/purchases", "db responses/{uid}/p1 {\"category\":\"purchase\",\"success\":true}",
 					"db users/{uid}/money/jelly 100", "wait 2", "show ResourceViewer", "quit" }))));
 				Console.SetOut(printed);
 				Console.SetError(log);
-				Assembly.Load("player").EntryPoint.Invoke(null, new object[] { new[] { "--data", data } });
+				player.EntryPoint.Invoke(null, new object[] { new[] { "--data", data } });
 			}
 			finally
 			{
-				UnityEngine.Purchasing.UnityPurchasing.testAnswersPaid = false;
 				Console.SetIn(input);
 				Console.SetOut(output);
 				Console.SetError(error);
@@ -132,6 +148,40 @@ namespace Game.Tests
 				"db responses/{uid}/a1 {\"category\":\"attend\",\"success\":true}", "wait 2", "tap ShopUI/closeButton", "tap adStoreButton", "show toggleGroup");
 			Assert.Contains("Heart [x]", Shown(output, "toggleGroup"));
 			Assert.Contains("Free [x]", Shown(output, "toggleGroup", 2));
+		}
+
+		/// <summary>Through the opening, with the first quest's detail and guide closed so the cats come, then some
+		/// seconds of researching whatever cat comes (as ProgressTests plays it).</summary>
+		static string[] Research(int seconds)
+		{
+			return start.Concat(new[] { "tap QuestElement(Clone)", "wait 1", "tap QuestDetailView/closeButton", "wait 1", "tap GuidePopup/closeButton" })
+				.Concat(Enumerable.Repeat(new[] { "wait 0.5", "tap StrayCat(Clone)", "tap touchArea0", "tap ResearchResult/closeButton", "tap LevelupPopup/okButton" },
+				seconds * 2).SelectMany(c => c)).ToArray();
+		}
+
+		[Fact]
+		public void BannerShowsAndHidesDuringResearch()
+		{
+			using var player = new Player();
+			player.Run(Research(15));
+			string log = player.lastLog;
+			int shown = log.IndexOf("banner YOUR_ANDROID_AD_UNIT_ID show"), hidden = log.IndexOf("banner YOUR_ANDROID_AD_UNIT_ID hide");
+			Assert.True(shown >= 0 && hidden > shown, log);
+			Assert.Contains("banner YOUR_ANDROID_AD_UNIT_ID show", log.Substring(hidden));
+		}
+
+		/// <summary>With the event's progress far ahead of what was earned, each research drops the most (5).</summary>
+		[Fact]
+		public void ResearchEarnsEventMoneyWhichANewEventResets()
+		{
+			using var player = new Player();
+			string output = player.Run(new[] { "db event_info {\"name\":\"winter\",\"active\":true,\"progress\":10000000000.5,\"end_time\":4102444800000}" }
+				.Concat(Research(15)).Append("show eventRoot").ToArray());
+			int earned = int.Parse(System.Text.RegularExpressions.Regex.Match(Shown(output, "eventRoot"), "eventValue \"(\\d+)\"").Groups[1].Value);
+			Assert.True(earned > 0 && earned % 5 == 0, output);
+			string db = Path.Combine(player.data, "firebase_database.json");
+			File.WriteAllText(db, File.ReadAllText(db).Replace("\"winter\"", "\"spring\""));
+			Assert.Contains("eventValue \"0\"", Shown(player.Run("wait 1", "show eventRoot"), "eventRoot"));
 		}
 
 		const string winter = "db event_info {\"name\":\"winter\",\"active\":true,\"progress\":0.5,\"end_time\":4102444800000}";

@@ -14,6 +14,8 @@ namespace UnityEngine
 	{
 		/// <summary>Seconds of game time per frame.</summary>
 		public static float frameStep = 1f / 30f;
+		/// <summary>Raised at each frame start once Time has moved (for the host, e.g. the device clock).</summary>
+		public static event Action frameStarted;
 		/// <summary>Set by Quit() and Application.Quit().</summary>
 		public static bool quitRequested;
 		/// <summary>The project's script execution order, as far as it goes here: these scripts wake before the
@@ -53,6 +55,7 @@ namespace UnityEngine
 			Time.deltaTime = frameStep * Time.timeScale;
 			Time.unscaled += frameStep;
 			Time.scaled += Time.deltaTime;
+			frameStarted?.Invoke();
 			Input.NextFrame();
 			SceneManagement.SceneManager.LoadPending();
 			while (posted.TryDequeue(out Action a))

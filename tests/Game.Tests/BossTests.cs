@@ -1,0 +1,97 @@
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Issue 10: boss fights in the boss areas, the shared chain and each boss class.</summary>
+	public class BossTests
+	{
+		/// <summary>From a fresh start with the map unlocked at the given main quest (as MapTests), a flight to the
+		/// boss's area, where the notice of the bosses and the guide are closed; the boss is waited for and tapped,
+		/// then the commands are played.</summary>
+		static string Fight(Player p, string boss, string quest, params string[] commands)
+		{
+			p.Run("tap skipPanel", "tap skipPanel", "wait 2");
+			string prefs = Path.Combine(p.data, "playerprefs.json");
+			File.WriteAllText(prefs, File.ReadAllText(prefs).Replace("\\u0022unlockKeys\\u0022: []", "\\u0022unlockKeys\\u0022: [\\u0022UI_Map\\u0022]")
+				.Replace("Main_Tutorial01", quest));
+			string area = "Area_" + boss;
+			return p.Run(new[] { "tap UI/mapButton", "tap " + area, "tap " + area, "wait 4", "tap _container/0", "tap GuidePopup/closeButton", "wait 8",
+				"tap " + (boss == "Unknown" ? "UnknownBoss" : "Boss" + boss) + "(Clone)", "wait 2" }.Concat(commands).ToArray());
+		}
+
+		static string[] Repeat(int n, params string[] cycle) { return Enumerable.Repeat(cycle, n).SelectMany(c => c).ToArray(); }
+
+		/// <summary>A saved record, read from the data folder.</summary>
+		static JsonElement Record(Player p, string name)
+		{
+			using var prefs = JsonDocument.Parse(File.ReadAllText(Path.Combine(p.data, "playerprefs.json")));
+			return JsonDocument.Parse(prefs.RootElement.GetProperty("strings").GetProperty(name).GetString()).RootElement.Clone();
+		}
+
+		const string Won = "  ResearchResult\n    closeButton [button]\n";
+
+		/// <summary>J21: the first boss won during its quest: the toast, the result, the cool time, the quest that
+		/// raises the camp, the boss a level up, its buff saved with the camp, and its fur collected on the way home.</summary>
+		[Fact]
+		public void BossWonRaisesItsLevelTheCampAndLeavesItsBuff()
+		{
+			using var p = new Player();
+			string o = Fight(p, "Manekineko", "Main_Tutorial07", Repeat(115, "tap touchArea1").Concat(new[] { "wait 2", "show",
+				"tap ResearchResult/closeButton", "tap QuestElement(Clone)", "wait 1", "show QuestDetailView", "tap rewardButton", "wait 2",
+				"tap RewardPopup/okButton", "tap UI/moveCampButton", "wait 3", "show" }).ToArray());
+			string fight = o.Substring(0, o.IndexOf("tapped Canvas/ResearchResult/closeButton"));
+			Assert.Contains(Won, fight);
+			Assert.Contains("topText \"보스 연구 성공! 보스가 한동안 캠프를 응원해요.\"", fight);
+			Assert.Matches("cooltimeText \"00 : 2[0-9]\"", fight);
+			Assert.Contains("● 마네키네코 탐사하기 (1/1)", o);
+			string home = o.Substring(o.LastIndexOf("tapped Canvas/UI/moveCampButton"));
+			Assert.Contains("bossBuffElement [tap]", home);
+			Assert.Matches("moneyLabels1 \"[1-9][0-9]*\"", home);
+			Assert.Equal(2, Record(p, "AreaRecord").GetProperty("campLevel").GetInt32());
+			Assert.Equal(1, Record(p, "BossRecord").GetProperty("bossLevel").GetProperty("Boss_Manekineko").GetInt32());
+			Assert.Equal("Boss_Manekineko", Record(p, "CampRecord").GetProperty("bossCatData")[0].GetProperty("key").GetString());
+		}
+
+		/// <summary>J21: a boss left alone runs away: the toast and the shorter cool time, and no level.</summary>
+		[Fact]
+		public void BossNotWonRunsAwayForItsFailCoolTime()
+		{
+			using var p = new Player();
+			string o = Fight(p, "Manekineko", "Main_Tutorial05", "tap touchArea1", "wait 33", "show");
+			Assert.Contains("topText \"보스가 도망갔어요. 잠시 후 다시 와요.\"", o);
+			Assert.Matches("cooltimeText \"00 : 0[0-9]\"", o);
+			Assert.DoesNotContain(Won, o);
+			Assert.Equal(0, Record(p, "BossRecord").GetProperty("bossLevel").EnumerateObject().Count());
+		}
+
+		/// <summary>J22-J41: each boss won by playing its own way: taps on its touch areas (the slime's pieces, the
+		/// three cats, the quiz's two answers, the campfires), the rhythm bosses on the beat, the tiger fed by an
+		/// upward swipe.</summary>
+		[Theory]
+		[InlineData("Unknown", 60, "tap touchArea0")]
+		[InlineData("Matryoshka", 110, "tap touchArea1")]
+		[InlineData("Ninja", 60, "tap touchArea1")]
+		[InlineData("Mole", 400, "tap touchArea1", "wait 0.05")]
+		[InlineData("CatRobot", 110, "tap touchArea1")]
+		[InlineData("CatRobot2", 110, "tap touchArea1", "wait 0.05")]
+		[InlineData("Singer", 160, "tap touchArea0", "wait 0.05")]
+		[InlineData("Dancer", 160, "tap touchArea0", "wait 0.05")]
+		[InlineData("Tiger", 40, "drag touchArea1 0 400", "wait 0.3", "tap touchArea1", "tap touchArea1", "tap touchArea1", "tap touchArea1", "tap touchArea1", "tap touchArea1")]
+		[InlineData("Spihinx", 60, "tap touchArea1", "tap touchArea2")]
+		[InlineData("Train", 110, "tap touchArea1")]
+		[InlineData("Opera", 110, "tap touchArea1")]
+		[InlineData("Slime", 60, "tap touchArea1", "tap touchArea2", "tap touchArea3", "tap touchArea4", "tap touchArea5", "tap touchArea6", "tap touchArea7", "tap touchArea8", "wait 0.05")]
+		[InlineData("Exorcist", 110, "tap touchArea1", "wait 0.05")]
+		[InlineData("ThiefCat", 110, "tap touchArea1", "wait 0.05")]
+		[InlineData("SnowTiger", 40, "tap touchArea2", "wait 0.3", "tap touchArea1", "tap touchArea1", "tap touchArea1", "tap touchArea1", "tap touchArea1", "tap touchArea1", "tap touchArea1", "tap touchArea1")]
+		[InlineData("BitCoin", 110, "tap touchArea1", "wait 0.05")]
+		public void EachBossIsWonByItsOwnPlay(string boss, int rounds, params string[] cycle)
+		{
+			using var p = new Player();
+			Assert.Contains(Won, Fight(p, boss, "Main_Tutorial05", Repeat(rounds, cycle).Concat(new[] { "wait 3", "show" }).ToArray()));
+		}
+	}
+}
