@@ -61,7 +61,10 @@ static partial class Prefabs
 			case "QuestElement": return Auto(typeof(QuestElement), true, typeof(Button)).Set("Button.m_OnClick", "QuestElement.OnClick");
 			// the dialog's button template: the label Init writes
 			case "System/DialogBox": return R("DialogBox", typeof(DialogBox)).With(R("_prefab", typeof(Image), typeof(Button)).With(R("label", typeof(Text))));
-			case "InteriorElement": return Auto(typeof(InteriorElement), true).With(R("priceLabel", typeof(Text), typeof(UnityEngine.UI.Extensions.NicerOutline)));
+			// the camp panels' tiles, each a button; a toy's tile chooses it, its own button buys or raises it
+			case "InteriorElement": return Row(typeof(InteriorElement), "OnClick").With(R("priceLabel", typeof(Text), typeof(UnityEngine.UI.Extensions.NicerOutline)));
+			case "SnackElement": case "GoodsElement": case "TotemElement": return Row(Type.GetType(path + ", Assembly-CSharp"), "OnClick");
+			case "ToyElement": return Row(typeof(ToyElement), "OnChange").With(R("button", typeof(Image), typeof(Button)).Set("Button.m_OnClick", "ToyElement.OnTryUpgrade"));
 			case "Shadow": return R("Shadow", typeof(SpriteRenderer));
 			// exp and money written in glyphs, a sprite a character
 			case "ExpMoneyViewer": return R(path, typeof(ExpMoneyViewer)).With(Glyphs("expLabel"), Glyphs("moneyLabel"));
@@ -259,10 +262,10 @@ static partial class Prefabs
 		for (int i = 0; i < CAMP_POINTS; i++)
 			ground.children.Add(R("point" + i, typeof(CampPoint), typeof(BoxCollider2D), typeof(Rigidbody2D)).Set("col2D", "", "rigid2D", "", "Transform.lp", new Vector3(i % 2 == 0 ? -1.5f : 1.5f, 2.5f - i / 2 * 1.7f, 0f)));
 		var way = R("movePointRoot");
-		foreach (float x in new[] { -2f, 0f, 2f }) way.children.Add(R("movePoint", typeof(Transform)).Set("Transform.lp", new Vector3(x, -3f, 0f)));
+		foreach (float x in new[] { -2f, 0f, 2f }) way.children.Add(R("movePoint", typeof(Transform)).Set("Transform.lp", new Vector3(x, 0f, 0f)));
 		var totems = R("itemPoint", typeof(ItemPoint));
 		for (int i = 0; i < TOTEM_POINTS; i++) totems.children.Add(R("totem" + i, typeof(CampTotem)));
-		return R("CampManager", typeof(CampManager)).With(ground, R("_rareRegenPoint", typeof(CatRegenPoint)).With(way), totems,
+		return R("CampManager", typeof(CampManager)).With(ground, R("_rareRegenPoint", typeof(CatRegenPoint)).Set("Transform.lp", new Vector3(0f, -3.5f, 0f)).With(way), totems,
 			R("CampParticlePlayer", typeof(CampParticlePlayer)));
 	}
 

@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Opening;
@@ -24,7 +23,8 @@ static partial class Scenes
 
 	static SceneRoot Tag(this SceneRoot r, string tag) { r.tag = tag; return r; }
 
-	/// <summary>A field's value ("Type.field"): for a reference, the path of the object below this one ("" is this one).</summary>
+	/// <summary>A field's value ("Type.field"): for a reference, the path of the object below this one ("" is this one)
+	/// or from the scene's top ("/Root/child").</summary>
 	static SceneRoot Set(this SceneRoot r, string field, object value) { r.values[field] = value; return r; }
 
 	static SceneRoot At(this SceneRoot r, float x, float y) { r.values["RectTransform.anchored"] = new Vector2(x, y); return r; }
@@ -39,6 +39,7 @@ static partial class Scenes
 		BottomUI bottom = UnityEngine.Object.FindObjectOfType<BottomUI>();
 		BindShop();
 		BindProgress();
+		BindSystem();
 		foreach (string tab in tabs) bottom.transform.Find(tab + "Button").GetComponent<Button>().onClick.AddListener(() => bottom.OnChange(tab));
 		BindCamp(bottom);
 		On(UI.inst, "mapButton", UI.inst.OnMap);
@@ -49,68 +50,14 @@ static partial class Scenes
 		foreach (AreaPoint p in AreaUI.inst.GetComponentsInChildren<AreaPoint>(true)) p.GetComponent<Button>().onClick.AddListener(p.OnClick);
 		On(AreaUI.inst, "detailView/yesButton", AreaUI.inst.GetComponentInChildren<BuyCampDetailView>(true).OnYesButton);
 		On(FuelUI.inst, "detailView/adButton", FuelUI.inst.GetComponentInChildren<FuelDetailView>(true).OnAd);
-		MiniGameUI mini = MiniGameUI.inst;
-		mini.GetComponentInParent<Canvas>().worldCamera = Camera.main;
-		On(mini, "_startButton", mini.LoadGame);
-		On(mini, "_esc", mini.OnEscape);
-		On(mini, "catnipButton", mini.OnCatnip);
-		SameCat sameCat = mini.GetComponentInChildren<SameCat>(true);
-		On(sameCat, "left", sameCat.OnCheckLeft);
-		On(sameCat, "right", sameCat.OnCheckRight);
-		SameBox sameBox = mini.GetComponentInChildren<SameBox>(true);
-		for (int i = 0; i < 4; i++) { int box = i; On(sameBox, "boxesTr/box" + i, () => sameBox.OnClickBox(box)); }
-		Catnip catnip = mini.GetComponentInChildren<Catnip>(true);
-		UnityEngine.Events.UnityAction[] tools = { catnip.OnToggleFlowerPot, catnip.OnToggleSeed, catnip.OnToggleWater, catnip.OnToggleFertilizer };
-		for (int i = 0; i < tools.Length; i++) On(catnip, "MenuButtons/" + catnipTools[i], tools[i]);
-		Gacha gacha = UnityEngine.Object.FindObjectOfType<Gacha>();
-		foreach (GachaButton b in gacha.GetComponentsInChildren<GachaButton>(true)) b.GetComponent<Button>().onClick.AddListener(() => gacha.OnClick((int)b.kind));
-	}
-
-	/// <summary>The mini-game panel, parked off screen: the start, escape and catnip buttons, the countdown texts
-	/// (animated), and the four games MiniGames holds in MiniGameKind order.</summary>
-	static SceneRoot MiniGamePanel()
-	{
-		Type image = typeof(Image), group = typeof(CanvasGroup);
-		SceneRoot[] Images(string name, int n, params Type[] more) { return Enumerable.Range(0, n).Select(i => R(name + i, new[] { image }.Concat(more).ToArray())).ToArray(); }
-		SceneRoot SameCatSide(string name) { return R(name, typeof(Button)).With(R("icons").With(Images("icon", 3, group))); }
-		return R("MiniGameUI", typeof(MiniGameUI), typeof(MiniGames)).Set("MiniGameUI._miniGames", "").Set("MiniGameUI.catnip", "Catnip")
-			.Set("MiniGames.miniGames", new[] { "SameCat", "SameBox", "Puzzle2048", "Catnip" }).With(
-			R("_startButton", typeof(Button)), R("_esc", typeof(Button)), R("catnipButton", group, typeof(Button)),
-			R("_timer", typeof(Text), typeof(Animator)), R("_ready", typeof(Text), typeof(Animator)),
-			R("SameCat", typeof(SameCat)).Set("SameCat.button", new[] { "left", "right" }).With(R("catsRoot").With(Images("cat", 10)),
-				R("clearCatsRoot").With(Images("cat", 3)), R("endingCatsRoot").With(Images("cat", 3)), SameCatSide("left"), SameCatSide("right")),
-			// two pairs of boxes
-			R("SameBox", typeof(SameBox)).Count("SameBox.boxSprite", 2).Count("SameBox.boxBackSprite", 2).With(
-				R("boxesTr").With(Images("box", 4, typeof(Button))), R("backTr").With(Images("back", 4)),
-				R("catsTr").With(Images("cat", 4, group)), R("originTr").With(Images("origin", 4))),
-			// a sprite and a colour for each value up to 1024
-			R("Puzzle2048", typeof(Puzzle2048)).Count("Puzzle2048.catSprite", 11).Count("Puzzle2048.bgColor", 11),
-			R("Catnip", typeof(Catnip)).Count("Catnip.catnipPointPositions", Catnip.POINT_COUNT).With(R("MenuButtons").With(
-				catnipTools.Select(k => R(k, image, typeof(Button)).With(R("price", typeof(Text)))).ToArray())));
+		BindMiniGames();
 	}
 
 	static readonly string[] bossAreas = { "Area_Matryoshka", "Area_Ninja", "Area_Mole", "Area_CatRobot", "Area_Singer", "Area_Tiger", "Area_ThreeCat",
 		"Area_Spihinx", "Area_Train", "Area_Opera", "Area_Dancer", "Area_Slime", "Area_CatRobot2", "Area_Bartender", "Area_Exorcist", "Area_Whisper",
 		"Area_ThiefCat", "Area_SnowTiger", "Area_BitCoin", "Area_Unknown" };
 
-	/// <summary>The catnip garden's tool buttons, in CatnipProductKind order.</summary>
-	static readonly string[] catnipTools = { "FlowerPot", "Seed", "Water", "Fertilizer" };
-
-	/// <summary>The palace fortune: on screen in the palace, a draw button per kind; the panel that shows
-	/// the prizes (five swimming samples) and the beads that spin while the server draws.</summary>
-	static SceneRoot GachaPanel()
-	{
-		SceneRoot r = R("Gacha", typeof(Gacha));
-		foreach (string part in new[] { "buttons", "gachaRoot", "gachaPanelGroup", "beadGroup" }) r.Set("Gacha." + part, "gachaSystem/" + part);
-		return r.With(R("gachaSystem").With(
-			R("buttons").With(Enum.GetNames(typeof(PalaceDatabase.GachaKind)).Take((int)PalaceDatabase.GachaKind.Cnt).Select(k =>
-				R("fortune_" + k, typeof(GachaButton), typeof(Image), typeof(Button)).Set("GachaButton.kind", Enum.Parse<PalaceDatabase.GachaKind>(k)).With(R("label", typeof(Text)))).ToArray()),
-			R("gachaRoot").With(Enumerable.Range(0, 5).Select(i => R("sample" + i, typeof(Swimmer), typeof(Rigidbody2D), typeof(Image))).ToArray()),
-			R("gachaPanelGroup", typeof(CanvasGroup)), R("beadGroup", typeof(CanvasGroup)).With(R("beads", typeof(PingPongRotation)))));
-	}
-
-	/// <summary>The camp panels (interiors, toys, snacks, goods, totems, edit mode); their list elements, made in the
-	/// panels' Start, take their clicks (a button on the element, as the element prefabs hold) two frames later.</summary>
+	/// <summary>The camp panels' buttons (interiors, toys, snacks, goods, totems, edit mode).</summary>
 	static void BindCamp(BottomUI bottom)
 	{
 		InteriorDetailViewer interior = bottom.transform.root.GetComponentInChildren<InteriorDetailViewer>(true);
@@ -128,20 +75,7 @@ static partial class Scenes
 		TotemDetailView totem = goods.GetComponentInChildren<TotemDetailView>(true);
 		On(totem, "yesButton", totem.OnYesButton);
 		foreach (Toggle t in goods.GetComponentsInChildren<Toggle>(true)) t.onValueChanged.AddListener(on => goods.OnChange(t));
-		foreach (SlotElement e in goods.GetComponentsInChildren<SlotElement>(true)) Click(e, e.OnClick);
 		foreach (Button b in EditCampPointUI.inst.catButtons) b.onClick.AddListener(() => EditCampPointUI.inst.OnRemoveCatPoint(b));
-		IEnumerator Elements()
-		{
-			yield return null;
-			yield return null;
-			foreach (InteriorElement e in interior.transform.parent.GetComponentsInChildren<InteriorElement>(true)) Click(e, e.OnClick);
-			foreach (SnackElement e in snacks.GetComponentsInChildren<SnackElement>(true)) Click(e, e.OnClick);
-			foreach (GoodsElement e in goods.GetComponentsInChildren<GoodsElement>(true)) Click(e, e.OnClick);
-			foreach (TotemElement e in goods.GetComponentsInChildren<TotemElement>(true)) Click(e, e.OnClick);
-		}
-		GameManager.inst.StartCoroutine(Elements());
-		// the toy list is made when the toy panel first opens
-		On(bottom, "ToyDetailViewButton", () => { foreach (ToyElement e in ToyUI.inst.GetComponentsInChildren<ToyElement>(true)) if (e.GetComponent<Button>() == null) { Click(e, e.OnChange); On(e, "button", e.OnTryUpgrade); } });
 	}
 
 	/// <summary>A goods or totem detail view: its yes and no buttons carry the labels it writes.</summary>
@@ -185,9 +119,10 @@ static partial class Scenes
 			R("EditCampPointUI", typeof(EditCampPointUI)).Set("EditCampPointUI.catButtonRoot", "campButtons/catButtonRoot")
 				.With(R("campButtons").With(R("catButtonRoot").With(Enumerable.Range(0, 8).Select(i => R("cat" + i, typeof(Image), typeof(Button))).ToArray()))),
 			R("Canvas", typeof(Canvas), typeof(CanvasScaler), typeof(ResponseHandler)).Tag("MainCanvas").With(
-				R("UI", typeof(UI)).With(R("moveCampButton", typeof(Button)), R("letterBoxButton", typeof(Button)), R("shopButton", typeof(Button)), R("couponButton", typeof(Button)), R("menuButton", typeof(Button))),
+				R("UI", typeof(UI)).With(R("moveCampButton", typeof(Button)), R("letterBoxButton", typeof(Button)), R("shopButton", typeof(Button)), R("couponButton", typeof(Button)), R("menuButton", typeof(Button)),
+					R("mapButton", typeof(CustomButton))),
 				// ResearchResult and MenuUI sit under UI's parent, where UI.DisableAll looks for them
-				R("ResearchResult", typeof(ResearchResult)).With(R("closeButton", typeof(Button))), MenuPanel(),
+				R("ResearchResult", typeof(ResearchResult)).With(R("closeButton", typeof(Button))), MenuPanel().WithSystem(), PhotoMode(),
 				R("ResourceViewer", typeof(ResourceViewer)).Count("ResourceViewer.moneyLabels", 4).With(R("broomRoot", group), EventMoney())
 					.Set("ResourceViewer.eventKind", "eventRoot/eventKind").Set("ResourceViewer.eventValue", "eventRoot/eventValue"),
 				NoticeIcons(), R("AdBanner", typeof(AdBanner)),
@@ -205,11 +140,13 @@ static partial class Scenes
 				// The support box: its present (shown when a box is due) and its look by the SupportBonus mastery (3 stages).
 				R("SupportBox", typeof(SupportBox)).With(R("presentButton", typeof(Button)).Set("Button.m_OnClick", "SupportBox.OnClick"),
 					R("changer", typeof(SpriteChanger), typeof(Image)).Set("SpriteChanger.sprites", new[] { "box0", "box1", "box2" })),
-				R("QuestUI", typeof(QuestUI)),
+				// the tutorial's fingers point at the bottom bar's interior button, the map button and the first boss area's point
+				R("QuestUI", typeof(QuestUI)).Set("QuestUI.interiorButton", "/Panels/BottomUI/InteriorButton").Set("QuestUI.mapButton", "/Canvas/UI/mapButton")
+					.Set("QuestUI.bossArea1", "/Canvas/AreaUI/areaPointRoot/Area_Manekineko"),
 				QuestDetailPanel(),
 				// The map: its first child is the background it blocks while flying; points are named by area key, apart enough for a path.
 				R("AreaUI", typeof(AreaUI)).With(R("background", group), R("areaPointRoot").With(
-					R("BaseCamp", typeof(Image), typeof(Button), typeof(AreaPoint)), R("Area_Manekineko", typeof(Image), typeof(Button), typeof(AreaPoint)).At(400, 0),
+					R("BaseCamp", typeof(Image), typeof(Button), typeof(AreaPoint)), R("Area_Manekineko", typeof(Image), typeof(CustomButton), typeof(AreaPoint)).At(400, 0),
 					R("BaseCamp2", typeof(Image), typeof(Button), typeof(AreaPoint)).At(-400, 0),
 					R("SameCat", typeof(Image), typeof(Button), typeof(AreaPoint)).At(0, 400), R("SameBox", typeof(Image), typeof(Button), typeof(AreaPoint)).At(0, -400),
 					R("Puzzle2048", typeof(Image), typeof(Button), typeof(AreaPoint)).At(400, 400), R("Palace", typeof(Image), typeof(Button), typeof(AreaPoint)).At(-400, 400))
@@ -228,13 +165,13 @@ static partial class Scenes
 					.Set("SpriteChanger.sprites", Enumerable.Range(0, 8).Select(f => "curtain_" + f).ToArray())).ToArray()))).ToArray()))
 				.Count("AreaManager.topography", 2).Set("AreaManager.cooltimeText", "cooltimeLayout/cooltimeText"),
 			R("Panels", typeof(Canvas), typeof(CanvasScaler)).With(
-				R("BottomUI", typeof(BottomUI)).With(tabs.Select(t => R(t + "Button", typeof(Button))).ToArray()),
+				R("BottomUI", typeof(BottomUI)).With(tabs.Select(t => R(t + "Button", typeof(CustomButton))).ToArray()),
 				R("InteriorUI", typeof(InteriorUI)),
 				R("ToyUI", typeof(ToyUI)).With(R("changeButton", typeof(Button))),
 				// the two tabs (NonConsumable, Consumable by their order) and a totem slot a step of ItemDatabase.slotCost
 				R("GoodsInventory", typeof(GoodsInventory)).With(R("scroll", typeof(ScrollRect)), R("toggleGroup", typeof(ToggleGroup)).With(R("NonConsumable", typeof(Toggle)), R("Consumable", typeof(Toggle))),
 					R("slotViewer", typeof(SlotViewer)).With(Enumerable.Range(0, 7).Select(i => R("slot" + i, typeof(SlotElement), typeof(Button))
-						.Set("SlotElement.price", "lockRoot/price").With(R("lockRoot").With(R("price", typeof(Text))))).ToArray()),
+						.Set("SlotElement.price", "lockRoot/price").Set("Button.m_OnClick", "SlotElement.OnClick").With(R("lockRoot").With(R("price", typeof(Text))))).ToArray()),
 					DetailView("goodsDetailView", typeof(GoodsDetailView)), DetailView("totemDetailView", typeof(TotemDetailView))),
 				ShopPanel(), EventPanel(), LetterPanel(), CouponPanel(),
 				MasteryPanel(),

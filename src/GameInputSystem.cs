@@ -143,6 +143,9 @@ public class GameInputSystem : MonoBehaviour
 
 	private void PointDown()
 	{
+		// The press that starts a research is released during it, when Update returns before
+		// PointUp, so each press starts with the cat event cleared.
+		catEvent = false;
 		var ray = MeowCamera.cam.ScreenPointToRay(Input.mousePosition);
 		// hits holds at most 10 results, so colliders beyond the tenth along the ray are ignored.
 		var hitCount = Physics2D.GetRayIntersectionNonAlloc(ray, hits, 20f);

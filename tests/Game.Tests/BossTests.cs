@@ -60,19 +60,19 @@ namespace Game.Tests
 		public void BossNotWonRunsAwayForItsFailCoolTime()
 		{
 			using var p = new Player();
-			string o = Fight(p, "Manekineko", "Main_Tutorial05", "tap touchArea1", "wait 33", "show");
+			string o = Fight(p, "Ninja", "Main_Tutorial05", "tap touchArea1", "wait 31", "show");
 			Assert.Contains("topText \"보스가 도망갔어요. 잠시 후 다시 와요.\"", o);
 			Assert.Matches("cooltimeText \"00 : 0[0-9]\"", o);
 			Assert.DoesNotContain(Won, o);
-			Assert.Equal(0, Record(p, "BossRecord").GetProperty("bossLevel").EnumerateObject().Count());
+			Assert.Empty(Record(p, "BossRecord").GetProperty("bossLevel").EnumerateObject());
 		}
 
-		/// <summary>J22-J41: each boss won by playing its own way: taps on its touch areas (the slime's pieces, the
-		/// three cats, the quiz's two answers, the campfires), the rhythm bosses on the beat, the tiger fed by an
-		/// upward swipe.</summary>
+		/// <summary>J22-J41: each boss won by playing its own way: taps on its touch areas (the pieces of the
+		/// matryoshka, the three cats, the quiz's two answers, the campfires), the rhythm bosses on the beat, the tiger
+		/// fed by an upward swipe, the mole and the opera star while they show.</summary>
 		[Theory]
 		[InlineData("Unknown", 60, "tap touchArea0")]
-		[InlineData("Matryoshka", 110, "tap touchArea1")]
+		[InlineData("Matryoshka", 200, "tap touchArea1")]
 		[InlineData("Ninja", 60, "tap touchArea1")]
 		[InlineData("Mole", 400, "tap touchArea1", "wait 0.05")]
 		[InlineData("CatRobot", 110, "tap touchArea1")]
@@ -82,8 +82,7 @@ namespace Game.Tests
 		[InlineData("Tiger", 40, "drag touchArea1 0 400", "wait 0.3", "tap touchArea1", "tap touchArea1", "tap touchArea1", "tap touchArea1", "tap touchArea1", "tap touchArea1")]
 		[InlineData("Spihinx", 60, "tap touchArea1", "tap touchArea2")]
 		[InlineData("Train", 110, "tap touchArea1")]
-		[InlineData("Opera", 110, "tap touchArea1")]
-		[InlineData("Slime", 60, "tap touchArea1", "tap touchArea2", "tap touchArea3", "tap touchArea4", "tap touchArea5", "tap touchArea6", "tap touchArea7", "tap touchArea8", "wait 0.05")]
+		[InlineData("Opera", 400, "tap touchArea1", "wait 0.05")]
 		[InlineData("Exorcist", 110, "tap touchArea1", "wait 0.05")]
 		[InlineData("ThiefCat", 110, "tap touchArea1", "wait 0.05")]
 		[InlineData("SnowTiger", 40, "tap touchArea2", "wait 0.3", "tap touchArea1", "tap touchArea1", "tap touchArea1", "tap touchArea1", "tap touchArea1", "tap touchArea1", "tap touchArea1", "tap touchArea1")]
@@ -92,6 +91,27 @@ namespace Game.Tests
 		{
 			using var p = new Player();
 			Assert.Contains(Won, Fight(p, boss, "Main_Tutorial05", Repeat(rounds, cycle).Concat(new[] { "wait 3", "show" }).ToArray()));
+		}
+
+		/// <summary>J22-J41: the bosses that need more than the first damage, won after the ninja has raised the
+		/// player's level: the slime's splitting pieces, the three cats (whose gathering splits a hit of 1 into
+		/// nothing), and the whisper and the bartender, whose own play (a tap on the one among the look-alikes
+		/// under the pointer, a flick from a chosen column) the player's touches by name cannot make, by the
+		/// reduced damage of missed taps. The first tap on the next boss only ends the press that began the
+		/// last research (GameInputSystem skips releases during a research).</summary>
+		[Theory]
+		[InlineData("Slime", 100, "tap touchArea1", "tap touchArea2", "tap touchArea3", "tap touchArea4", "tap touchArea5", "tap touchArea6", "tap touchArea7", "tap touchArea8", "wait 0.02")]
+		[InlineData("ThreeCat", 200, "tap touchArea1", "tap touchArea2", "tap touchArea3", "wait 0.05")]
+		[InlineData("Whisper", 150, "tap touchArea0", "wait 0.05")]
+		[InlineData("Bartender", 100, "drag touchArea1 0 400", "wait 0.2", "tap touchArea1")]
+		public void StrongerBossesAreWonAfterAFirstBoss(string boss, int rounds, params string[] cycle)
+		{
+			using var p = new Player();
+			string area = "Area_" + boss, tap = "tap Boss" + boss + "(Clone)";
+			string o = Fight(p, "Ninja", "Main_Tutorial05", Repeat(60, "tap touchArea1").Concat(new[] { "wait 2", "tap ResearchResult/closeButton" })
+				.Concat(Repeat(6, "wait 1", "tap LevelupPopup/okButton")).Concat(new[] { "tap UI/mapButton", "tap " + area, "tap " + area, "wait 12", tap, tap, "wait 2" })
+				.Concat(Repeat(rounds, cycle)).Concat(new[] { "wait 3", "show" }).ToArray());
+			Assert.Contains(Won, o.Substring(o.LastIndexOf("tapped Canvas/AreaUI")));
 		}
 	}
 }

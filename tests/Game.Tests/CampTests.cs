@@ -54,7 +54,7 @@ namespace Game.Tests
 			using Player player = Restored(r => r["bossRecord"]["coolDownTicks"]["Boss_Manekineko"] = 36_000_000_000L);
 			string output = player.Run("wait 2", "db gifts/{uid}/g1 {\"kind\":\"Item\",\"items\":{\"Broom\":2,\"IncenseBurner\":1,\"CallBossCat\":1}}", "wait 1",
 				"tap GoodsButton", "tap Consumable", "tap GoodsElement(Clone)", "tap goodsDetailView/yesButton", "wait 11", "show GoodsInventory/layout",
-				"tap GoodsElement(Clone)#2", "show goodsDetailView/message", "tap goodsDetailView/yesButton",
+				"tap GoodsElement(Clone)#2", "show goodsDetailView/message", "tap goodsDetailView/yesButton", "tap GoodsButton",
 				"tap UI/mapButton", "tap Area_Manekineko", "tap Area_Manekineko", "wait 6", "tap BossManekineko(Clone)", "show BuffState",
 				"tap GoodsButton", "tap GoodsElement(Clone)#2", "tap goodsDetailView/yesButton", "tap GoodsElement(Clone)#2", "tap goodsDetailView/yesButton",
 				"wait 1", "show BuffState", "tap BossManekineko(Clone)");
@@ -108,9 +108,12 @@ namespace Game.Tests
 		public void SnackUsedThroughItsDetailViewStartsItsBuff()
 		{
 			string output = Play("db gifts/{uid}/g1 {\"kind\":\"Snack\",\"items\":{\"Snack_Dmg\":3}}", "wait 1", "show BuffState",
-				"tap SnackButton", "tap SnackElement(Clone)", "tap detailView/okButton", "wait 1", "show SnackElement(Clone)", "show BuffState");
+				"tap SnackButton", "tap SnackElement(Clone)", "tap detailView/okButton", "wait 1", "show SnackElement(Clone)", "show BuffState",
+				"wait 60", "show BuffState");
 			Assert.DoesNotContain("BuffElement", output.Substring(0, output.IndexOf("tapped Panels/BottomUI/SnackButton")));
+			// the snack's minute, then its icon goes
 			Assert.Contains("SnackElement(Clone) [button]\n  label \"2\"\nBuffState\n  layout\n    BuffElement(Clone)", output);
+			Assert.EndsWith("waited 60 (scene Game)\n(nothing to show)\n", output);
 		}
 
 		[Fact]
@@ -126,6 +129,15 @@ namespace Game.Tests
 			Assert.Matches("\\{\"-[^\"]+\":true\\}", output);
 			Assert.Contains("slot3 [button]\n    lockRoot\n      price \"50\"", output);
 			Assert.EndsWith("message \"사용할까요?\"\n", output);
+		}
+
+		/// <summary>The slot count the server keeps is read at the start (written under the name the reader reads).</summary>
+		[Fact]
+		public void ServersTotemSlotCountIsReadAtTheStart()
+		{
+			using var player = new Player();
+			player.Run("tap skipPanel", "tap skipPanel", "wait 2", "db users/{uid}/totem_slot 3");
+			Assert.Contains("slot3 [button]\n    lockRoot\n      price \"50\"", player.Run("wait 2", "tap GoodsButton", "show slotViewer"));
 		}
 	}
 }

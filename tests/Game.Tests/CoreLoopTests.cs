@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
-using System.Threading;
 using Xunit;
 
 namespace Game.Tests
@@ -81,8 +80,8 @@ namespace Game.Tests
 		public void CancelledResearchEndsQuietlyAndOneThatRunsOutOfTimeFailsWithItsTip()
 		{
 			using var p = new Player();
-			string o = p.Run(Play(toCat, new[] { "tap touchArea0", "tap StatusBar/cancelButton", "wait 1", "show", "wait 8", "tap StrayCat(Clone)", "wait 17", "show Toast", "show ResourceViewer" }));
-			string cancelled = o.Substring(o.IndexOf("cancelButton"), o.IndexOf("waited 8") - o.IndexOf("cancelButton"));
+			string o = p.Run(Play(toCat, new[] { "tap touchArea0", "tap StatusBar/cancelButton", "wait 1", "show", "wait 8", "tap StrayCat(Clone)", "wait 18", "show Toast", "show ResourceViewer" }));
+			string cancelled = o.Substring(o.IndexOf("cancelButton"), o.LastIndexOf("waited 8") - o.IndexOf("cancelButton"));
 			Assert.DoesNotContain("StatusBar", cancelled);
 			Assert.DoesNotContain("고양이가 가 버렸어요.", cancelled);
 			Assert.Contains("topText \"고양이가 가 버렸어요.\"", o);
@@ -93,11 +92,10 @@ namespace Game.Tests
 		public void SeatedCatReactsToATapAndPaysFurThatADragCollects()
 		{
 			using var p = new Player();
-			string o = p.Run(Play(toCat, research, new[] { "tap ResearchResult/closeButton", "tap LevelupPopup/okButton", "tap FunnyCat(Clone)" }));
+			// the tutorial's cat plays 30 s and pays its fur as it ends
+			string o = p.Run(Play(toCat, research, new[] { "tap ResearchResult/closeButton", "tap LevelupPopup/okButton", "tap FunnyCat(Clone)", "wait 35",
+				"drag MoneyBundle(Clone) 40 0", "wait 1", "show ResourceViewer" }));
 			Assert.Matches("tapped .*/FunnyCat\\(Clone\\)", o);
-			// the tutorial's cat plays 30 s of real time (the clock the camp pays by); then the next start pays it
-			Thread.Sleep(31000);
-			o = p.Run("wait 3", "drag MoneyBundle(Clone) 40 0", "wait 1", "show ResourceViewer");
 			Assert.Matches("dragged .*/MoneyBundle\\(Clone\\)", o);
 			Assert.NotEqual("0", Label(o, "moneyLabels1"));
 			Assert.True((double)Record(p, "UserRecord")["money"]["fur"] > 0);
@@ -107,7 +105,8 @@ namespace Game.Tests
 		public void RareCatTappedGivesItsBuffOrCoinsAndIsSaved()
 		{
 			using var p = new Player();
-			string o = Restored(p, r => { }, Enumerable.Range(0, 30).SelectMany(i => new[] { "wait 5", "tap BuffRareCat(Clone)", "tap MoneyRareCat(Clone)" }).ToArray());
+			// one may come every 10 s; it waits 20 s for a tap, and its buff lasts 30 s or more
+			string o = Restored(p, r => { }, Enumerable.Range(0, 12).SelectMany(i => new[] { "wait 5", "tap BuffRareCat(Clone)", "tap MoneyRareCat(Clone)" }).ToArray());
 			Assert.Matches("tapped .*RareCat\\(Clone\\)", o);
 			JsonNode rare = Record(p, "CampRecord")["rareCatData"];
 			Assert.StartsWith("Rare_", (string)rare["catName"]);
@@ -131,7 +130,7 @@ namespace Game.Tests
 			Assert.Contains("titleLabel \"응원 상자\"", o);
 			string reward = Label(o, "valueLabel");
 			Assert.Matches("moneyLabels\\d \"" + reward + "\"", o);
-			string after = o.Substring(o.LastIndexOf("tapped"));
+			string after = o.Substring(o.IndexOf('\n', o.LastIndexOf("tapped")));
 			Assert.DoesNotContain("RewardPopup", after);
 			Assert.DoesNotContain("presentButton", after);
 		}
@@ -156,7 +155,7 @@ namespace Game.Tests
 			Assert.Contains("error: no active object LevelupPopup", o);
 			Assert.Contains("LevelupPopup\n  okButton [button]", o);
 			Assert.Contains("levelLabel \"Lv 2\"", o);
-			Assert.DoesNotContain("LevelupPopup", o.Substring(o.LastIndexOf("tapped")));
+			Assert.DoesNotContain("LevelupPopup", o.Substring(o.IndexOf('\n', o.LastIndexOf("tapped"))));
 			Assert.Equal(2, (int)Record(p, "UserRecord")["level"]);
 		}
 	}

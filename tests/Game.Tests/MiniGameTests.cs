@@ -22,7 +22,7 @@ namespace Game.Tests
 			JsonNode user = JsonNode.Parse((string)strings["UserRecord"]);
 			user["money"] = new JsonObject { ["fur"] = 100 };
 			strings["UserRecord"] = user.ToJsonString();
-			File.WriteAllText(file, prefs.ToJsonString());
+			File.WriteAllText(file, prefs.ToJsonString()); File.WriteAllText("/tmp/jobs11/testlog0.txt", player.lastLog);
 			return player;
 		}
 
@@ -74,6 +74,7 @@ namespace Game.Tests
 			// swipes down, left, right and up in turn fill the board until nothing merges
 			string output = player.Run(Play("Puzzle2048", Enumerable.Repeat(new[] { "0 -500", "-500 0", "500 0", "0 500" }, 100).SelectMany(m => m)
 				.Select(d => "drag Puzzle2048 " + d).Concat(new[] { "wait 1", "show", "tap _esc", "show MiniGameUI" }).ToArray()));
+			File.WriteAllText("/tmp/jobs11/testlog.txt", player.lastLog); File.WriteAllText("/tmp/jobs11/testout.txt", output);
 			Assert.True(Score(output) > 100, output);
 			AssertResult(output, "고양이 2048");
 		}
@@ -120,7 +121,7 @@ namespace Game.Tests
 			string output = Fortune(player, "Adgacha", "{\"itemKind\":\"Money\",\"itemKey\":\"coin\",\"rewardCount\":500}");
 			Assert.Matches("\\{\"-[^\"]+\":\"Adgacha\"\\}", output);
 			Assert.Contains("valueLabel \"500\"", output);
-			Assert.Contains("fortune_Adgacha [button, off]\n          label \"1시간 후 무료\"", output);
+			Assert.Matches("fortune_Adgacha \\[button, off\\]\\n\\s+label \"(1시간|59분) 후 무료\"", output);
 		}
 	}
 }

@@ -48,24 +48,30 @@ namespace Game.Tests
 		}
 
 		/// <summary>J57 and J62: the first quest fills by researching a cat, its reward is claimed (coins, the Info
-		/// unlock's notice) and the next quest shows; a daily quest is given up.</summary>
+		/// unlock's notice) and the next quest shows; at the third, the finger points at the interior button until
+		/// it is tapped; a daily quest is given up.</summary>
 		[Fact]
 		public void TutorialQuestFillsIsClaimedAndTheNextComes()
 		{
 			using var p = new Player();
-			string o = p.Run(new[] { "tap skipPanel", "tap skipPanel", "wait 2", "show TouchGuide(Clone)", "tap QuestElement(Clone)", "wait 1", "show QuestDetailView" }
-				.Concat(start.Skip(5)).Concat(Research(15)).Concat(new[] { "show ResourceViewer", "tap QuestElement(Clone)", "wait 1", "show QuestDetailView",
-				"tap rewardButton", "wait 3", "show", "show TouchGuide(Clone)" }).ToArray());
+			string[] claim = { "tap QuestElement(Clone)", "wait 1", "tap rewardButton", "wait 3" };
+			string[] close = { "tap RewardPopup/defaultButtonLayout/okButton", "tap QuestDetailView/closeButton", "wait 1" };
+			string o = p.Run(Play(new[] { "tap skipPanel", "tap skipPanel", "wait 2", "show TouchGuide(Clone)", "tap QuestElement(Clone)", "wait 1", "show QuestDetailView" },
+				start.Skip(5).ToArray(), Research(15), new[] { "show ResourceViewer", "tap QuestElement(Clone)", "wait 1", "show QuestDetailView", "tap rewardButton", "wait 3",
+				"show", "show TouchGuide(Clone)" }, close, Research(30), claim, close, new[] { "tap GuidePopup/closeButton", "wait 2", "show TouchGuide(Clone)",
+				"tap InteriorButton", "wait 1", "show TouchGuide(Clone)" }));
 			Assert.Contains("waited 2 (scene Game)\n(nothing to show)\ntapped Canvas/QuestUI", o);
 			Assert.Contains("target0 \"<color=#452100>● 고양이 탐사하기 (0/1)</color>\"\n  nameLabel \"첫 번째 탐사\"", o);
 			Assert.Contains("rewardButton [button, off]", o);
 			Assert.Contains("target0 \"<color=#FF8200FF>● 고양이 탐사하기 (1/1)</color>\"", o);
-			string after = o.Substring(o.IndexOf("tapped Canvas/QuestDetailView/rewardButton"));
-			Assert.Equal(Money(o.Substring(0, o.IndexOf("tapped Canvas/QuestDetailView/rewardButton")), 0) + 50, Money(after, 0));
+			int claimed = o.IndexOf("tapped Canvas/QuestDetailView/rewardButton");
+			string after = o.Substring(claimed);
+			Assert.Equal(Money(o.Substring(0, claimed), 0) + 50, Money(after, 0));
 			Assert.Contains("nameLabel \"연구 계속하기\"", after);
 			Assert.Contains("titleLabel \"새 기능!\"\n    explainLabel \"정보 메뉴가 열렸어요! 도감과 상태를 볼 수 있어요.\"", after);
-			Assert.EndsWith("error: no active object TouchGuide(Clone)\n", o);
-			Assert.Equal("Main_Tutorial01", Record(p, "QuestRecord").GetProperty("clearQuestKeys")[0].GetString());
+			Assert.Contains("error: no active object TouchGuide(Clone)\ntapped Panels/RewardPopup", o);
+			Assert.EndsWith("(nothing to show)\ntapped Panels/BottomUI/InteriorButton (scene Game)\nwaited 1 (scene Game)\nerror: no active object TouchGuide(Clone)\n", o);
+			Assert.Equal(new[] { "Main_Tutorial01", "Main_Tutorial02" }, Record(p, "QuestRecord").GetProperty("clearQuestKeys").EnumerateArray().Select(k => k.GetString()));
 
 			Unlock(p, "Open_NormalQuest");
 			o = p.Run("wait 2", "tap QuestElement(Clone)#2", "wait 1", "show QuestDetailView", "tap cancelButton", "wait 1", "tap _container/1", "wait 2", "show QuestUI");

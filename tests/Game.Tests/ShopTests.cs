@@ -65,6 +65,9 @@ namespace Game.Tests
 			var printed = new StringWriter();
 			var log = new StringWriter();
 			var apart = new Apart();
+			// the player runs itself again under the device clock unless the clock is named as loaded: this run goes without
+			string preload = Environment.GetEnvironmentVariable("LD_PRELOAD");
+			Environment.SetEnvironmentVariable("LD_PRELOAD", "libdeviceclock.so");
 			try
 			{
 				using var reflection = apart.EnterContextualReflection();
@@ -79,6 +82,7 @@ namespace Game.Tests
 			}
 			finally
 			{
+				Environment.SetEnvironmentVariable("LD_PRELOAD", preload);
 				Console.SetIn(input);
 				Console.SetOut(output);
 				Console.SetError(error);

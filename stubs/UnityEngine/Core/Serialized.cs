@@ -154,7 +154,7 @@ namespace UnityEngine
 			}
 			if (v is string s && (typeof(Component).IsAssignableFrom(t) || t == typeof(GameObject)))
 			{
-				Transform found = s == "" ? at : at.Find(s);
+				Transform found = s == "" ? at : s[0] == '/' ? AcrossScene(s) : at.Find(s);
 				return t == typeof(GameObject) ? found?.gameObject : (object)found?.gameObject.GetComponent(t);
 			}
 			// an event's inspector listener, "Type.Method": that component on this object or above
@@ -174,6 +174,14 @@ namespace UnityEngine
 				return asset;
 			}
 			return Convert.ChangeType(v, t);
+		}
+
+		/// <summary>An object named by its path from the scene's top ("/Root/child"); null while that root is not built.</summary>
+		static Transform AcrossScene(string path)
+		{
+			string[] parts = path.Substring(1).Split(new[] { '/' }, 2);
+			GameObject root = GameObject.roots.FirstOrDefault(r => !r.destroyed && r.scene == SceneManagement.SceneManager.activeIndex && r.name == parts[0]);
+			return parts.Length == 1 ? root?.transform : root?.transform.Find(parts[1]);
 		}
 
 		static Transform NewChild(GameObject owner, string name)

@@ -114,6 +114,7 @@ namespace UnityEngine.SceneManagement
 			try
 			{
 				foreach (SceneRoot r in scenes[index].roots) built.Add(Build(r, null));
+				for (int i = 0; i < built.Count; i++) Relink(scenes[index].roots[i], built[i]);
 				listed.AddRange(built.SelectMany(go => go.Walk(false)));
 				foreach (GameObject go in built) Serialized.FillTree(go, false);
 			}
@@ -125,6 +126,13 @@ namespace UnityEngine.SceneManagement
 			if (first) RunInitializers(RuntimeInitializeLoadType.AfterSceneLoad);
 			activeSceneChanged?.Invoke(old, GetActiveScene());
 			sceneLoaded?.Invoke(GetActiveScene(), LoadSceneMode.Single);
+		}
+
+		/// <summary>Sets again, once every root is built, the values that name objects across the scene ("/Root/child").</summary>
+		static void Relink(SceneRoot r, GameObject go)
+		{
+			if (r.values.Values.Any(v => v is string s && s.StartsWith("/"))) Serialized.SetValues(go, r.values);
+			for (int i = 0; i < r.children.Count; i++) Relink(r.children[i], go.transform.GetChild(i).gameObject);
 		}
 
 		internal static GameObject Build(SceneRoot r, Transform parent)

@@ -62,7 +62,8 @@ namespace UnityEngine
 			File.WriteAllBytes(path, new byte[0]);
 		}
 
-		public static void Quit() { EngineHost.quitRequested = true; }
+		/// <summary>The app ends as on a device: OnApplicationQuit goes out first.</summary>
+		public static void Quit() { EngineHost.Quit(); }
 
 		internal static void RaiseLog(string condition, string stackTrace, LogType type)
 		{

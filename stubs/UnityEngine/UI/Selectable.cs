@@ -185,7 +185,8 @@ namespace UnityEngine.UI
 		public bool AnyTogglesOn() { return toggles.Exists(t => t.isOn); }
 	}
 
-	public class Slider : Selectable
+	/// <summary>A press or drag sets the value where the pointer is along the slider's width, left to right.</summary>
+	public class Slider : Selectable, IDragHandler
 	{
 		[Serializable] public class SliderEvent : UnityEvent<float> { }
 
@@ -215,6 +216,16 @@ namespace UnityEngine.UI
 		{
 			get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value); }
 			set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
+		}
+
+		public override void OnPointerDown(PointerEventData eventData) { base.OnPointerDown(eventData); Follow(eventData); }
+		public void OnDrag(PointerEventData eventData) { Follow(eventData); }
+
+		void Follow(PointerEventData e)
+		{
+			var rt = (RectTransform)transform;
+			if (IsActive() && IsInteractable() && RectTransformUtility.ScreenPointToLocalPointInRectangle(rt, e.position, e.pressEventCamera, out Vector2 p))
+				normalizedValue = Mathf.InverseLerp(rt.rect.x, rt.rect.x + rt.rect.width, p.x);
 		}
 	}
 
