@@ -60,31 +60,6 @@ static partial class Prefabs
 					"BossTrain.patterns", new[] { new BossTrain.Pattern { startPos = new Vector2(-8f, -2f), endPos = new Vector2(8f, -2f) },
 						new BossTrain.Pattern { startPos = new Vector2(8f, 2f), endPos = new Vector2(-8f, -3f) } });
 				break;
-			case "BossSnowTiger":
-				// three campfires, each with its fire
-				r.children.AddRange(Enumerable.Range(0, 3).Select(i => R("campfire" + i).With(Changer("fire" + i, false))));
-				r.Set("BossSnowTiger._campfire", Enumerable.Range(0, 3).Select(i => "campfire" + i).ToArray());
-				break;
-			case "BossWhisper":
-				// the look-alikes (the first is the boss) and their two frames
-				r.children.Add(R("childRoot").With(Enumerable.Range(0, 6).Select(i => R("whisper" + i, typeof(SpriteRenderer), typeof(BoxCollider2D))).ToArray()));
-				r.counts["BossWhisper.sprites"] = 2;
-				break;
-			case "BossExorcist":
-				Changers(r, "BossExorcist.wisp", 4);
-				break;
-			case "BossBartender":
-				// the recipe and the six materials (named by number, each holding the piece that flies) under the UI,
-				// the glass holding the six poured materials, and the two hands the pieces fly to
-				r.children.Add(R("ui", typeof(RectTransform)).With(
-					R("recipeRoot", typeof(RectTransform)).With(Enumerable.Range(0, 6).Select(i => R("recipe" + i, typeof(Image))).ToArray()),
-					R("materialRoot", typeof(GridLayoutGroup)).With(Enumerable.Range(0, 6).Select(i => R(i.ToString(), typeof(RectTransform)).With(R("piece", typeof(Image)))).ToArray()),
-					R("touchGuidePos", typeof(RectTransform))));
-				r.children.Add(R("glass", typeof(SpriteRenderer)).With(Enumerable.Range(0, 6).Select(i => R("poured" + i)).ToArray()));
-				r.children.AddRange(new[] { R("moveTargets0"), R("moveTargets1") });
-				r.Set("BossBartender.recipeRoot", "ui/recipeRoot", "BossBartender.materialRoot", "ui/materialRoot", "BossBartender.touchGuidePos", "ui/touchGuidePos",
-					"BossBartender.moveTargets", new[] { "moveTargets0", "moveTargets1" });
-				break;
 		}
 		return r;
 	}

@@ -51,6 +51,7 @@ static partial class Scenes
 		On(AreaUI.inst, "detailView/yesButton", AreaUI.inst.GetComponentInChildren<BuyCampDetailView>(true).OnYesButton);
 		On(FuelUI.inst, "detailView/adButton", FuelUI.inst.GetComponentInChildren<FuelDetailView>(true).OnAd);
 		BindMiniGames();
+		BindDebug();
 	}
 
 	static readonly string[] bossAreas = { "Area_Matryoshka", "Area_Ninja", "Area_Mole", "Area_CatRobot", "Area_Singer", "Area_Tiger", "Area_ThreeCat",
@@ -74,6 +75,7 @@ static partial class Scenes
 		On(detail, "noButton", detail.OnNoButton);
 		TotemDetailView totem = goods.GetComponentInChildren<TotemDetailView>(true);
 		On(totem, "yesButton", totem.OnYesButton);
+		On(totem, "noButton", totem.OnNoButton);
 		foreach (Toggle t in goods.GetComponentsInChildren<Toggle>(true)) t.onValueChanged.AddListener(on => goods.OnChange(t));
 		foreach (Button b in EditCampPointUI.inst.catButtons) b.onClick.AddListener(() => EditCampPointUI.inst.OnRemoveCatPoint(b));
 	}
@@ -95,7 +97,6 @@ static partial class Scenes
 			R("Canvas", typeof(Canvas), typeof(CanvasScaler)).Tag("MainCanvas"),
 			R("InAppPurchaser", typeof(InAppPurchaser)),
 			R("CheatDetectProcessor", typeof(CheatDetectProcessor)),
-			R("ScreenCapturer", typeof(ScreenCapturer)),
 			R("TapjoyUnityInit", typeof(TapjoyUnity.Internal.TapjoyUnityInit)),
 			R("EventSystem", typeof(EventSystem), typeof(EventSystemInitSetter)));
 
@@ -120,7 +121,8 @@ static partial class Scenes
 				.With(R("campButtons").With(R("catButtonRoot").With(Enumerable.Range(0, 8).Select(i => R("cat" + i, typeof(Image), typeof(Button))).ToArray()))),
 			R("Canvas", typeof(Canvas), typeof(CanvasScaler), typeof(ResponseHandler)).Tag("MainCanvas").With(
 				R("UI", typeof(UI)).With(R("moveCampButton", typeof(Button)), R("letterBoxButton", typeof(Button)), R("shopButton", typeof(Button)), R("couponButton", typeof(Button)), R("menuButton", typeof(Button)),
-					R("mapButton", typeof(CustomButton))),
+					// the loading popup, saved hidden: shown while a request waits for the server
+					R("mapButton", typeof(CustomButton)), R("loadingPopup", typeof(LoadingPopup)).Off()).Set("UI.loadingPopup", "loadingPopup"),
 				// ResearchResult and MenuUI sit under UI's parent, where UI.DisableAll looks for them
 				R("ResearchResult", typeof(ResearchResult)).With(R("closeButton", typeof(Button))), MenuPanel().WithSystem(), PhotoMode(),
 				R("ResourceViewer", typeof(ResourceViewer)).Count("ResourceViewer.moneyLabels", 4).With(R("broomRoot", group), EventMoney())
@@ -195,6 +197,7 @@ static partial class Scenes
 			// the auto-research icon where base camp cats come in: frame 0 would fail, 1 would succeed
 			R("AutoResearchState", typeof(AutoResearchState)).With(R("changer", typeof(SpriteChanger), typeof(SpriteRenderer)).Set("SpriteChanger.sprites", new[] { "autoFail", "autoSuccess" })),
 			R("Main Camera", typeof(Camera), typeof(MeowCamera), typeof(GameInputSystem)).Tag("MainCamera"),
+			DebugTools(), Capturer(),
 			R("EventSystem", typeof(EventSystem), typeof(EventSystemInitSetter)));
 	}
 }

@@ -61,6 +61,17 @@ public static class DatabaseManager
         Call("UpdateDatabase");
     }
 
+    /// <summary>
+    /// Gives every database a new player's record, then builds them again from their tables, since
+    /// some Initialize calls may run only once on an instance.
+    /// </summary>
+    public static void Reset()
+    {
+        Call("ResetDatabase");
+        databases.Clear();
+        Load();
+    }
+
     private static void Call(string method)
     {
         foreach (object database in databases)

@@ -52,6 +52,7 @@ public class DebugCanvas : MonoBehaviour
     /// </summary>
     private void Awake()
     {
+        inst = this;
         CatDatabase catDB = IDatabase<CatDatabase>.inst;
 
         for (int i=0; i<catDB.catKeys.Length; ++i)
@@ -86,18 +87,25 @@ public class DebugCanvas : MonoBehaviour
     /// <summary>  배너광고 제거 버튼 </summary>
     public void OnRemoveBanner()
     {
+        IDatabase<UserDatabase>.inst.RemoveBanner();
     }
     /// <summary> 도감 리셋 버튼 </summary>
     public void OnResetBook()
     {
+        IDatabase<UserDatabase>.inst.record.catResearches.Clear();
+        IDatabase<UserDatabase>.inst.UpdateDatabase();
     }
     /// <summary> 장난감 리셋 버튼 </summary>
     public void OnResetToy()
     {
+        IDatabase<UserDatabase>.inst.record.toys.Clear();
+        IDatabase<UserDatabase>.inst.SetCurrentToyKey(string.Empty);
     }
     /// <summary> 보스 레벨 변경 버튼 </summary>
     public void OnChangeBossLevel()
     {
+        string key = AreaManager.inst.currentAreaInfo.bossName;
+        IDatabase<BossDatabase>.inst.AccumBossLevel(key, int.Parse(bossLevelInputField.text) - IDatabase<BossDatabase>.inst.GetBossLevel(key));
     }
 
     /// <summary> 디폴트 오픈  </summary>
@@ -127,59 +135,79 @@ public class DebugCanvas : MonoBehaviour
     /// <summary>  펠릿 양 증가 버튼 </summary>
     public void OnFuel()
     {
+        AreaManager.inst.AccumlateFuel(AreaManager.inst.maxFuel);
     }
 
     /// <summary>  놀이시간 증가 버튼 </summary>
     public void OnPlayTime()
     {
+        IDatabase<UserDatabase>.inst.AccumPlayTIme(TimeSpan.TicksPerHour);
     }
 
     /// <summary>  야옹이 출현시간 감소 버튼 </summary>
     public void OnCatAppearTime()
     {
+        CatScheduleManager.inst.remainingTime = 0f;
     }
 
     /// <summary>  지역 레벨 증가 버튼 </summary>
     public void OnAreaLevel()
     {
+        while (AreaManager.inst.campLevel < int.Parse(areaLevelInputField.text))
+            AreaManager.inst.AreaLevelUp();
     }
 
     /// <summary> 재화 추가 버튼 </summary>
     public void OnMoneyUp()
     {
+        foreach (MoneyKind kind in Enum.GetValues(typeof(MoneyKind)))
+            IDatabase<UserDatabase>.inst.AccumMoney(kind, 100000);
     }
 
     /// <summary> 인테리어 구매 버튼 </summary>
     public void OnBuyInterior()
     {
+        foreach (var item in IDatabase<ItemDatabase>.inst.interior)
+            IDatabase<UserDatabase>.inst.BuyInterior(item.key);
     }
 
     public void OnExpMoneyRatio()
     {
+        UserManager.inst.expMoneyRatio = long.Parse(expMoneyInputField.text);
     }
 
     /// <summary>  레벨 상승 버튼 </summary>
     public void OnLevelUp()
     {
+        while (IDatabase<UserDatabase>.inst.GetUserLevel() < int.Parse(userLevelInputField.text))
+            IDatabase<UserDatabase>.inst.LevelUp();
     }
 
     /// <summary> 야옹이 공격 버튼 </summary>
     public void OnDamage()
     {
+        CatScheduleManager.inst.cat.AccumHP(UserManager.inst.CalcDamage());
     }
 
     /// <summary> 리셋 버튼 </summary>
     public void OnReset()
     {
+        DatabaseManager.Reset();
+        Application.Quit();
     }
 
     public void OnResetAreaCatCoolTime()
     {
+        BossDatabase bossDB = IDatabase<BossDatabase>.inst;
+        foreach (var key in new List<string>(bossDB.bossRecord.coolDownTicks.Keys))
+            bossDB.SetAreaCatCoolDownTime(key, 0);
+        bossDB.UpdateDatabase();
     }
 
     /// <summary> 지역 야옹이 출현 버튼 </summary>
     public void OnCatAppear()
     {
+        CatScheduleManager.inst.AppearAreaCat();
     }
 
     public void OnStopAppear()
@@ -190,31 +218,45 @@ public class DebugCanvas : MonoBehaviour
 
     public void OnAccel()
     {
+        TimeManager.inst.accelTimeScale = float.Parse(accelDropDown.options[accelDropDown.value].text);
     }
 
    
     public void OnClose()
     {
+        CloseDefalt();
     }
 
     public void OnSupportButton()
     {
+        IDatabase<SupportDatabase>.inst.SetNextSupportBoxTime(GameManager.inst.playTime);
     }
 
     public void OnSupportBoxAdButton()
     {
+        IDatabase<SupportDatabase>.inst.SetNextAdTime(AdKind.SupportBox, TimeManager.inst.utcNow);
     }
 
     public void OnFuelAdButton()
     {
+        IDatabase<SupportDatabase>.inst.SetNextAdTime(AdKind.Fuel, TimeManager.inst.utcNow);
     }
     
     public void OnBookLevelUp()
     {
+        string key = bookLevelupDropDown.options[bookLevelupDropDown.value].text;
+        BookDatabase bookDB = IDatabase<BookDatabase>.inst;
+        int count = IDatabase<UserDatabase>.inst.GetResearchCatCount(key);
+        int demand = bookDB.GetDemandCatResearchCount(key, bookDB.GetCatLevel(key, count));
+        if (demand > count)
+            IDatabase<UserDatabase>.inst.AccumCatResearchCount(key, demand - count);
     }
 
     public void OnAnimation()
     {
+        foreach (CampPoint point in CampManager.inst.points)
+            foreach (FunnyCat cat in point.placeCats)
+                cat.TryRandomAnimation(false);
     }
 
     /// <summary> 야옹이 교체 버튼 </summary>

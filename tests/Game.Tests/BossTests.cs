@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Text.Json;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Game.Tests
@@ -34,14 +35,14 @@ namespace Game.Tests
 		const string Won = "  ResearchResult\n    closeButton [button]\n";
 
 		/// <summary>J21: the first boss won during its quest: the toast, the result, the cool time, the quest that
-		/// raises the camp, the boss a level up, its buff saved with the camp, and its fur collected on the way home.</summary>
+		/// raises the camp, the boss a level up, its buff saved with the camp, its fur collected on the way home, its cool time on the map.</summary>
 		[Fact]
 		public void BossWonRaisesItsLevelTheCampAndLeavesItsBuff()
 		{
 			using var p = new Player();
 			string o = Fight(p, "Manekineko", "Main_Tutorial07", Repeat(115, "tap touchArea1").Concat(new[] { "wait 2", "show",
 				"tap ResearchResult/closeButton", "tap QuestElement(Clone)", "wait 1", "show QuestDetailView", "tap rewardButton", "wait 2",
-				"tap RewardPopup/okButton", "tap UI/moveCampButton", "wait 3", "show" }).ToArray());
+				"tap RewardPopup/okButton", "tap UI/moveCampButton", "wait 3", "show", "tap UI/mapButton", "show areaPointRoot/Area_Manekineko" }).ToArray());
 			string fight = o.Substring(0, o.IndexOf("tapped Canvas/ResearchResult/closeButton"));
 			Assert.Contains(Won, fight);
 			Assert.Contains("topText \"보스 연구 성공! 보스가 한동안 캠프를 응원해요.\"", fight);
@@ -50,6 +51,7 @@ namespace Game.Tests
 			string home = o.Substring(o.LastIndexOf("tapped Canvas/UI/moveCampButton"));
 			Assert.Contains("bossBuffElement [tap]", home);
 			Assert.Matches("moneyLabels1 \"[1-9][0-9]*\"", home);
+			Assert.Matches("Area_Manekineko \\[button\\]\n    cooldownTime \"0 : [12][0-9]\"", home);
 			Assert.Equal(2, Record(p, "AreaRecord").GetProperty("campLevel").GetInt32());
 			Assert.Equal(1, Record(p, "BossRecord").GetProperty("bossLevel").GetProperty("Boss_Manekineko").GetInt32());
 			Assert.Equal("Boss_Manekineko", Record(p, "CampRecord").GetProperty("bossCatData")[0].GetProperty("key").GetString());
@@ -65,6 +67,22 @@ namespace Game.Tests
 			Assert.Matches("cooltimeText \"00 : 0[0-9]\"", o);
 			Assert.DoesNotContain(Won, o);
 			Assert.Empty(Record(p, "BossRecord").GetProperty("bossLevel").EnumerateObject());
+		}
+
+		/// <summary>J21: a boss won comes back after its cool time a level up, its HP scaled by the level's hpRatio
+		/// (1.5 over the HP of its cat level: 30 at level 1, 41 at level 2).</summary>
+		[Fact]
+		public void BossWonComesBackWithMoreHP()
+		{
+			using var p = new Player();
+			string o = Fight(p, "Ninja", "Main_Tutorial05", new[] { "show StatusBar" }.Concat(Repeat(60, "tap touchArea1"))
+				.Concat(new[] { "wait 2", "tap ResearchResult/closeButton" }).Concat(Repeat(6, "wait 1", "tap LevelupPopup/okButton"))
+				.Concat(new[] { "wait 30", "tap BossNinja(Clone)", "tap BossNinja(Clone)", "wait 2", "show StatusBar" }).ToArray());
+			var bars = Regex.Matches(o, "levelLabel \"Lv (\\d)\"\n  hpBar \\[slider 0\\]\n  hpLabel \"0 / (\\d+)\"");
+			Assert.Equal(2, bars.Count);
+			int[] hp = { 0, 30, 41 };
+			Assert.Equal(hp[int.Parse(bars[0].Groups[1].Value)], int.Parse(bars[0].Groups[2].Value));
+			Assert.Equal((int)(hp[int.Parse(bars[1].Groups[1].Value)] * 1.5), int.Parse(bars[1].Groups[2].Value));
 		}
 
 		/// <summary>J22-J41: each boss won by playing its own way: taps on its touch areas (the pieces of the

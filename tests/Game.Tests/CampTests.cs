@@ -48,21 +48,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void BroomSweepsTheCampAndTheIncenseBurnerAndBossTicketServeInABossArea()
+		public void GiftedCushionReplacesTheBoxThenIsRemoved()
 		{
-			// the area's boss researched lately: an hour before it comes again
-			using Player player = Restored(r => r["bossRecord"]["coolDownTicks"]["Boss_Manekineko"] = 36_000_000_000L);
-			string output = player.Run("wait 2", "db gifts/{uid}/g1 {\"kind\":\"Item\",\"items\":{\"Broom\":2,\"IncenseBurner\":1,\"CallBossCat\":1}}", "wait 1",
-				"tap GoodsButton", "tap Consumable", "tap GoodsElement(Clone)", "tap goodsDetailView/yesButton", "wait 11", "show GoodsInventory/layout",
-				"tap GoodsElement(Clone)#2", "show goodsDetailView/message", "tap goodsDetailView/yesButton", "tap GoodsButton",
-				"tap UI/mapButton", "tap Area_Manekineko", "tap Area_Manekineko", "wait 6", "tap BossManekineko(Clone)", "show BuffState",
-				"tap GoodsButton", "tap GoodsElement(Clone)#2", "tap goodsDetailView/yesButton", "tap GoodsElement(Clone)#2", "tap goodsDetailView/yesButton",
-				"wait 1", "show BuffState", "tap BossManekineko(Clone)");
-			// the broom's cycle is 10 s and a sweep uses one broom; the burner and the ticket only serve in a boss area
-			Assert.Contains("layout\n  GoodsElement(Clone) [button]\n    value \"1\"\n  GoodsElement(Clone) [button]\n    value \"1\"\n  GoodsElement(Clone) [button]\n    value \"1\"", output);
-			Assert.Contains("message \"캠프에서는 쓸 수 없어요.\"", output);
-			Assert.Contains("error: no active object BossManekineko(Clone)\n(nothing to show)", output);
-			Assert.Contains("BuffState\n  layout\n    BuffElement(Clone) [tap]\ntapped AreaManager/_bossRegenPoint/BossManekineko(Clone)", output);
+			string output = Play("db gifts/{uid}/g1 {\"kind\":\"Interior\",\"items\":{\"Cushion\":1}}", "wait 1",
+				"tap InteriorButton", "tap InteriorElement(Clone)#2", "tap detailViewer/yesButton", "tap point0",
+				"show DialogBox(Clone)/_text", "tap DialogBox(Clone)/_container/1", "wait 1",
+				"tap InteriorElement(Clone)#2", "show detailViewer/yesText", "tap InteriorElement(Clone)", "show detailViewer/yesText",
+				"tap InteriorElement(Clone)#2", "tap detailViewer/yesButton", "tap InteriorElement(Clone)#2", "show detailViewer/yesText");
+			Assert.Contains("_text \"방석 - 여기에 놓을까요?\"", output);
+			// the cushion placed ("remove"), the box it replaced back to bought ("place"), then the cushion removed
+			Assert.Contains("yesText \"치우기\"\ntapped Panels/InteriorUI/layout/InteriorElement(Clone) (scene Game)\nyesText \"배치하기\"", output);
+			Assert.EndsWith("yesText \"배치하기\"\n", output);
 		}
 
 		[Fact]
@@ -80,20 +76,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void GiftedCushionReplacesTheBoxThenIsRemoved()
-		{
-			string output = Play("db gifts/{uid}/g1 {\"kind\":\"Interior\",\"items\":{\"Cushion\":1}}", "wait 1",
-				"tap InteriorButton", "tap InteriorElement(Clone)#2", "tap detailViewer/yesButton", "tap point0",
-				"show DialogBox(Clone)/_text", "tap DialogBox(Clone)/_container/1", "wait 1",
-				"tap InteriorElement(Clone)#2", "show detailViewer/yesText", "tap InteriorElement(Clone)", "show detailViewer/yesText",
-				"tap InteriorElement(Clone)#2", "tap detailViewer/yesButton", "tap InteriorElement(Clone)#2", "show detailViewer/yesText");
-			Assert.Contains("_text \"방석 - 여기에 놓을까요?\"", output);
-			// the cushion placed ("remove"), the box it replaced back to bought ("place"), then the cushion removed
-			Assert.Contains("yesText \"치우기\"\ntapped Panels/InteriorUI/layout/InteriorElement(Clone) (scene Game)\nyesText \"배치하기\"", output);
-			Assert.EndsWith("yesText \"배치하기\"\n", output);
-		}
-
-		[Fact]
 		public void ToysAreBoughtUpgradedAndSwitched()
 		{
 			string output = Play("db gifts/{uid}/g1 {\"kind\":\"Money\",\"items\":{\"coin\":1000}}", "wait 1", "tap ToyDetailViewButton",
@@ -105,15 +87,35 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void SnackUsedThroughItsDetailViewStartsItsBuff()
+		public void SnackUsedThroughItsDetailViewOrAtOnceRunsItsBuff()
 		{
 			string output = Play("db gifts/{uid}/g1 {\"kind\":\"Snack\",\"items\":{\"Snack_Dmg\":3}}", "wait 1", "show BuffState",
 				"tap SnackButton", "tap SnackElement(Clone)", "tap detailView/okButton", "wait 1", "show SnackElement(Clone)", "show BuffState",
-				"wait 60", "show BuffState");
+				"wait 60", "show BuffState", "tap UI/menuButton", "tap setButton", "tap setPopup/fastSnackUse", "tap setPopup/closeButton",
+				"tap SnackElement(Clone)", "show detailView", "show SnackElement(Clone)", "show BuffState");
 			Assert.DoesNotContain("BuffElement", output.Substring(0, output.IndexOf("tapped Panels/BottomUI/SnackButton")));
-			// the snack's minute, then its icon goes
+			// the snack's minute, then its icon goes; with the fast use set, a tap uses one without asking
 			Assert.Contains("SnackElement(Clone) [button]\n  label \"2\"\nBuffState\n  layout\n    BuffElement(Clone)", output);
-			Assert.EndsWith("waited 60 (scene Game)\n(nothing to show)\n", output);
+			Assert.Contains("waited 60 (scene Game)\n(nothing to show)\n", output);
+			Assert.EndsWith("error: no active object detailView\nSnackElement(Clone) [button]\n  label \"1\"\nBuffState\n  layout\n    BuffElement(Clone) [tap]\n", output);
+		}
+
+		[Fact]
+		public void BroomSweepsTheCampAndTheIncenseBurnerAndBossTicketServeInABossArea()
+		{
+			// the area's boss researched lately: an hour before it comes again
+			using Player player = Restored(r => r["bossRecord"]["coolDownTicks"]["Boss_Manekineko"] = 36_000_000_000L);
+			string output = player.Run("wait 2", "db gifts/{uid}/g1 {\"kind\":\"Item\",\"items\":{\"Broom\":2,\"IncenseBurner\":1,\"CallBossCat\":1}}", "wait 1",
+				"tap GoodsButton", "tap Consumable", "tap GoodsElement(Clone)", "tap goodsDetailView/yesButton", "wait 11", "show GoodsInventory/layout",
+				"tap GoodsElement(Clone)#2", "show goodsDetailView/message", "tap goodsDetailView/yesButton", "tap GoodsButton",
+				"tap UI/mapButton", "tap Area_Manekineko", "tap Area_Manekineko", "wait 6", "tap BossManekineko(Clone)", "show BuffState",
+				"tap GoodsButton", "tap GoodsElement(Clone)#2", "tap goodsDetailView/yesButton", "tap GoodsElement(Clone)#2", "tap goodsDetailView/yesButton",
+				"wait 1", "show BuffState", "tap BossManekineko(Clone)");
+			// the broom's cycle is 10 s and a sweep uses one broom; the burner and the ticket only serve in a boss area
+			Assert.Contains("layout\n  GoodsElement(Clone) [button]\n    value \"1\"\n  GoodsElement(Clone) [button]\n    value \"1\"\n  GoodsElement(Clone) [button]\n    value \"1\"", output);
+			Assert.Contains("message \"캠프에서는 쓸 수 없어요.\"", output);
+			Assert.Contains("error: no active object BossManekineko(Clone)\n(nothing to show)", output);
+			Assert.Contains("BuffState\n  layout\n    BuffElement(Clone) [tap]\ntapped AreaManager/_bossRegenPoint/BossManekineko(Clone)", output);
 		}
 
 		[Fact]

@@ -9,20 +9,20 @@ namespace Game.Tests
 	/// <summary>Issue 11: the mini games, the catnip garden and the palace fortune, played through the player.</summary>
 	public class MiniGameTests
 	{
-		/// <summary>A player past the opening whose save holds what the main quests unlock (the map, the mini
-		/// games, the garden, the palace) and some fur, as a save that has come that far does.</summary>
+		/// <summary>A player past the opening whose save the server gives back by the game's own restore (a "recover"
+		/// response, applied at the next start, as MapTests) with what the main quests unlock (the map, the mini games,
+		/// the garden, the palace) and some fur.</summary>
 		static Player Progressed()
 		{
 			var player = new Player();
 			player.Run("tap skipPanel", "tap skipPanel", "wait 2");
-			string file = Path.Combine(player.data, "playerprefs.json");
-			JsonNode prefs = JsonNode.Parse(File.ReadAllText(file));
-			JsonNode strings = prefs["strings"];
-			strings["UnlockRecord"] = new JsonObject { ["unlockKeys"] = new JsonArray("UI_Map", "SameCat", "SameBox", "Puzzle2048", "UI_Catnip", "UI_Gacha") }.ToJsonString();
-			JsonNode user = JsonNode.Parse((string)strings["UserRecord"]);
-			user["money"] = new JsonObject { ["fur"] = 100 };
-			strings["UserRecord"] = user.ToJsonString();
-			File.WriteAllText(file, prefs.ToJsonString()); File.WriteAllText("/tmp/jobs11/testlog0.txt", player.lastLog);
+			JsonNode saved = JsonNode.Parse(File.ReadAllText(Path.Combine(player.data, "playerprefs.json")))["strings"];
+			var records = new JsonObject();
+			foreach (string name in new[] { "User", "Guide", "Quest", "Camp", "Area", "Catnip", "Mastery", "Boss", "Achievement", "Unlock" })
+				records[char.ToLower(name[0]) + name.Substring(1) + "Record"] = JsonNode.Parse((string)saved[name + "Record"]);
+			records["unlockRecord"]["unlockKeys"] = new JsonArray("UI_Map", "SameCat", "SameBox", "Puzzle2048", "UI_Catnip", "UI_Gacha");
+			records["userRecord"]["money"] = new JsonObject { ["fur"] = 100 };
+			player.Run("db responses/{uid}/restore " + new JsonObject { ["category"] = "recover", ["success"] = true, ["msg"] = records.ToJsonString() }.ToJsonString());
 			return player;
 		}
 
@@ -34,14 +34,17 @@ namespace Game.Tests
 			return TravelTo(area).Concat(new[] { "show MiniGameUI", "tap _startButton", "wait 4" }).Concat(moves).ToArray();
 		}
 
-		static int Score(string output) { return int.Parse(Regex.Matches(output, "Score: (\\d+)").Last().Groups[1].Value); }
+		/// <summary>The score as the panel last showed it (with thousands commas).</summary>
+		static string Score(string output) { return Regex.Matches(output, "Score: ([\\d,]+)").Last().Groups[1].Value; }
+
+		static int Points(string output) { return int.Parse(Score(output).Replace(",", "")); }
 
 		/// <summary>The reward row's popup and the cooldown the game then starts.</summary>
-		static void AssertResult(string output, string title)
+		static void AssertResult(string output, string title, bool coolingDown = true)
 		{
 			Assert.Contains("titleLabel \"" + title + " 보상\"", output);
 			Assert.Contains("explainLabel \"점수 " + Score(output) + "\"", output);
-			Assert.Matches("_cooldownTime \"00:\\d\\d 후 시작\"", output);
+			if (coolingDown) Assert.Matches("_cooldownTime \"00:\\d\\d 후 시작\"", output);
 		}
 
 		[Fact]
@@ -52,7 +55,7 @@ namespace Game.Tests
 			string output = player.Run(Play("SameCat", Enumerable.Repeat(new[] { "tap left", "wait 0.6", "tap right", "wait 0.6" }, 10).SelectMany(m => m)
 				.Concat(new[] { "wait 30", "show", "tap _esc", "show MiniGameUI" }).ToArray()));
 			Assert.Contains("_startButton [button]", output);
-			Assert.True(Score(output) >= 100, output);
+			Assert.True(Points(output) >= 100, output);
 			AssertResult(output, "같은 고양이 찾기");
 		}
 
@@ -63,7 +66,7 @@ namespace Game.Tests
 			// two pairs of boxes: whichever box 0 matches, these taps clear both pairs
 			string output = player.Run(Play("SameBox", new[] { "0 1", "0 2", "0 3", "1 2" }
 				.SelectMany(p => new[] { "tap boxesTr/box" + p[0], "tap boxesTr/box" + p[2], "wait 1" }).Concat(new[] { "wait 1", "show" }).ToArray()));
-			Assert.True(Score(output) > 0, output);
+			Assert.True(Points(output) > 0, output);
 			AssertResult(output, "상자 속 고양이");
 		}
 
@@ -74,9 +77,9 @@ namespace Game.Tests
 			// swipes down, left, right and up in turn fill the board until nothing merges
 			string output = player.Run(Play("Puzzle2048", Enumerable.Repeat(new[] { "0 -500", "-500 0", "500 0", "0 500" }, 100).SelectMany(m => m)
 				.Select(d => "drag Puzzle2048 " + d).Concat(new[] { "wait 1", "show", "tap _esc", "show MiniGameUI" }).ToArray()));
-			File.WriteAllText("/tmp/jobs11/testlog.txt", player.lastLog); File.WriteAllText("/tmp/jobs11/testout.txt", output);
-			Assert.True(Score(output) > 100, output);
-			AssertResult(output, "고양이 2048");
+			Assert.True(Points(output) > 100, output);
+			// the minute of cooldown that started with the game has run out during the swipes
+			AssertResult(output, "고양이 2048", false);
 		}
 
 		[Fact]
@@ -121,7 +124,7 @@ namespace Game.Tests
 			string output = Fortune(player, "Adgacha", "{\"itemKind\":\"Money\",\"itemKey\":\"coin\",\"rewardCount\":500}");
 			Assert.Matches("\\{\"-[^\"]+\":\"Adgacha\"\\}", output);
 			Assert.Contains("valueLabel \"500\"", output);
-			Assert.Matches("fortune_Adgacha \\[button, off\\]\\n\\s+label \"(1시간|59분) 후 무료\"", output);
+			Assert.Matches("fortune_Adgacha \\[button, off\\]\\n\\s+label \"(1시간|59분)\\s+후 무료\"", output);
 		}
 	}
 }

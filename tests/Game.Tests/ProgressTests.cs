@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -22,6 +23,10 @@ namespace Game.Tests
 				seconds * 2).SelectMany(c => c).ToArray();
 		}
 
+		/// <summary>Claiming the first quest's reward, and closing the unlock's notice and the next quest's detail.</summary>
+		static readonly string[] claim = { "tap QuestElement(Clone)", "wait 1", "tap rewardButton", "wait 3" },
+			close = { "tap RewardPopup/defaultButtonLayout/okButton", "tap QuestDetailView/closeButton", "wait 1" };
+
 		static string[] Play(params string[][] parts) { return parts.SelectMany(p => p).ToArray(); }
 
 		/// <summary>A saved record, read from the data folder.</summary>
@@ -31,15 +36,17 @@ namespace Game.Tests
 			return JsonDocument.Parse(prefs.RootElement.GetProperty("strings").GetProperty(name).GetString()).RootElement.Clone();
 		}
 
-		/// <summary>Unlocks that come late in the story, added to the saved game between two runs.</summary>
+		/// <summary>Unlocks that come late in the story, added to this player's save which the server gives back by the
+		/// game's own restore (a "recover" response, applied at the next start).</summary>
 		static void Unlock(Player p, params string[] keys)
 		{
-			string prefs = Path.Combine(p.data, "playerprefs.json");
-			string added = string.Join(", ", keys.Select(k => "\\u0022" + k + "\\u0022"));
-			string text = File.ReadAllText(prefs);
-			text = text.Contains("\\u0022unlockKeys\\u0022: []") ? text.Replace("\\u0022unlockKeys\\u0022: []", "\\u0022unlockKeys\\u0022: [" + added + "]")
-				: text.Replace("\\u0022unlockKeys\\u0022: [", "\\u0022unlockKeys\\u0022: [" + added + ", ");
-			File.WriteAllText(prefs, text);
+			JsonNode saved = JsonNode.Parse(File.ReadAllText(Path.Combine(p.data, "playerprefs.json")))["strings"];
+			var records = new JsonObject();
+			foreach (string name in new[] { "User", "Guide", "Quest", "Camp", "Area", "Catnip", "Mastery", "Boss", "Achievement", "Unlock" })
+				records[char.ToLower(name[0]) + name.Substring(1) + "Record"] = JsonNode.Parse((string)saved[name + "Record"]);
+			foreach (string key in keys) records["unlockRecord"]["unlockKeys"].AsArray().Add(key);
+			var response = new JsonObject { ["category"] = "recover", ["success"] = true, ["msg"] = records.ToJsonString() };
+			p.Run("db responses/{uid}/restore " + response.ToJsonString());
 		}
 
 		static int Money(string output, int label)
@@ -54,11 +61,9 @@ namespace Game.Tests
 		public void TutorialQuestFillsIsClaimedAndTheNextComes()
 		{
 			using var p = new Player();
-			string[] claim = { "tap QuestElement(Clone)", "wait 1", "tap rewardButton", "wait 3" };
-			string[] close = { "tap RewardPopup/defaultButtonLayout/okButton", "tap QuestDetailView/closeButton", "wait 1" };
 			string o = p.Run(Play(new[] { "tap skipPanel", "tap skipPanel", "wait 2", "show TouchGuide(Clone)", "tap QuestElement(Clone)", "wait 1", "show QuestDetailView" },
-				start.Skip(5).ToArray(), Research(15), new[] { "show ResourceViewer", "tap QuestElement(Clone)", "wait 1", "show QuestDetailView", "tap rewardButton", "wait 3",
-				"show", "show TouchGuide(Clone)" }, close, Research(30), claim, close, new[] { "tap GuidePopup/closeButton", "wait 2", "show TouchGuide(Clone)",
+				start.Skip(5).ToArray(), Research(15), new[] { "tap InfoButton", "show InfoUI", "show ResourceViewer", "tap QuestElement(Clone)", "wait 1", "show QuestDetailView", "tap rewardButton", "wait 3",
+				"show", "show TouchGuide(Clone)" }, close, new[] { "tap InfoButton", "show InfoUI", "tap InfoUI/closeButton" }, Research(30), claim, close, new[] { "tap GuidePopup/closeButton", "wait 2", "show TouchGuide(Clone)",
 				"tap InteriorButton", "wait 1", "show TouchGuide(Clone)" }));
 			Assert.Contains("waited 2 (scene Game)\n(nothing to show)\ntapped Canvas/QuestUI", o);
 			Assert.Contains("target0 \"<color=#452100>● 고양이 탐사하기 (0/1)</color>\"\n  nameLabel \"첫 번째 탐사\"", o);
@@ -70,6 +75,8 @@ namespace Game.Tests
 			Assert.Contains("nameLabel \"연구 계속하기\"", after);
 			Assert.Contains("titleLabel \"새 기능!\"\n    explainLabel \"정보 메뉴가 열렸어요! 도감과 상태를 볼 수 있어요.\"", after);
 			Assert.Contains("error: no active object TouchGuide(Clone)\ntapped Panels/RewardPopup", o);
+			Assert.Contains("error: no active object InfoUI\nResourceViewer", o);
+			Assert.Contains("InfoUI\n  toggles\n    Status [x]", after);
 			Assert.EndsWith("(nothing to show)\ntapped Panels/BottomUI/InteriorButton (scene Game)\nwaited 1 (scene Game)\nerror: no active object TouchGuide(Clone)\n", o);
 			Assert.Equal(new[] { "Main_Tutorial01", "Main_Tutorial02" }, Record(p, "QuestRecord").GetProperty("clearQuestKeys").EnumerateArray().Select(k => k.GetString()));
 
@@ -89,7 +96,7 @@ namespace Game.Tests
 		{
 			using var p = new Player();
 			p.Run(Play(start, Research(60)));
-			Unlock(p, "UI_Achievement");
+			Unlock(p, "UI_Info", "UI_Achievement");
 			string o = p.Run("wait 1", "tap InfoButton", "wait 1", "tap toggles/Achievement", "wait 1", "show AchievementElement(Clone)", "tap rewardButton", "wait 2",
 				"show AchievementElement(Clone)", "show ResourceViewer");
 			int count = int.Parse(Regex.Match(o, "고양이 탐사하기 <color=#FFD2D2FF>Lv 1</color> \\((\\d+)/5\\)").Groups[1].Value);
@@ -107,7 +114,7 @@ namespace Game.Tests
 		public void BookShowsResearchedCatsAndStatusCountsTheirBonus()
 		{
 			using var p = new Player();
-			string o = p.Run(Play(start, Research(25), new[] { "tap InfoButton", "wait 1", "show UserStatusUI", "tap toggles/Book", "wait 1" },
+			string o = p.Run(Play(start, Research(25), claim, close, new[] { "tap InfoButton", "wait 1", "show UserStatusUI", "tap toggles/Book", "wait 1" },
 				Enumerable.Range(1, 6).SelectMany(i => new[] { "tap BookElement(Clone)#" + i, "wait 1" }).ToArray(),
 				new[] { "show detailViewer", "tap detailViewer/closeButton", "tap grades/Rare", "wait 1", "show BookUI" }));
 			Assert.Contains("rankText \"캠프 등급 1\"", o);
@@ -123,7 +130,7 @@ namespace Game.Tests
 		{
 			using var p = new Player();
 			p.Run(Play(start, Research(60)));
-			Unlock(p, "UI_Achievement", "UI_Mastery");
+			Unlock(p, "UI_Info", "UI_Achievement", "UI_Mastery");
 			string o = p.Run("wait 1", "tap InfoButton", "wait 1", "tap toggles/Achievement", "wait 1", "tap rewardButton", "wait 2", "tap rewardButton#2", "wait 2",
 				"tap toggles/Mastery", "wait 1", "tap developButton", "wait 1", "tap MasteryDeveloperElement(Clone)", "wait 1", "show detailView",
 				"tap detailView/costButton", "wait 1", "show MasteryDeveloperUI", "show ResourceViewer");

@@ -14,8 +14,9 @@ namespace UnityEngine.SceneManagement
 	/// "Type.field" -> element count for array/list fields a job needs filled, and "Type.field" -> value
 	/// for this object's fields where a count is not enough: a string gives a string field that text, an
 	/// asset field (Sprite...) a blank asset so named and a reference field the object at that path
-	/// below this one ("" is this one); an array gives an array element by element; a number a number
-	/// field; anything else is set as it is. A serialized reference field that nothing set takes the
+	/// below this one ("" is this one) or from the scene's top ("/Root/child", set once all roots are
+	/// built); an array gives an array element by element; a number a number field; anything else is
+	/// set as it is. A serialized reference field that nothing set takes the
 	/// child named after the field (an array's element: the field's name and index) when it carries
 	/// the type.</summary>
 	public class SceneRoot

@@ -252,7 +252,7 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Dropdown : Selectable
+	public class Dropdown : Selectable, IPointerClickHandler
 	{
 		[Serializable]
 		public class OptionData
@@ -310,8 +310,32 @@ namespace UnityEngine.UI
 			RefreshShownValue();
 		}
 
-		/// <summary>Closes the option list; the stand-in never opens one, so nothing is open.</summary>
-		public void Hide() { }
+		/// <summary>A click opens the option list as the editor's template makes it: a child "Dropdown List" with a
+		/// toggle "ItemN" an option, labelled with its text; choosing one sets the value and closes the list.</summary>
+		public void OnPointerClick(PointerEventData eventData)
+		{
+			if (!IsActive() || !IsInteractable() || transform.Find("Dropdown List") != null) return;
+			var list = new GameObject("Dropdown List");
+			list.transform.SetParent(transform, false);
+			list.MakeRect();
+			for (int i = 0; i < m_Options.Count; i++)
+			{
+				int index = i;
+				var item = new GameObject("Item" + i);
+				item.transform.SetParent(list.transform, false);
+				item.AddComponent<Toggle>().onValueChanged.AddListener(on => { value = index; Hide(); });
+				var label = new GameObject("Item Label");
+				label.transform.SetParent(item.transform, false);
+				label.AddComponent<Text>().text = m_Options[i].text;
+			}
+		}
+
+		/// <summary>Closes the option list.</summary>
+		public void Hide()
+		{
+			Transform list = transform.Find("Dropdown List");
+			if (list != null) Destroy(list.gameObject);
+		}
 	}
 
 	public class ScrollRect : UIBehaviour
