@@ -255,7 +255,8 @@ static partial class Prefabs
 	// ---- camp ----
 
 	/// <summary>A base camp: its ground (first child, scaled to the screen) with the furniture spots laid
-	/// out in two columns, the rare cat's way in (a loop of points), the totem spots and the camp effect.</summary>
+	/// out in two columns, the rare cat's way in (a loop of points a little above the middle, so that the coins it throws, which land
+	/// around the middle, stay under the top of their arc), the totem spots and the camp effect.</summary>
 	static SceneRoot Camp()
 	{
 		var ground = R("ground");
@@ -265,7 +266,7 @@ static partial class Prefabs
 		foreach (float x in new[] { -2f, 0f, 2f }) way.children.Add(R("movePoint", typeof(Transform)).Set("Transform.lp", new Vector3(x, 0f, 0f)));
 		var totems = R("itemPoint", typeof(ItemPoint));
 		for (int i = 0; i < TOTEM_POINTS; i++) totems.children.Add(R("totem" + i, typeof(CampTotem)));
-		return R("CampManager", typeof(CampManager)).With(ground, R("_rareRegenPoint", typeof(CatRegenPoint)).Set("Transform.lp", new Vector3(0f, -3.5f, 0f)).With(way), totems,
+		return R("CampManager", typeof(CampManager)).With(ground, R("_rareRegenPoint", typeof(CatRegenPoint)).Set("Transform.lp", new Vector3(0f, 1f, 0f)).With(way), totems,
 			R("CampParticlePlayer", typeof(CampParticlePlayer)));
 	}
 

@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// Builds every IDatabase from its table at Resources/Database/&lt;ClassName&gt; and writes their
-/// records back. The host of the boot calls Load once, and Save on pause and quit.
+/// records back. The host of the boot calls Load once, and Save on pause and quit; the debug panel
+/// calls Reset.
 /// </summary>
 public static class DatabaseManager
 {

@@ -51,7 +51,7 @@ namespace Game.Tests
 			string home = o.Substring(o.LastIndexOf("tapped Canvas/UI/moveCampButton"));
 			Assert.Contains("bossBuffElement [tap]", home);
 			Assert.Matches("moneyLabels1 \"[1-9][0-9]*\"", home);
-			Assert.Matches("Area_Manekineko \\[button\\]\n    cooldownTime \"0 : [12][0-9]\"", home);
+			Assert.Matches("Area_Manekineko \\[button\\]\n  cooldownTime \"0 : [12][0-9]\"", home);
 			Assert.Equal(2, Record(p, "AreaRecord").GetProperty("campLevel").GetInt32());
 			Assert.Equal(1, Record(p, "BossRecord").GetProperty("bossLevel").GetProperty("Boss_Manekineko").GetInt32());
 			Assert.Equal("Boss_Manekineko", Record(p, "CampRecord").GetProperty("bossCatData")[0].GetProperty("key").GetString());

@@ -110,7 +110,7 @@ namespace Game.Tests
 			Assert.Contains("Key \"Main_Tutorial01\"\n    Text \"Main_Tutorial01\"\n    Button [button]\n  elementPrefab(Clone)\n    Key \"Main_Tutorial02\"", o);
 			Assert.Contains("dataText \"[Main_Tutorial02] False : 0\\n\"", o);
 			Assert.Contains("moneyLabels0 \"50\"", o);
-			Assert.EndsWith("error: no active object DebugQuest\nquit\n", o);
+			Assert.EndsWith("error: no active object DebugQuest\n", o);
 		}
 
 		/// <summary>D3: the unlock list shows every key locked, then unlocked; the support box that comes with the unlocks
@@ -125,7 +125,7 @@ namespace Game.Tests
 			Assert.Contains("unlockLabel \"[<color=blue>UI_Map</color>] 지도가 열렸어요!", o);
 			Assert.DoesNotContain("<color=red>", o.Substring(o.IndexOf("unlockAllButton")));
 			Assert.Contains("tapped Canvas/SupportBox/presentButton", o);
-			Assert.EndsWith("(nothing to show)\ntapped DebugCanvas/panel/OnSupportButton (scene Game)\nwaited 1 (scene Game)\nSupportBox\n  presentButton [button]\nquit\n", o);
+			Assert.EndsWith("(nothing to show)\ntapped DebugCanvas/panel/OnSupportButton (scene Game)\nwaited 1 (scene Game)\nSupportBox\n  presentButton [button]\n", o);
 		}
 
 		/// <summary>D4: a cat seated by the panel (and played another animation) shows its timers over its spot.</summary>

@@ -23,7 +23,7 @@ namespace Game.Tests
 				seconds * 2).SelectMany(c => c).ToArray();
 		}
 
-		/// <summary>Claiming the first quest's reward, and closing the unlock's notice and the next quest's detail.</summary>
+		/// <summary>Claiming the top quest's reward, and closing the unlock's notice and the next quest's detail.</summary>
 		static readonly string[] claim = { "tap QuestElement(Clone)", "wait 1", "tap rewardButton", "wait 3" },
 			close = { "tap RewardPopup/defaultButtonLayout/okButton", "tap QuestDetailView/closeButton", "wait 1" };
 
@@ -54,31 +54,48 @@ namespace Game.Tests
 			return int.Parse(Regex.Matches(output, "moneyLabels" + label + " \"(\\d+)\"").Last().Groups[1].Value);
 		}
 
-		/// <summary>J57 and J62: the first quest fills by researching a cat, its reward is claimed (coins, the Info
-		/// unlock's notice) and the next quest shows; at the third, the finger points at the interior button until
-		/// it is tapped; a daily quest is given up.</summary>
+		/// <summary>J57 and J62, the tutorial: the first quest fills by researching a cat, its reward is claimed (coins,
+		/// the Info unlock's notice, the Info button opening) and the next quest shows; at the third the finger points
+		/// at the interior button until it is tapped; a cushion bought (the server grants it) and placed clears the
+		/// third and fourth, whose map unlock opens the map button, and the fifth's area unlock toasts. Then a daily
+		/// quest is given up.</summary>
 		[Fact]
-		public void TutorialQuestFillsIsClaimedAndTheNextComes()
+		public void TutorialQuestsAreClaimedInTurnAndTheirUnlocksNoticed()
 		{
 			using var p = new Player();
-			string o = p.Run(Play(new[] { "tap skipPanel", "tap skipPanel", "wait 2", "show TouchGuide(Clone)", "tap QuestElement(Clone)", "wait 1", "show QuestDetailView" },
-				start.Skip(5).ToArray(), Research(15), new[] { "tap InfoButton", "show InfoUI", "show ResourceViewer", "tap QuestElement(Clone)", "wait 1", "show QuestDetailView", "tap rewardButton", "wait 3",
-				"show", "show TouchGuide(Clone)" }, close, new[] { "tap InfoButton", "show InfoUI", "tap InfoUI/closeButton" }, Research(30), claim, close, new[] { "tap GuidePopup/closeButton", "wait 2", "show TouchGuide(Clone)",
-				"tap InteriorButton", "wait 1", "show TouchGuide(Clone)" }));
+			string o = p.Run(Play(
+				new[] { "tap skipPanel", "tap skipPanel", "wait 2", "show TouchGuide(Clone)", "tap QuestElement(Clone)", "wait 1", "show QuestDetailView" }, start.Skip(5).ToArray(),
+				// the first quest: a research, the Info button still locked, the claim
+				Research(15), new[] { "tap InfoButton", "show InfoUI", "show ResourceViewer", "tap QuestElement(Clone)", "wait 1", "show QuestDetailView",
+					"tap rewardButton", "wait 3", "show", "show TouchGuide(Clone)" }, close, new[] { "tap InfoButton", "show InfoUI", "tap InfoUI/closeButton" },
+				// the second: three researches; the third: the finger on the interior button, a cushion bought
+				Research(30), claim, close, new[] { "tap GuidePopup/closeButton", "wait 2", "show TouchGuide(Clone)", "tap InteriorButton", "wait 1", "show TouchGuide(Clone)",
+					"tap InteriorElement(Clone)#2", "tap detailViewer/yesButton", "db users/{uid}/interiors/Cushion 1",
+					"db responses/{uid}/r1 {\"category\":\"interior\",\"success\":true}", "wait 1", "tap InteriorButton" },
+				// the fourth: the cushion placed
+				claim, close, new[] { "tap InteriorButton", "tap InteriorElement(Clone)#2", "tap detailViewer/yesButton", "tap point0", "tap DialogBox(Clone)/_container/1",
+					"wait 1", "show UI" }, claim, new[] { "show" }));
 			Assert.Contains("waited 2 (scene Game)\n(nothing to show)\ntapped Canvas/QuestUI", o);
 			Assert.Contains("target0 \"<color=#452100>● 고양이 탐사하기 (0/1)</color>\"\n  nameLabel \"첫 번째 탐사\"", o);
 			Assert.Contains("rewardButton [button, off]", o);
 			Assert.Contains("target0 \"<color=#FF8200FF>● 고양이 탐사하기 (1/1)</color>\"", o);
 			int claimed = o.IndexOf("tapped Canvas/QuestDetailView/rewardButton");
-			string after = o.Substring(claimed);
+			string after = o.Substring(claimed, o.IndexOf("tapped Panels/RewardPopup", claimed) - claimed);
 			Assert.Equal(Money(o.Substring(0, claimed), 0) + 50, Money(after, 0));
 			Assert.Contains("nameLabel \"연구 계속하기\"", after);
 			Assert.Contains("titleLabel \"새 기능!\"\n    explainLabel \"정보 메뉴가 열렸어요! 도감과 상태를 볼 수 있어요.\"", after);
 			Assert.Contains("error: no active object TouchGuide(Clone)\ntapped Panels/RewardPopup", o);
 			Assert.Contains("error: no active object InfoUI\nResourceViewer", o);
-			Assert.Contains("InfoUI\n  toggles\n    Status [x]", after);
-			Assert.EndsWith("(nothing to show)\ntapped Panels/BottomUI/InteriorButton (scene Game)\nwaited 1 (scene Game)\nerror: no active object TouchGuide(Clone)\n", o);
-			Assert.Equal(new[] { "Main_Tutorial01", "Main_Tutorial02" }, Record(p, "QuestRecord").GetProperty("clearQuestKeys").EnumerateArray().Select(k => k.GetString()));
+			Assert.Contains("InfoUI\n  toggles\n    Status [x]", o);
+			Assert.Contains("(nothing to show)\ntapped Panels/BottomUI/InteriorButton (scene Game)\nwaited 1 (scene Game)\nerror: no active object TouchGuide(Clone)\n", o);
+			Assert.Contains("mapButton [button, off]\ntapped", o);
+			string last = o.Substring(o.LastIndexOf("tapped Canvas/QuestDetailView/rewardButton"));
+			Assert.Contains("mapButton [button]\n    mapLabel \"숲속 캠프\"", last);
+			Assert.Contains("titleLabel \"새 기능!\"\n    explainLabel \"지도가 열렸어요! 지도 버튼으로 다른 지역에 갈 수 있어요.\"", last);
+			Assert.Contains("nameLabel \"첫 여행\"", last);
+			Assert.Contains("topText \"마네키네코 신사에 갈 수 있게 되었어요!\"", last);
+			Assert.Equal(new[] { "Main_Tutorial01", "Main_Tutorial02", "Main_Tutorial03", "Main_Tutorial04" },
+				Record(p, "QuestRecord").GetProperty("clearQuestKeys").EnumerateArray().Select(k => k.GetString()));
 
 			Unlock(p, "Open_NormalQuest");
 			o = p.Run("wait 2", "tap QuestElement(Clone)#2", "wait 1", "show QuestDetailView", "tap cancelButton", "wait 1", "tap _container/1", "wait 2", "show QuestUI");
