@@ -77,7 +77,7 @@ namespace Game.Tests
 			using var p = new Player();
 			string o = Fight(p, "Ninja", "Main_Tutorial05", new[] { "show StatusBar" }.Concat(Repeat(60, "tap touchArea1"))
 				.Concat(new[] { "wait 2", "tap ResearchResult/closeButton" }).Concat(Repeat(6, "wait 1", "tap LevelupPopup/okButton"))
-				.Concat(new[] { "wait 30", "tap BossNinja(Clone)", "tap BossNinja(Clone)", "wait 2", "show StatusBar" }).ToArray());
+				.Concat(new[] { "wait 30", "tap BossNinja(Clone)", "wait 2", "show StatusBar" }).ToArray());
 			var bars = Regex.Matches(o, "levelLabel \"Lv (\\d)\"\n  hpBar \\[slider 0\\]\n  hpLabel \"0 / (\\d+)\"");
 			Assert.Equal(2, bars.Count);
 			int[] hp = { 0, 30, 41 };
@@ -115,8 +115,7 @@ namespace Game.Tests
 		/// player's level: the slime's splitting pieces, the three cats (whose gathering splits a hit of 1 into
 		/// nothing), and the whisper and the bartender, whose own play (a tap on the one among the look-alikes
 		/// under the pointer, a flick from a chosen column) the player's touches by name cannot make, by the
-		/// reduced damage of missed taps. The first tap on the next boss only ends the press that began the
-		/// last research (GameInputSystem skips releases during a research).</summary>
+		/// reduced damage of missed taps.</summary>
 		[Theory]
 		[InlineData("Slime", 100, "tap touchArea1", "tap touchArea2", "tap touchArea3", "tap touchArea4", "tap touchArea5", "tap touchArea6", "tap touchArea7", "tap touchArea8", "wait 0.02")]
 		[InlineData("ThreeCat", 200, "tap touchArea1", "tap touchArea2", "tap touchArea3", "wait 0.05")]
@@ -127,7 +126,7 @@ namespace Game.Tests
 			using var p = new Player();
 			string area = "Area_" + boss, tap = "tap Boss" + boss + "(Clone)";
 			string o = Fight(p, "Ninja", "Main_Tutorial05", Repeat(60, "tap touchArea1").Concat(new[] { "wait 2", "tap ResearchResult/closeButton" })
-				.Concat(Repeat(6, "wait 1", "tap LevelupPopup/okButton")).Concat(new[] { "tap UI/mapButton", "tap " + area, "tap " + area, "wait 12", tap, tap, "wait 2" })
+				.Concat(Repeat(6, "wait 1", "tap LevelupPopup/okButton")).Concat(new[] { "tap UI/mapButton", "tap " + area, "tap " + area, "wait 12", tap, "wait 2" })
 				.Concat(Repeat(rounds, cycle)).Concat(new[] { "wait 3", "show" }).ToArray());
 			Assert.Contains(Won, o.Substring(o.LastIndexOf("tapped Canvas/AreaUI")));
 		}
