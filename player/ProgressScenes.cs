@@ -21,14 +21,16 @@ static partial class Scenes
 			R("linkButton", typeof(Button)).With(R("look", typeof(Image), typeof(SpriteChanger)).Set("SpriteChanger.sprites", new[] { "Palace", "Area" })));
 	}
 
-	/// <summary>The info window: a toggle a tab (named as InfoUI.ViewState, each with its lock mark and label)
-	/// and a panel a tab; the book's toggles are the cat grades; the mastery tab opens the upgrade screen.</summary>
+	/// <summary>The info window, opened by the bottom bar's info button (hidden until unlocked): a toggle a tab
+	/// (named as InfoUI.ViewState, each with its lock mark and label) and a panel a tab; the book's toggles are
+	/// the cat grades; the mastery tab opens the upgrade screen.</summary>
 	static SceneRoot InfoPanel()
 	{
 		string[] views = Enum.GetNames(typeof(InfoUI.ViewState)).Where(v => v != "Cnt").ToArray();
 		string[] panels = { "UserStatusUI", "BookUI", "AchievementUI", "MasteryUI" };
-		return R("InfoUI", typeof(InfoUI)).Set("InfoUI.infoButton", "/Panels/BottomUI/InfoButton").Set("InfoUI.toggleGroup", "toggles").Set("InfoUI.toggles", views.Select(v => "toggles/" + v).ToArray())
-			.Set("InfoUI.toggleText", views.Select(v => "toggles/" + v + "/label").ToArray()).Set("InfoUI.panels", panels).With(
+		return R("InfoUI", typeof(InfoUI)).Set("InfoUI.infoButton", "/Panels/BottomUI/InfoButton").Set("InfoUI.toggleGroup", "toggles")
+			.Set("InfoUI.toggles", views.Select(v => "toggles/" + v).ToArray()).Set("InfoUI.toggleText", views.Select(v => "toggles/" + v + "/label").ToArray())
+			.Set("InfoUI.panels", panels).With(
 			R("toggles", typeof(ToggleGroup)).With(views.Select(v => R(v, typeof(Toggle)).With(R("Lock"), R("label", typeof(Image)))).ToArray()),
 			R("UserStatusUI", typeof(UserStatusUI)),
 			R("BookUI", typeof(BookUI)).Set("BookUI.toggleGroup", "grades").With(

@@ -23,14 +23,10 @@ namespace Game.Tests
 			var player = new Player();
 			player.Run("tap skipPanel", "tap skipPanel", "wait 2");
 			// the backup the server holds: the records this player saved, with the unlocks added
-			JsonNode saved = JsonNode.Parse(File.ReadAllText(Path.Combine(player.data, "playerprefs.json")))["strings"];
-			var records = new JsonObject();
-			foreach (string name in new[] { "User", "Guide", "Quest", "Camp", "Area", "Catnip", "Mastery", "Boss", "Achievement", "Unlock" })
-				records[char.ToLower(name[0]) + name.Substring(1) + "Record"] = JsonNode.Parse((string)saved[name + "Record"]);
+			JsonObject records = player.Backup();
 			records["unlockRecord"]["unlockKeys"] = new JsonArray("UI_Interior", "UI_Item", "UI_Map", "AppearBoss");
 			change?.Invoke(records);
-			var response = new JsonObject { ["category"] = "recover", ["success"] = true, ["msg"] = records.ToJsonString() };
-			player.Run("db responses/{uid}/restore " + response.ToJsonString());
+			player.Restore(records);
 			return player;
 		}
 

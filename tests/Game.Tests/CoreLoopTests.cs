@@ -20,24 +20,17 @@ namespace Game.Tests
 
 		static string[] Play(params string[][] parts) { return parts.SelectMany(p => p).ToArray(); }
 
-		/// <summary>A saved record of the data folder (playerprefs.json, "strings").</summary>
-		static JsonNode Record(Player p, string name)
-		{
-			return JsonNode.Parse((string)JsonNode.Parse(File.ReadAllText(Path.Combine(p.data, "playerprefs.json")))["strings"][name]);
-		}
+		static JsonNode Record(Player p, string name) { return p.Record(name); }
 
 		/// <summary>A player further on: the new player's records, changed by edit, come back from the server by the
 		/// game's own restore ("recover", applied at the next start), past the first tutorial quest.</summary>
 		static string Restored(Player p, System.Action<JsonObject> edit, params string[] commands)
 		{
 			p.Run("tap skipPanel", "tap skipPanel", "wait 2");
-			var records = new JsonObject();
-			foreach (string name in new[] { "User", "Guide", "Quest", "Camp", "Area", "Catnip", "Mastery", "Boss", "Achievement", "Unlock" })
-				records[char.ToLower(name[0]) + name.Substring(1) + "Record"] = Record(p, name + "Record");
+			JsonObject records = p.Backup();
 			records["questRecord"]["mainQuestKeys"][0]["key"] = "Main_Tutorial05";
 			edit(records);
-			var response = new JsonObject { ["category"] = "recover", ["success"] = true, ["msg"] = records.ToJsonString() };
-			p.Run("db responses/{uid}/restore " + response.ToJsonString());
+			p.Restore(records);
 			return p.Run(new[] { "wait 2" }.Concat(commands).ToArray());
 		}
 

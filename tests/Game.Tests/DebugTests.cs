@@ -1,6 +1,6 @@
 using System.IO;
 using System.Linq;
-using System.Text.Json;
+using System.Text.Json.Nodes;
 using Xunit;
 
 namespace Game.Tests
@@ -12,13 +12,6 @@ namespace Game.Tests
 		static readonly string[] open = { "tap skipPanel", "tap skipPanel", "wait 2", "tap openButton" };
 
 		static string Play(Player p, params string[] commands) { return p.Run(open.Concat(commands).ToArray()); }
-
-		/// <summary>A saved record, read from the data folder.</summary>
-		static JsonElement Record(Player p, string name)
-		{
-			using var prefs = JsonDocument.Parse(File.ReadAllText(Path.Combine(p.data, "playerprefs.json")));
-			return JsonDocument.Parse(prefs.RootElement.GetProperty("strings").GetProperty(name).GetString()).RootElement.Clone();
-		}
 
 		/// <summary>D1: the panel opens with the play time, the cat timer, the camp level and the ad timers (set to now by
 		/// their buttons), and closes.</summary>
@@ -48,11 +41,11 @@ namespace Game.Tests
 			Assert.Contains("levelLabel \"Lv 5\"", o);
 			Assert.Matches("playTime\\n\\s+Text \"0일 1시간 0분 \\d+초\"", o);
 			Assert.Matches("areaLevel\\n\\s+Text \"3\"", o);
-			JsonElement user = Record(p, "UserRecord");
-			Assert.Equal(2, user.GetProperty("letter").GetArrayLength());
-			Assert.False(user.GetProperty("useBanner").GetBoolean());
-			Assert.Equal(8, user.GetProperty("interiors").EnumerateObject().Count(i => i.Value.GetProperty("isBought").GetBoolean()));
-			Assert.Equal("{\"Common_Solid_Yellow\":2}", JsonSerializer.Serialize(user.GetProperty("catResearches")));
+			JsonNode user = p.Record("UserRecord");
+			Assert.Equal(2, user["letter"].AsArray().Count);
+			Assert.False((bool)user["useBanner"]);
+			Assert.Equal(8, user["interiors"].AsObject().Count(i => (bool)i.Value["isBought"]));
+			Assert.Equal("{\"Common_Solid_Yellow\":2}", user["catResearches"].ToJsonString());
 		}
 
 		/// <summary>D1: the cat timer run out brings a cat, and the damage button hits it once researched.</summary>
@@ -80,10 +73,10 @@ namespace Game.Tests
 				"tap BossManekineko(Clone)", "wait 40", "show AreaManager", "tap openButton", "tap OnResetAreaCatCoolTime", "wait 1", "show AreaManager");
 			Assert.Contains("tapped AreaManager/_bossRegenPoint/BossManekineko(Clone)", o);
 			Assert.Matches("cooltimeText \"00 : \\d\\d\"\\n.*openButton.*\\n.*OnResetAreaCatCoolTime.*\\n.*\\n\\(nothing to show\\)", o);
-			JsonElement boss = Record(p, "BossRecord");
-			Assert.Equal(5, boss.GetProperty("bossLevel").GetProperty("Boss_Manekineko").GetInt32());
-			Assert.Equal(0, boss.GetProperty("coolDownTicks").GetProperty("Boss_Manekineko").GetInt64());
-			Assert.Equal(5, Record(p, "AreaRecord").GetProperty("fuel").GetDouble());
+			JsonNode boss = p.Record("BossRecord");
+			Assert.Equal(5, (int)boss["bossLevel"]["Boss_Manekineko"]);
+			Assert.Equal(0, (long)boss["coolDownTicks"]["Boss_Manekineko"]);
+			Assert.Equal(5, (double)p.Record("AreaRecord")["fuel"]);
 		}
 
 		/// <summary>D1: the reset gives a new player's records and ends the app; the next start shows them.</summary>

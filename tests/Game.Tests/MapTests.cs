@@ -15,14 +15,10 @@ namespace Game.Tests
 		static string FromMap(Player p, params string[] commands)
 		{
 			p.Run("tap skipPanel", "tap skipPanel", "wait 2");
-			JsonNode saved = JsonNode.Parse(File.ReadAllText(Path.Combine(p.data, "playerprefs.json")))["strings"];
-			var records = new JsonObject();
-			foreach (string name in new[] { "User", "Guide", "Quest", "Camp", "Area", "Catnip", "Mastery", "Boss", "Achievement", "Unlock" })
-				records[char.ToLower(name[0]) + name.Substring(1) + "Record"] = JsonNode.Parse((string)saved[name + "Record"]);
+			JsonObject records = p.Backup();
 			records["unlockRecord"]["unlockKeys"] = new JsonArray("UI_Map");
 			records["questRecord"]["mainQuestKeys"][0]["key"] = "Main_Tutorial05";
-			var response = new JsonObject { ["category"] = "recover", ["success"] = true, ["msg"] = records.ToJsonString() };
-			p.Run("db responses/{uid}/restore " + response.ToJsonString());
+			p.Restore(records);
 			return p.Run(new[] { "wait 2" }.Concat(commands).ToArray());
 		}
 

@@ -16,13 +16,10 @@ namespace Game.Tests
 		{
 			var player = new Player();
 			player.Run("tap skipPanel", "tap skipPanel", "wait 2");
-			JsonNode saved = JsonNode.Parse(File.ReadAllText(Path.Combine(player.data, "playerprefs.json")))["strings"];
-			var records = new JsonObject();
-			foreach (string name in new[] { "User", "Guide", "Quest", "Camp", "Area", "Catnip", "Mastery", "Boss", "Achievement", "Unlock" })
-				records[char.ToLower(name[0]) + name.Substring(1) + "Record"] = JsonNode.Parse((string)saved[name + "Record"]);
+			JsonObject records = player.Backup();
 			records["unlockRecord"]["unlockKeys"] = new JsonArray("UI_Map", "SameCat", "SameBox", "Puzzle2048", "UI_Catnip", "UI_Gacha");
 			records["userRecord"]["money"] = new JsonObject { ["fur"] = 100 };
-			player.Run("db responses/{uid}/restore " + new JsonObject { ["category"] = "recover", ["success"] = true, ["msg"] = records.ToJsonString() }.ToJsonString());
+			player.Restore(records);
 			return player;
 		}
 

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text.Json.Nodes;
 using Xunit;
 
 namespace Game.Tests
@@ -30,6 +31,28 @@ namespace Game.Tests
 			Assert.True(p.ExitCode == 0, "the player failed\n" + output.Result + "\n" + Tail(log));
 			lastLog = log;
 			return output.Result;
+		}
+
+		/// <summary>A record the game saved in the data folder (PlayerPrefs' file).</summary>
+		public JsonNode Record(string name)
+		{
+			return JsonNode.Parse((string)JsonNode.Parse(File.ReadAllText(Path.Combine(data, "playerprefs.json")))["strings"][name]);
+		}
+
+		/// <summary>The ten records a backup holds (MenuUI's RecordDictionary), as this player saved them.</summary>
+		public JsonObject Backup()
+		{
+			var records = new JsonObject();
+			foreach (string name in new[] { "User", "Guide", "Quest", "Camp", "Area", "Catnip", "Mastery", "Boss", "Achievement", "Unlock" })
+				records[char.ToLower(name[0]) + name.Substring(1) + "Record"] = Record(name + "Record");
+			return records;
+		}
+
+		/// <summary>The server gives the records back by the game's own restore: a "recover" response, applied at the
+		/// next start.</summary>
+		public void Restore(JsonObject records)
+		{
+			Run("db responses/{uid}/restore " + new JsonObject { ["category"] = "recover", ["success"] = true, ["msg"] = records.ToJsonString() }.ToJsonString());
 		}
 
 		/// <summary>The standard error of the last run (game logs), for failure messages.</summary>

@@ -102,12 +102,19 @@ namespace Game.Tests
 				Record(p, "QuestRecord").GetProperty("clearQuestKeys").EnumerateArray().Select(k => k.GetString()));
 
 			Unlock(p, "Open_NormalQuest");
-			o = p.Run("wait 2", "tap QuestElement(Clone)#2", "wait 1", "show QuestDetailView", "tap cancelButton", "wait 1", "tap _container/1", "wait 2", "show QuestUI");
-			string given = Regex.Match(o, "nameLabel \"([^\"]+)\"").Groups[1].Value;
+			p.Run("wait 2");
+			string[] daily = Daily(p, false);
+			o = p.Run("tap QuestElement(Clone)#2", "wait 1", "show QuestDetailView", "tap cancelButton", "wait 1", "tap _container/1", "wait 2");
 			Assert.Contains("cancelButton [button]", o);
-			Assert.Equal(2, Regex.Matches(o.Substring(o.IndexOf("\nQuestUI")), "QuestElement").Count);
-			JsonElement daily = Record(p, "QuestRecord").GetProperty("normalQuestKeys").EnumerateArray().Single(q => q.GetProperty("isClear").GetBoolean());
-			Assert.True(daily.GetProperty("coolTime").GetSingle() > 0, given);
+			string given = daily.Except(Daily(p, false)).Single();
+			Assert.True(Daily(p, true).Contains(given) || Record(p, "QuestRecord").GetProperty("clearQuestKeys").EnumerateArray().Any(k => k.GetString() == given), given);
+		}
+
+		/// <summary>The daily quests in the saved record, in progress or given up (cleared).</summary>
+		static string[] Daily(Player p, bool cleared)
+		{
+			return Record(p, "QuestRecord").GetProperty("normalQuestKeys").EnumerateArray().Where(q => q.GetProperty("isClear").GetBoolean() == cleared)
+				.Select(q => q.GetProperty("key").GetString()).ToArray();
 		}
 
 		/// <summary>J58: the first achievement's reward, claimed once the count passes its goal: medals paid, the

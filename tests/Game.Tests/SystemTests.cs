@@ -14,7 +14,7 @@ namespace Game.Tests
 
 		static JsonNode Prefs(Player p) { return JsonNode.Parse(File.ReadAllText(Path.Combine(p.data, "playerprefs.json"))); }
 
-		static JsonNode Record(Player p, string name) { return JsonNode.Parse((string)Prefs(p)["strings"][name]); }
+		static JsonNode Record(Player p, string name) { return p.Record(name); }
 
 		/// <summary>What the game printed after its last "tapped" line.</summary>
 		static string AfterLastTap(string o) { return o.Substring(o.IndexOf('\n', o.LastIndexOf("tapped"))); }
@@ -50,9 +50,7 @@ namespace Game.Tests
 		{
 			using var p = new Player();
 			p.Run(start);
-			var records = new JsonObject();
-			foreach (string name in new[] { "User", "Guide", "Quest", "Camp", "Area", "Catnip", "Mastery", "Boss", "Achievement", "Unlock" })
-				records[char.ToLower(name[0]) + name.Substring(1) + "Record"] = Record(p, name + "Record");
+			JsonObject records = p.Backup();
 			records["userRecord"]["money"] = new JsonObject { ["coin"] = 500 };
 			var restore = new JsonObject { ["category"] = "recover", ["success"] = true, ["msg"] = records.ToJsonString() };
 			string o = p.Run("tap menuButton", "tap loadDataButton", "type inputField BADCODE", "tap sendButton",
