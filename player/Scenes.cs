@@ -161,6 +161,7 @@ static partial class Scenes
 			// The boss's cool time shows in its layout. The boss grounds (topography): the mole's nine holes; the opera's drop curtain and three stages, each with a
 			// left and a right curtain of eight frames.
 			R("AreaManager", typeof(AreaManager)).With(R("_itemRoot").With(R(ItemNames.IncenseBurner)), R("cooltimeLayout", typeof(RectTransform)).With(R("cooltimeText", typeof(Text))),
+				R("_bossRegenPoint", typeof(CatRegenPoint)).With(R("movePointRoot").With(R("point"))),
 				R("topography0").With(Enumerable.Range(0, 9).Select(i => R("hole" + i, typeof(BossMap), typeof(SpriteRenderer))).ToArray()),
 				R("topography1").With(new[] { R("Curtain") }.Concat(Enumerable.Range(0, 3).Select(i => R("stage" + i, typeof(BossMap)).With(
 					new[] { "left", "right" }.Select(c => R(c, typeof(SpriteChanger), typeof(SpriteRenderer))
