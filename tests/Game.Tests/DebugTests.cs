@@ -44,7 +44,7 @@ namespace Game.Tests
 			JsonNode user = p.Record("UserRecord");
 			Assert.Equal(2, user["letter"].AsArray().Count);
 			Assert.False((bool)user["useBanner"]);
-			Assert.Equal(8, user["interiors"].AsObject().Count(i => (bool)i.Value["isBought"]));
+			Assert.Equal(11, user["interiors"].AsObject().Count(i => (bool)i.Value["isBought"]));
 			Assert.Equal("{\"Common_Solid_Yellow\":2}", user["catResearches"].ToJsonString());
 		}
 

@@ -40,13 +40,9 @@ namespace Game.Tests
 		/// game's own restore (a "recover" response, applied at the next start).</summary>
 		static void Unlock(Player p, params string[] keys)
 		{
-			JsonNode saved = JsonNode.Parse(File.ReadAllText(Path.Combine(p.data, "playerprefs.json")))["strings"];
-			var records = new JsonObject();
-			foreach (string name in new[] { "User", "Guide", "Quest", "Camp", "Area", "Catnip", "Mastery", "Boss", "Achievement", "Unlock" })
-				records[char.ToLower(name[0]) + name.Substring(1) + "Record"] = JsonNode.Parse((string)saved[name + "Record"]);
+			JsonObject records = p.Backup();
 			foreach (string key in keys) records["unlockRecord"]["unlockKeys"].AsArray().Add(key);
-			var response = new JsonObject { ["category"] = "recover", ["success"] = true, ["msg"] = records.ToJsonString() };
-			p.Run("db responses/{uid}/restore " + response.ToJsonString());
+			p.Restore(records);
 		}
 
 		static int Money(string output, int label)
@@ -58,7 +54,8 @@ namespace Game.Tests
 		/// the Info unlock's notice, the Info button opening) and the next quest shows; at the third the finger points
 		/// at the interior button until it is tapped; a cushion bought (the server grants it) and placed clears the
 		/// third and fourth, whose map unlock opens the map button, and the fifth's area unlock toasts; the trip
-		/// there fills the fifth and opens the area's guide (J63), whose unlock alerts. Then a daily quest is given up.</summary>
+		/// there fills the fifth and opens the area's guide (J63), whose unlock alerts; the fifth's new cat pops up. Then a
+		/// daily quest is given up.</summary>
 		[Fact]
 		public void TutorialQuestsAreClaimedInTurnAndTheirUnlocksNoticed()
 		{
@@ -75,8 +72,9 @@ namespace Game.Tests
 				// the fourth: the cushion placed
 				claim, close, new[] { "tap InteriorButton", "tap InteriorElement(Clone)#2", "tap detailViewer/yesButton", "tap point0", "tap DialogBox(Clone)/_container/1",
 					"wait 1", "show UI" }, claim, new[] { "show" },
-				// the fifth: the map guide, then the trip to the boss area, whose guide unlocks the bosses with an alert
-				close, new[] { "tap GuidePopup/closeButton", "wait 1", "tap UI/mapButton", "tap Area_Manekineko", "tap Area_Manekineko", "wait 6", "show" }));
+				// the fifth: the map guide, then the trip to the boss area, whose guide unlocks the bosses with an alert; the claim
+				close, new[] { "tap GuidePopup/closeButton", "wait 1", "tap UI/mapButton", "tap Area_Manekineko", "tap Area_Manekineko", "wait 6", "show",
+					"tap DialogBox(Clone)/_container/0", "tap GuidePopup/closeButton" }, claim, new[] { "show RewardPopup" }));
 			Assert.Contains("waited 2 (scene Game)\n(nothing to show)\ntapped Canvas/QuestUI", o);
 			Assert.Contains("target0 \"<color=#452100>● 고양이 탐사하기 (0/1)</color>\"\n  nameLabel \"첫 번째 탐사\"", o);
 			Assert.Contains("rewardButton [button, off]", o);
@@ -91,14 +89,16 @@ namespace Game.Tests
 			Assert.Contains("InfoUI\n  toggles\n    Status [x]", o);
 			Assert.Contains("(nothing to show)\ntapped Panels/BottomUI/InteriorButton (scene Game)\nwaited 1 (scene Game)\nerror: no active object TouchGuide(Clone)\n", o);
 			Assert.Contains("mapButton [button, off]\ntapped", o);
-			string last = o.Substring(o.LastIndexOf("tapped Canvas/QuestDetailView/rewardButton")), area = o.Substring(o.LastIndexOf("tapped Canvas/AreaUI"));
+			int[] claims = Regex.Matches(o, "tapped Canvas/QuestDetailView/rewardButton").Select(m => m.Index).ToArray();
+			string last = o.Substring(claims[3], claims[4] - claims[3]), area = last.Substring(last.IndexOf("tapped Canvas/AreaUI"));
 			Assert.Contains("mapButton [button]\n    mapLabel \"숲속 캠프\"", last);
 			Assert.Contains("titleLabel \"새 기능!\"\n    explainLabel \"지도가 열렸어요! 지도 버튼으로 다른 지역에 갈 수 있어요.\"", last);
 			Assert.Contains("nameLabel \"첫 여행\"", last);
 			Assert.Contains("topText \"마네키네코 신사에 갈 수 있게 되었어요!\"", last);
 			Assert.Contains("progress [slider 1]\n  DialogBox(Clone)\n    _prefab [button]\n    _text \"이제 보스 지역에 보스가 나타나요!\"", area);
 			Assert.Contains("frame0\n        Explain \"보스는 특별한 방법으로 탐사해야 해요.\"", area);
-			Assert.Equal(new[] { "Main_Tutorial01", "Main_Tutorial02", "Main_Tutorial03", "Main_Tutorial04" },
+			Assert.EndsWith("titleLabel \"새 고양이!\"\n  explainLabel \"새 고양이 등장: 초록 줄무늬 고양이\"\n", o);
+			Assert.Equal(new[] { "Main_Tutorial01", "Main_Tutorial02", "Main_Tutorial03", "Main_Tutorial04", "Main_Tutorial05" },
 				Record(p, "QuestRecord").GetProperty("clearQuestKeys").EnumerateArray().Select(k => k.GetString()));
 
 			Unlock(p, "Open_NormalQuest");
