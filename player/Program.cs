@@ -57,7 +57,7 @@ static class Program
 		{
 			case "tap": return Press(Find(w[1]), 0f, Vector2.zero);
 			case "hold": return Press(Find(w[1]), F(2), Vector2.zero);
-			case "drag": return Press(Find(w[1]), 0f, new Vector2(F(2), F(3)));
+			case "drag": return Press(Find(w[1]), 0f, new Vector2(F(2), F(3)), w.Length > 5 ? new Vector2(F(4), F(5)) : (Vector2?)null);
 			case "type":
 				{
 					InputField field = Find(w[1]).GetComponent<InputField>();
@@ -129,56 +129,67 @@ static class Program
 		return null;
 	}
 
-	/// <summary>A press on the object, held for some seconds and moved by a drag, then released,
-	/// as Unity's input module would send it to a UI object, or through the pointer to a world object.</summary>
-	static string Press(GameObject go, float seconds, Vector2 drag)
+	/// <summary>A press on the object (or from a screen point), held for some seconds and moved by a drag, then released, as on
+	/// a phone: the pointer goes to the press point, and Unity's input module sends the pointer events to the UI object, or for
+	/// a world object to the topmost UI raycast target covering it (a research's touch area), while the game's own input code
+	/// finds it through the pointer.</summary>
+	static string Press(GameObject go, float seconds, Vector2 drag, Vector2? from = null)
 	{
 		string path = PathOf(go.transform);
 		// an object with a collider is in the world, even on a RectTransform (a boss saving a UI part)
 		Collider2D col2 = go.GetComponent<Collider2D>();
 		Collider col = go.GetComponent<Collider>();
-		if (go.GetComponent<Graphic>() is Graphic g && !g.raycastTarget && col2 == null) return "error: " + path + " takes no touches";
-		if (go.transform is RectTransform rt && col2 == null && col == null) UIPress(go, rt, seconds, drag);
-		else
+		bool world = col2 != null || col != null;
+		if (go.GetComponent<Graphic>() is Graphic g && !g.raycastTarget && !world) return "error: " + path + " takes no touches";
+		if (!world && !(go.transform is RectTransform)) return "error: " + path + " is neither UI nor has a collider";
+		GameObject ui = world ? null : go;
+		Vector3 p = from != null ? (Vector3)from.Value : world ? Camera.main.WorldToScreenPoint(col2 != null ? col2.bounds.center : col.bounds.center)
+			: (Vector3)RectTransformUtility.WorldToScreenPoint(EventCamera(go), go.transform.position);
+		if (world)
 		{
-			if (col2 == null && col == null) return "error: " + path + " is neither UI nor has a collider";
-			Vector3 p = Camera.main.WorldToScreenPoint(col2 != null ? col2.bounds.center : col.bounds.center);
-			Input.SetMouse(p, true);
-			Frames(2);
-			EngineHost.Advance(seconds);
-			const int steps = 10;
-			if (drag != Vector2.zero)
-				for (int i = 1; i <= steps; i++) { Input.SetMouse(p + (Vector3)(drag * i / steps), true); Frames(1); }
-			Input.SetMouse(p + (Vector3)drag, false);
+			var hits = new List<RaycastResult>();
+			EventSystem.current.RaycastAll(new PointerEventData(EventSystem.current) { position = p }, hits);
+			if (hits.Count > 0) ui = hits[0].gameObject;
+			Console.Error.WriteLine("DBG " + p + " " + (col2 != null ? col2.bounds.ToString() : "") + " ui=" + (ui == null ? "-" : PathOf(ui.transform)) + " n=" + hits.Count);
 		}
-		Frames(5);
-		return (drag != Vector2.zero ? "dragged " : seconds > 0 ? "held " : "tapped ") + path + Scene();
-	}
-
-	static void UIPress(GameObject go, RectTransform rt, float seconds, Vector2 drag)
-	{
-		Canvas canvas = go.GetComponentInParent<Canvas>();
-		Camera cam = canvas == null || canvas.renderMode == RenderMode.ScreenSpaceOverlay ? null : canvas.worldCamera;
-		Vector2 p = RectTransformUtility.WorldToScreenPoint(cam, rt.position);
-		Input.SetMouse(p, false); // the pointer is where the finger presses, as Input reports a touch on the UI too
-		var e = new PointerEventData(EventSystem.current) { position = p, pressPosition = p, pressEventCamera = cam };
-		var down = Handler<IPointerDownHandler>(go);
-		object press = (object)down ?? Handler<IPointerClickHandler>(go);
+		// Input takes the pointer at the next frame: it is at the press point when the handlers run
+		bool moved = Input.mousePosition != p;
+		Input.SetMouse(p, world);
+		if (world || moved) Frames(1);
+		var e = new PointerEventData(EventSystem.current) { position = p, pressPosition = p, pressEventCamera = ui == null ? null : EventCamera(ui) };
+		var down = ui == null ? null : Handler<IPointerDownHandler>(ui);
+		object press = (object)down ?? (ui == null ? null : Handler<IPointerClickHandler>(ui));
 		down?.OnPointerDown(e);
 		Frames(1);
 		EngineHost.Advance(seconds);
 		if (drag != Vector2.zero)
 		{
-			var begin = Handler<IBeginDragHandler>(go);
-			var dragging = Handler<IDragHandler>(go);
-			var end = Handler<IEndDragHandler>(go);
+			var begin = ui == null ? null : Handler<IBeginDragHandler>(ui);
+			var dragging = ui == null ? null : Handler<IDragHandler>(ui);
+			var end = ui == null ? null : Handler<IEndDragHandler>(ui);
 			begin?.OnBeginDrag(e);
 			const int steps = 10;
-			for (int i = 1; i <= steps; i++) { e.position = p + drag * i / steps; dragging?.OnDrag(e); Frames(1); }
+			for (int i = 1; i <= steps; i++)
+			{
+				Input.SetMouse(p + (Vector3)(drag * i / steps), world);
+				e.position = p + (Vector3)(drag * i / steps);
+				dragging?.OnDrag(e);
+				Frames(1);
+			}
 			end?.OnEndDrag(e);
 		}
+		Input.SetMouse(p + (Vector3)drag, false);
 		(press as IPointerUpHandler)?.OnPointerUp(e);
-		if (drag == Vector2.zero && press != null && press == Handler<IPointerClickHandler>(go)) ((IPointerClickHandler)press).OnPointerClick(e);
+		if (drag == Vector2.zero && press != null && press == Handler<IPointerClickHandler>(ui)) ((IPointerClickHandler)press).OnPointerClick(e);
+		Frames(5);
+		return (drag != Vector2.zero ? "dragged " : seconds > 0 ? "held " : "tapped ") + path + Scene();
+	}
+
+	/// <summary>The camera a UI object's canvas is seen through (none for an overlay).</summary>
+	static Camera EventCamera(GameObject go)
+	{
+		Canvas canvas = go.GetComponentInParent<Canvas>();
+		return canvas == null || canvas.renderMode == RenderMode.ScreenSpaceOverlay ? null : canvas.worldCamera;
 	}
 
 	// ---- the screen in words ----
@@ -203,6 +214,7 @@ static class Program
 			switch (c)
 			{
 				case Text x: if (x.text.Length > 0) own.Add("\"" + x.text.Replace("\n", "\\n") + "\""); break;
+				case TextMesh x: if (x.text.Length > 0) own.Add("\"" + x.text.Replace("\n", "\\n") + "\""); break;
 				case Button x: own.Add(x.interactable ? "[button]" : "[button, off]"); break;
 				case Toggle x: own.Add(x.isOn ? "[x]" : "[ ]"); break;
 				case Slider x: own.Add("[slider " + x.value.ToString("0.##", inv) + "]"); break;

@@ -130,12 +130,13 @@ static partial class Scenes
 				NoticeIcons(), R("AdBanner", typeof(AdBanner)),
 				// The research status: the grade picture (a frame a grade) and the cancel button.
 				R("StatusBar", typeof(StatusBar)).With(R("gradeImage", typeof(SpriteChanger), typeof(Image)).Set("SpriteChanger.sprites", Enum.GetNames(typeof(CatGrade))), R("cancelButton", typeof(Button))),
-				// The research taps: the default area (0) and the numbered ones (area normal cats use 1, the slime boss up to 16);
+				// The research taps: the default area (0, over the whole screen) and the numbered ones (area normal cats use 1, the slime boss up to 16);
 				// the active snacks' icons in SnackKind order. The areas are the tool's only children, so that each one's sibling
 				// index, its id, is its number once Inactive has moved them last; the background and the item tools sit in area 0.
 				R("ResearchTool", typeof(ResearchTool)).Set("ResearchTool._rectTransform", "").Set("ResearchTool.backgound", "touchArea0/backgound")
 					.Set("ResearchTool.itemTools", "touchArea0/itemTools").With(Enumerable.Range(0, 17).Select(i =>
 					R("touchArea" + i, typeof(Image), typeof(ResearchTouchArea)).Set("ResearchTouchArea._image", "").Set("ResearchTouchArea._rectTransform", "")
+					.Set("RectTransform.<sizeDelta>k__BackingField", i > 0 ? new Vector2(100f, 100f) : new Vector2(Screen.width, Screen.height))
 					.With(i > 0 ? new SceneRoot[0] : new[] { R("backgound"),
 					R("itemTools", typeof(ResearchItemTool)).With(R("snackRoot").With(Enumerable.Range(0, (int)SnackKind.Snack_Catnip).Select(j => R("snack" + j, typeof(SpriteRenderer))).ToArray())) })).ToArray()),
 				R("LevelViewer", typeof(LevelViewer)),
