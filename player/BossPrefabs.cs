@@ -28,7 +28,9 @@ static partial class Prefabs
 				r.Set("BossTiger.moveImage", "ui/moveImage");
 				break;
 			case "BossSpihinx":
-				r.children.Add(Words("text"));
+				// the question's bubble, shown while it is asked
+				r.children.Add(R("quiz").With(Words("text")));
+				r.Set("text", "quiz/text");
 				break;
 			case "BossCatRobot":
 				// the head (its model first) and the loop it flies, as key points

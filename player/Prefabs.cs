@@ -212,12 +212,15 @@ static partial class Prefabs
 					.Array("armPaths", Way("", 3f), Way("", 2f));
 			case nameof(BossBitCoin): return r.Put(R("particle", typeof(ParticleSystem)).Set("ParticleSystem.loop", false));
 			case nameof(BossExorcist):
-				// a wisp's sibling index is its index, so they sit alone under one parent
-				var wisps = R("wisps").With(Enumerable.Range(0, 5).Select(i => Changer("wisp" + i, false).Hit()).ToArray());
+				// a wisp's sibling index is its index, so they sit alone under one parent; each shows when it comes, to be tapped away
+				var wisps = R("wisps").With(Enumerable.Range(0, 5).Select(i => R("wisp" + i, typeof(SpriteChanger), typeof(SpriteRenderer), typeof(BoxCollider2D))
+					.Set("sprites", Frames("wisp" + i)).Hit().Off()).ToArray());
 				return r.Put(wisps).Set("wisp", Enumerable.Range(0, 5).Select(i => "wisps/wisp" + i).ToArray());
 			case nameof(BossSnowTiger): return r.Array("_campfire", Enumerable.Range(0, 3).Select(i => R("").With(Changer("fire", false))).ToArray());
 			case nameof(BossWhisper):
-				return r.Put(R("childRoot").With(Enumerable.Range(0, 10).Select(i => R("whisper" + i, typeof(SpriteRenderer), typeof(BoxCollider2D)).Hit()).ToArray()))
+				// the ten rows it lays its look-alikes in (a unit apart, the first lowest) fit on the screen
+				return r.Put(R("childRoot").Set("Transform.lp", new Vector3(0f, 3.3f, 0f), "Transform.ls", new Vector3(0.8f, 0.8f, 1f))
+						.With(Enumerable.Range(0, 10).Select(i => R("whisper" + i, typeof(SpriteRenderer), typeof(BoxCollider2D)).Hit()).ToArray()))
 					.Set("sprites", Frames("whisper", 2));
 			case nameof(BossSlime):
 				// the most a research can split into: 2^splitCount at the top level (4)

@@ -123,7 +123,7 @@ static class Program
 
 	static T Handler<T>(GameObject go) where T : class
 	{
-		for (Transform t = go.transform; t != null; t = t.parent)
+		for (Transform t = go == null ? null : go.transform; t != null; t = t.parent)
 			foreach (Component c in t.GetComponentsInChildren<Component>(true))
 				if (c.transform == t && c is T h && (!(c is Behaviour b) || b.isActiveAndEnabled)) return h;
 		return null;
@@ -150,29 +150,30 @@ static class Program
 			var hits = new List<RaycastResult>();
 			EventSystem.current.RaycastAll(new PointerEventData(EventSystem.current) { position = p }, hits);
 			if (hits.Count > 0) ui = hits[0].gameObject;
-			Console.Error.WriteLine("DBG " + p + " " + (col2 != null ? col2.bounds.ToString() : "") + " ui=" + (ui == null ? "-" : PathOf(ui.transform)) + " n=" + hits.Count);
 		}
-		// Input takes the pointer at the next frame: it is at the press point when the handlers run
+		// Input takes the pointer at the next frame: a press at a new point waits for it, so that the handlers find the
+		// pointer at the press point (the frames in all as many as before: one before a hold on UI, two in the world)
 		bool moved = Input.mousePosition != p;
 		Input.SetMouse(p, world);
 		if (world || moved) Frames(1);
 		var e = new PointerEventData(EventSystem.current) { position = p, pressPosition = p, pressEventCamera = ui == null ? null : EventCamera(ui) };
-		var down = ui == null ? null : Handler<IPointerDownHandler>(ui);
-		object press = (object)down ?? (ui == null ? null : Handler<IPointerClickHandler>(ui));
+		var down = Handler<IPointerDownHandler>(ui);
+		object press = (object)down ?? Handler<IPointerClickHandler>(ui);
 		down?.OnPointerDown(e);
-		Frames(1);
+		if (world || !moved) Frames(1);
 		EngineHost.Advance(seconds);
 		if (drag != Vector2.zero)
 		{
-			var begin = ui == null ? null : Handler<IBeginDragHandler>(ui);
-			var dragging = ui == null ? null : Handler<IDragHandler>(ui);
-			var end = ui == null ? null : Handler<IEndDragHandler>(ui);
+			var begin = Handler<IBeginDragHandler>(ui);
+			var dragging = Handler<IDragHandler>(ui);
+			var end = Handler<IEndDragHandler>(ui);
 			begin?.OnBeginDrag(e);
 			const int steps = 10;
 			for (int i = 1; i <= steps; i++)
 			{
-				Input.SetMouse(p + (Vector3)(drag * i / steps), world);
-				e.position = p + (Vector3)(drag * i / steps);
+				Vector3 at = p + (Vector3)(drag * i / steps);
+				Input.SetMouse(at, world);
+				e.position = at;
 				dragging?.OnDrag(e);
 				Frames(1);
 			}

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
@@ -12,14 +13,17 @@ namespace Game.Tests
 		/// <summary>From a fresh start with the map unlocked at the given main quest (as MapTests), a flight to the
 		/// boss's area, where the notice of the bosses and the guide are closed; the boss is waited for and tapped,
 		/// then the commands are played.</summary>
-		static string Fight(Player p, string boss, string quest, params string[] commands)
+		static string Fight(Player p, string boss, string quest, params string[] commands) { return Fight(p, boss, quest, null, commands); }
+
+		/// <summary>Fight, then the play goes on by what the player shows (Player.Play).</summary>
+		static string Fight(Player p, string boss, string quest, Func<string, string[]> answer, string[] commands)
 		{
 			p.Run("tap skipPanel", "tap skipPanel", "wait 2");
 			string prefs = Path.Combine(p.data, "playerprefs.json");
 			File.WriteAllText(prefs, File.ReadAllText(prefs).Replace("\\u0022unlockKeys\\u0022: []", "\\u0022unlockKeys\\u0022: [\\u0022UI_Map\\u0022]")
 				.Replace("Main_Tutorial01", quest));
 			string area = "Area_" + boss;
-			return p.Run(new[] { "tap UI/mapButton", "tap " + area, "tap " + area, "wait 4", "tap _container/0", "tap GuidePopup/closeButton", "wait 8",
+			return p.Play(answer, new[] { "tap UI/mapButton", "tap " + area, "tap " + area, "wait 4", "tap _container/0", "tap GuidePopup/closeButton", "wait 8",
 				"tap " + (boss == "Unknown" ? "UnknownBoss" : "Boss" + boss) + "(Clone)", "wait 2" }.Concat(commands).ToArray());
 		}
 
@@ -86,8 +90,8 @@ namespace Game.Tests
 		}
 
 		/// <summary>J22-J41: each boss won by playing its own way: taps on its touch areas (the pieces of the
-		/// matryoshka, the three cats, the quiz's two answers, the campfires), the rhythm bosses on the beat, the tiger
-		/// fed by an upward swipe, the mole and the opera star while they show.</summary>
+		/// matryoshka, the three cats, the campfires), the rhythm bosses on the beat, the tiger fed by an upward swipe,
+		/// the mole and the opera star while they show, the whisper found among its look-alikes.</summary>
 		[Theory]
 		[InlineData("Unknown", 60, "tap touchArea0")]
 		[InlineData("Matryoshka", 200, "tap touchArea1")]
@@ -98,29 +102,46 @@ namespace Game.Tests
 		[InlineData("Singer", 160, "tap touchArea0", "wait 0.05")]
 		[InlineData("Dancer", 160, "tap touchArea0", "wait 0.05")]
 		[InlineData("Tiger", 40, "drag touchArea1 0 400", "wait 0.3", "tap touchArea1", "tap touchArea1", "tap touchArea1", "tap touchArea1", "tap touchArea1", "tap touchArea1")]
-		[InlineData("Spihinx", 60, "tap touchArea1", "tap touchArea2")]
 		[InlineData("Train", 110, "tap touchArea1")]
 		[InlineData("Opera", 400, "tap touchArea1", "wait 0.05")]
 		[InlineData("Exorcist", 110, "tap touchArea1", "wait 0.05")]
 		[InlineData("ThiefCat", 110, "tap touchArea1", "wait 0.05")]
 		[InlineData("SnowTiger", 40, "tap touchArea2", "wait 0.3", "tap touchArea1", "tap touchArea1", "tap touchArea1", "tap touchArea1", "tap touchArea1", "tap touchArea1", "tap touchArea1", "tap touchArea1")]
 		[InlineData("BitCoin", 110, "tap touchArea1", "wait 0.05")]
+		[InlineData("Whisper", 70, "tap whisper0", "wait 0.05")]
 		public void EachBossIsWonByItsOwnPlay(string boss, int rounds, params string[] cycle)
 		{
 			using var p = new Player();
 			Assert.Contains(Won, Fight(p, boss, "Main_Tutorial05", Repeat(rounds, cycle).Concat(new[] { "wait 3", "show" }).ToArray()));
 		}
 
+		/// <summary>J22-J41: the sphinx won by answering the questions it shows: O (the left area) for the true ones, X for the others;
+		/// the play ends when no question has shown for three seconds.</summary>
+		[Fact]
+		public void SpihinxIsWonByAnsweringItsQuestions()
+		{
+			using var p = new Player();
+			string[] truths = { "절반 넘게 잔다", "수염으로", "그르렁" };
+			int misses = 0;
+			string o = Fight(p, "Spihinx", "Main_Tutorial05", line =>
+			{
+				if (misses >= 12) return null;
+				if (line.StartsWith("  text \"Q. ")) { misses = 0; return Repeat(4, "tap touchArea" + (truths.Any(line.Contains) ? 1 : 2)).Append("show quiz").ToArray(); }
+				if (!line.StartsWith("error: no active object quiz")) return new string[0];
+				return ++misses < 12 ? new[] { "wait 0.25", "show quiz" } : new[] { "wait 3", "show" };
+			}, new[] { "show quiz" });
+			Assert.Contains(Won, o);
+		}
+
 		/// <summary>J22-J41: the bosses that need more than the first damage, won after the ninja has raised the
 		/// player's level: the slime's splitting pieces, the three cats (whose gathering splits a hit of 1 into
-		/// nothing), and the whisper and the bartender, whose own play (a tap on the one among the look-alikes
-		/// under the pointer, a flick from a chosen column) the player's touches by name cannot make, by the
-		/// reduced damage of missed taps.</summary>
+		/// nothing), and the bartender's cocktail, an upward flick from each of the four columns of ingredients,
+		/// drunk while it is tapped.</summary>
 		[Theory]
 		[InlineData("Slime", 100, "tap touchArea1", "tap touchArea2", "tap touchArea3", "tap touchArea4", "tap touchArea5", "tap touchArea6", "tap touchArea7", "tap touchArea8", "wait 0.02")]
 		[InlineData("ThreeCat", 200, "tap touchArea1", "tap touchArea2", "tap touchArea3", "wait 0.05")]
-		[InlineData("Whisper", 150, "tap touchArea0", "wait 0.05")]
-		[InlineData("Bartender", 100, "drag touchArea1 0 400", "wait 0.2", "tap touchArea1")]
+		[InlineData("Bartender", 2, "drag touchArea1 0 400 90 200", "drag touchArea1 0 400 270 200", "drag touchArea1 0 400 450 200",
+			"drag touchArea1 0 400 630 200", "wait 0.6", "tap touchArea1", "tap touchArea1", "tap touchArea1", "tap touchArea1", "tap touchArea1", "tap touchArea1")]
 		public void StrongerBossesAreWonAfterAFirstBoss(string boss, int rounds, params string[] cycle)
 		{
 			using var p = new Player();

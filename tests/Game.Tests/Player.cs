@@ -1,7 +1,10 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Text;
 using System.Text.Json.Nodes;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace Game.Tests
@@ -14,16 +17,20 @@ namespace Game.Tests
 	{
 		public readonly string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 
-		public string Run(params string[] commands)
+		public string Run(params string[] commands) { return Play(null, commands); }
+
+		/// <summary>Runs the player as Run does, then plays on what it shows: each line it prints is handed to answer, whose
+		/// commands are typed next; the input ends at the first line answered with null.</summary>
+		public string Play(Func<string, string[]> answer, params string[] commands)
 		{
 			string dll = Path.Combine(AppContext.BaseDirectory, "player.dll");
 			var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
 			foreach (string a in new[] { dll, "--data", data }) start.ArgumentList.Add(a);
 			using Process p = Process.Start(start);
 			var err = p.StandardError.ReadToEndAsync();
-			var output = p.StandardOutput.ReadToEndAsync();
 			p.StandardInput.Write(string.Join("\n", commands) + "\n");
-			p.StandardInput.Close();
+			if (answer == null) p.StandardInput.Close(); else p.StandardInput.Flush();
+			var output = answer == null ? p.StandardOutput.ReadToEndAsync() : Task.Run(() => Answer(p, answer));
 			bool exited = p.WaitForExit(180_000);
 			if (!exited) p.Kill(true);
 			string log = err.Result;
@@ -31,6 +38,20 @@ namespace Game.Tests
 			Assert.True(p.ExitCode == 0, "the player failed\n" + output.Result + "\n" + Tail(log));
 			lastLog = log;
 			return output.Result;
+		}
+
+		static string Answer(Process p, Func<string, string[]> answer)
+		{
+			var o = new StringBuilder();
+			bool typing = true;
+			for (string line; (line = p.StandardOutput.ReadLine()) != null; )
+			{
+				o.Append(line).Append('\n');
+				string[] more = typing ? answer(line) : null;
+				if (more != null) { p.StandardInput.Write(string.Join("", more.Select(c => c + "\n"))); p.StandardInput.Flush(); }
+				else if (typing) { typing = false; p.StandardInput.Close(); }
+			}
+			return o.ToString();
 		}
 
 		/// <summary>A record the game saved in the data folder (PlayerPrefs' file).</summary>

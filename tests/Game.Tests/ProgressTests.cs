@@ -15,11 +15,11 @@ namespace Game.Tests
 		static readonly string[] start = { "tap skipPanel", "tap skipPanel", "wait 2", "tap QuestElement(Clone)", "wait 1",
 			"tap QuestDetailView/closeButton", "wait 1", "tap GuidePopup/closeButton" };
 
-		/// <summary>Some seconds of playing: each half second, tap the cat if one came, tap the research area,
-		/// and close the result and level-up popups.</summary>
+		/// <summary>Some seconds of playing: each half second, tap the cat if one came (which starts its research, then
+		/// taps the research area over it), and close the result and level-up popups.</summary>
 		static string[] Research(int seconds)
 		{
-			return Enumerable.Repeat(new[] { "wait 0.5", "tap StrayCat(Clone)", "tap touchArea0", "tap ResearchResult/closeButton", "tap LevelupPopup/okButton" },
+			return Enumerable.Repeat(new[] { "wait 0.5", "tap StrayCat(Clone)", "tap ResearchResult/closeButton", "tap LevelupPopup/okButton" },
 				seconds * 2).SelectMany(c => c).ToArray();
 		}
 
