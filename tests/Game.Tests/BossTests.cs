@@ -30,11 +30,7 @@ namespace Game.Tests
 		static string[] Repeat(int n, params string[] cycle) { return Enumerable.Repeat(cycle, n).SelectMany(c => c).ToArray(); }
 
 		/// <summary>A saved record, read from the data folder.</summary>
-		static JsonElement Record(Player p, string name)
-		{
-			using var prefs = JsonDocument.Parse(File.ReadAllText(Path.Combine(p.data, "playerprefs.json")));
-			return JsonDocument.Parse(prefs.RootElement.GetProperty("strings").GetProperty(name).GetString()).RootElement.Clone();
-		}
+		static JsonElement Record(Player p, string name) { return JsonSerializer.SerializeToElement(p.Record(name)); }
 
 		const string Won = "  ResearchResult\n    closeButton [button]\n";
 

@@ -23,11 +23,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>The saved AreaRecord: where the player is, the fuel, the moving flag, the camps.</summary>
-		static JsonElement Area(Player p)
-		{
-			using var prefs = JsonDocument.Parse(File.ReadAllText(Path.Combine(p.data, "playerprefs.json")));
-			return JsonDocument.Parse(prefs.RootElement.GetProperty("strings").GetProperty("AreaRecord").GetString()).RootElement;
-		}
+		static JsonElement Area(Player p) { return JsonSerializer.SerializeToElement(p.Record("AreaRecord")); }
 
 		/// <summary>A trip out and back: the boss area costs one fuel, the way home none.</summary>
 		static readonly string[] trip = { "tap UI/mapButton", "tap Area_Manekineko", "tap Area_Manekineko", "wait 3", "tap moveCampButton", "wait 2" };

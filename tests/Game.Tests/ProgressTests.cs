@@ -30,11 +30,7 @@ namespace Game.Tests
 		static string[] Play(params string[][] parts) { return parts.SelectMany(p => p).ToArray(); }
 
 		/// <summary>A saved record, read from the data folder.</summary>
-		static JsonElement Record(Player p, string name)
-		{
-			using var prefs = JsonDocument.Parse(File.ReadAllText(Path.Combine(p.data, "playerprefs.json")));
-			return JsonDocument.Parse(prefs.RootElement.GetProperty("strings").GetProperty(name).GetString()).RootElement.Clone();
-		}
+		static JsonElement Record(Player p, string name) { return JsonSerializer.SerializeToElement(p.Record(name)); }
 
 		/// <summary>Unlocks that come late in the story, added to this player's save which the server gives back by the
 		/// game's own restore (a "recover" response, applied at the next start).</summary>
