@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 10: boss fights in the boss areas, the shared chain and each boss class.</summary>
+	/// <summary>Boss fights in the boss areas, the shared chain and each boss class.</summary>
 	public class BossTests
 	{
 		/// <summary>From a fresh start with the map unlocked at the given main quest (as MapTests), a flight to the
@@ -34,7 +34,7 @@ namespace Game.Tests
 
 		const string Won = "  ResearchResult\n    closeButton [button]\n";
 
-		/// <summary>J21: the first boss won during its quest: the toast, the result, the cool time, the quest that
+		/// <summary>The shared boss chain: the first boss won during its quest: the toast, the result, the cool time, the quest that
 		/// raises the camp, the boss a level up, its buff saved with the camp, its fur collected on the way home, its cool time on the map.</summary>
 		[Fact]
 		public void BossWonRaisesItsLevelTheCampAndLeavesItsBuff()
@@ -57,7 +57,7 @@ namespace Game.Tests
 			Assert.Equal("Boss_Manekineko", Record(p, "CampRecord").GetProperty("bossCatData")[0].GetProperty("key").GetString());
 		}
 
-		/// <summary>J21: a boss left alone runs away: the toast and the shorter cool time, and no level.</summary>
+		/// <summary>The shared boss chain: a boss left alone runs away: the toast and the shorter cool time, and no level.</summary>
 		[Fact]
 		public void BossNotWonRunsAwayForItsFailCoolTime()
 		{
@@ -69,7 +69,7 @@ namespace Game.Tests
 			Assert.Empty(Record(p, "BossRecord").GetProperty("bossLevel").EnumerateObject());
 		}
 
-		/// <summary>J21: a boss won comes back after its cool time a level up, its HP scaled by the level's hpRatio
+		/// <summary>The shared boss chain: a boss won comes back after its cool time a level up, its HP scaled by the level's hpRatio
 		/// (1.5 over the HP of its cat level: 30 at level 1, 41 at level 2).</summary>
 		[Fact]
 		public void BossWonComesBackWithMoreHP()
@@ -85,7 +85,7 @@ namespace Game.Tests
 			Assert.Equal((int)(hp[int.Parse(bars[1].Groups[1].Value)] * 1.5), int.Parse(bars[1].Groups[2].Value));
 		}
 
-		/// <summary>J22-J41: each boss won by playing its own way: taps on its touch areas (the pieces of the
+		/// <summary>Each boss class: each boss won by playing its own way: taps on its touch areas (the pieces of the
 		/// matryoshka, the three cats, the campfires), the rhythm bosses on the beat, the tiger fed by an upward swipe,
 		/// the mole and the opera star while they show, the whisper found among its look-alikes.</summary>
 		[Theory]
@@ -111,7 +111,7 @@ namespace Game.Tests
 			Assert.Contains(Won, Fight(p, boss, "Main_Tutorial05", Repeat(rounds, cycle).Concat(new[] { "wait 3", "show" }).ToArray()));
 		}
 
-		/// <summary>J22-J41: the sphinx won by answering the questions it shows: O (the left area) for the true ones, X for the others;
+		/// <summary>Each boss class: the sphinx won by answering the questions it shows: O (the left area) for the true ones, X for the others;
 		/// the play ends when no question has shown for three seconds.</summary>
 		[Fact]
 		public void SpihinxIsWonByAnsweringItsQuestions()
@@ -129,7 +129,7 @@ namespace Game.Tests
 			Assert.Contains(Won, o);
 		}
 
-		/// <summary>J22-J41: the bosses that need more than the first damage, won after the ninja has raised the
+		/// <summary>Each boss class: the bosses that need more than the first damage, won after the ninja has raised the
 		/// player's level: the slime's splitting pieces, the three cats (whose gathering splits a hit of 1 into
 		/// nothing), and the bartender's cocktail, an upward flick from each of the four columns of ingredients,
 		/// drunk while it is tapped.</summary>

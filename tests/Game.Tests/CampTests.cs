@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 8: camp management from the main screen: interiors, edit mode, toys, snacks, goods, totems.</summary>
+	/// <summary>Camp management from the main screen: interiors, edit mode, toys, snacks, goods, totems.</summary>
 	public class CampTests
 	{
 		/// <summary>A new player past the opening, then the commands; what the player printed.</summary>

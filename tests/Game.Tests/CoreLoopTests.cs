@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 7: the core loop in the base camp: research, rewards, seated cats, rare cats, the support box, level-up.</summary>
+	/// <summary>The core loop in the base camp: research, rewards, seated cats, rare cats, the support box, level-up.</summary>
 	public class CoreLoopTests
 	{
 		/// <summary>A new player past the opening reads the first quest and its guide (the tutorial holds the cats

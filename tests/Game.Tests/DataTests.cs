@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 5: the tables under Resources load through DatabaseManager (every Initialize and
+	/// <summary>The tables under Resources load through DatabaseManager (every Initialize and
 	/// CheckDatabase) and agree with each other where the code looks one table's keys up in another.
 	/// In-process: the engine state is static, but the other test classes run the player as their own processes.</summary>
 	public class DataTests : IClassFixture<DataTests.Loaded>

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 15: the developer tools of the Game scene (D1-D6), played from the main screen.</summary>
+	/// <summary>The developer tools of the Game scene (the debug panel, its quest, unlock and seated-cat viewers, the screen capturer, the frame counter), played from the main screen.</summary>
 	public class DebugTests
 	{
 		/// <summary>Through the opening to the main screen, where the debug panel is opened.</summary>
@@ -13,21 +13,21 @@ namespace Game.Tests
 
 		static string Play(Player p, params string[] commands) { return p.Run(open.Concat(commands).ToArray()); }
 
-		/// <summary>D1: the panel opens with the play time, the cat timer, the camp level and the ad timers (set to now by
+		/// <summary>The debug panel opens with the play time, the cat timer, the camp level and the ad timers (set to now by
 		/// their buttons), and closes.</summary>
 		[Fact]
 		public void DebugPanelShowsItsTimersAndCloses()
 		{
 			using var p = new Player();
 			string o = Play(p, "show panel", "tap OnSupportBoxAdButton", "tap OnFuelAdButton", "show panel", "tap OnClose", "show DebugCanvas");
-			Assert.Matches("playTime\\n\\s+Text \"0일 0시간 0분 \\d+초\"\\n\\s+catAppear\\n\\s+Text \"\\d\\d초\"\\n\\s+areaLevel\\n\\s+Text \"1\"\\n\\s+supportAdLabel \"-\\d+:-\\d+\"", o);
+			Assert.Matches("playTime\\n\\s+Text \"0일 0시간 0분 \\d+초\"\\n\\s+catAppear\\n\\s+Text \"\\d\\d초\"\\n\\s+areaLevel\\n\\s+Text \"1\"\\n\\s+supportAdLabel \"(-\\d\\d|00):(-\\d\\d|00)\"", o);
 			Assert.Contains("supportAdLabel \"00:00\"\n  fuelAdLabel \"00:00\"", o);
 			string closed = o.Substring(o.LastIndexOf("tapped DebugCanvas/panel/OnClose"));
 			Assert.Contains("openButton [button]", closed);
 			Assert.DoesNotContain("panel\n", closed);
 		}
 
-		/// <summary>D1: money, the player's and the camp's levels as typed, play time, every interior, the test letters,
+		/// <summary>The debug panel: money, the player's and the camp's levels as typed, play time, every interior, the test letters,
 		/// the banner, the book (a chosen cat levelled, the book reset, another levelled at a typed ratio).</summary>
 		[Fact]
 		public void DebugHandlersRaiseTheMoneyLevelsAndRecords()
@@ -48,7 +48,7 @@ namespace Game.Tests
 			Assert.Equal("{\"Common_Solid_Yellow\":2}", user["catResearches"].ToJsonString());
 		}
 
-		/// <summary>D1: the cat timer run out brings a cat, and the damage button hits it once researched.</summary>
+		/// <summary>The debug panel: the cat timer run out brings a cat, and the damage button hits it once researched.</summary>
 		[Fact]
 		public void DebugCatTimerBringsACatAndDamageHitsIt()
 		{
@@ -59,7 +59,7 @@ namespace Game.Tests
 			Assert.Contains("hpLabel \"1 / 12\"", o);
 		}
 
-		/// <summary>D1: in a boss area (map and bosses unlocked), the boss level as typed, the boss brought at once, and
+		/// <summary>The debug panel: in a boss area (map and bosses unlocked), the boss level as typed, the boss brought at once, and
 		/// its cool time after running away cleared; the tank refilled after the flight.</summary>
 		[Fact]
 		public void DebugBossToolsSetTheLevelBringTheBossAndClearItsCoolTime()
@@ -79,7 +79,7 @@ namespace Game.Tests
 			Assert.Equal(5, (double)p.Record("AreaRecord")["fuel"]);
 		}
 
-		/// <summary>D1: the reset gives a new player's records and ends the app; the next start shows them.</summary>
+		/// <summary>The debug panel: the reset gives a new player's records and ends the app; the next start shows them.</summary>
 		[Fact]
 		public void DebugResetGivesANewPlayer()
 		{
@@ -92,7 +92,7 @@ namespace Game.Tests
 			Assert.Contains("levelLabel \"Lv 1\"", after);
 		}
 
-		/// <summary>D2: the quest list opened from the panel clears the first main quest (its coins paid, the next quest held)
+		/// <summary>The debug quest list opened from the panel clears the first main quest (its coins paid, the next quest held)
 		/// and closes.</summary>
 		[Fact]
 		public void DebugQuestClearsTheMainQuest()
@@ -106,7 +106,7 @@ namespace Game.Tests
 			Assert.EndsWith("error: no active object DebugQuest\n", o);
 		}
 
-		/// <summary>D3: the unlock list shows every key locked, then unlocked; the support box that comes with the unlocks
+		/// <summary>The debug unlock list shows every key locked, then unlocked; the support box that comes with the unlocks
 		/// comes again by the panel's support button once claimed.</summary>
 		[Fact]
 		public void DebugUnlockViewerUnlocksAllKeys()
@@ -121,7 +121,7 @@ namespace Game.Tests
 			Assert.EndsWith("(nothing to show)\ntapped DebugCanvas/panel/OnSupportButton (scene Game)\nwaited 1 (scene Game)\nSupportBox\n  presentButton [button]\n", o);
 		}
 
-		/// <summary>D4: a cat seated by the panel (and played another animation) shows its timers over its spot.</summary>
+		/// <summary>The seated-cat viewer: a cat seated by the panel (and played another animation) shows its timers over its spot.</summary>
 		[Fact]
 		public void DebugFunnyCatViewerShowsTheSeatedCatsTimers()
 		{
@@ -131,7 +131,7 @@ namespace Game.Tests
 			Assert.Matches("DebugFunnyCatViewer\\n  textPrefab\\(Clone\\) \"T:\\d+,E:\\d+,R:\\d+,F:0\"", o);
 		}
 
-		/// <summary>D5: the action key and the panel's button each share a screenshot, saved under the next index.</summary>
+		/// <summary>The screen capturer: the action key and the panel's button each share a screenshot, saved under the next index.</summary>
 		[Fact]
 		public void ScreenCapturerSharesOnTheKeyAndTheButton()
 		{
@@ -141,7 +141,7 @@ namespace Game.Tests
 			Assert.Contains("\"Screenshot Index\":3", File.ReadAllText(Path.Combine(p.data, "playerprefs.json")));
 		}
 
-		/// <summary>D6: the frame counter shows the frame rates of its last half second; a click on the link is heard.</summary>
+		/// <summary>The frame counter shows the frame rates of its last half second; a click on the link is heard.</summary>
 		[Fact]
 		public void FpsCounterCountsAndALinkClickIsHeard()
 		{

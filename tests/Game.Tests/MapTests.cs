@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 9: the world map: balloon trips, a second base camp, fuel, quest shortcuts.</summary>
+	/// <summary>The world map: balloon trips, a second base camp, fuel, quest shortcuts.</summary>
 	public class MapTests
 	{
 		/// <summary>A player past the opening whose save the server gives back by the game's own restore (a "recover"

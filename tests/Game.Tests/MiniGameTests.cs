@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 11: the mini games, the catnip garden and the palace fortune, played through the player.</summary>
+	/// <summary>The mini games, the catnip garden and the palace fortune, played through the player.</summary>
 	public class MiniGameTests
 	{
 		/// <summary>A player past the opening whose save the server gives back by the game's own restore (a "recover"

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 13: quests, achievements, the cat book, status, masteries, unlock notices, guides and help.</summary>
+	/// <summary>Quests, achievements, the cat book, status, masteries, unlock notices, guides and help.</summary>
 	public class ProgressTests
 	{
 		/// <summary>Through the opening to the main screen, where the first quest's row is tapped (the tutorial's
@@ -46,11 +46,11 @@ namespace Game.Tests
 			return int.Parse(Regex.Matches(output, "moneyLabels" + label + " \"(\\d+)\"").Last().Groups[1].Value);
 		}
 
-		/// <summary>J57 and J62, the tutorial: the first quest fills by researching a cat, its reward is claimed (coins,
+		/// <summary>Quests and unlocks in the tutorial: the first quest fills by researching a cat, its reward is claimed (coins,
 		/// the Info unlock's notice, the Info button opening) and the next quest shows; at the third the finger points
 		/// at the interior button until it is tapped; a cushion bought (the server grants it) and placed clears the
 		/// third and fourth, whose map unlock opens the map button, and the fifth's area unlock toasts; the trip
-		/// there fills the fifth and opens the area's guide (J63), whose unlock alerts; the fifth's new cat pops up. Then a
+		/// there fills the fifth and opens the area's guide, whose unlock alerts; the fifth's new cat pops up. Then a
 		/// daily quest is given up.</summary>
 		[Fact]
 		public void TutorialQuestsAreClaimedInTurnAndTheirUnlocksNoticed()
@@ -113,7 +113,7 @@ namespace Game.Tests
 				.Select(q => q.GetProperty("key").GetString()).ToArray();
 		}
 
-		/// <summary>J58: the first achievement's reward, claimed once the count passes its goal: medals paid, the
+		/// <summary>Achievements: the first achievement's reward, claimed once the count passes its goal: medals paid, the
 		/// count above the goal carried to the next level, the record saved.</summary>
 		[Fact]
 		public void AchievementRewardPaysMedalsAndCarriesTheSurplus()
@@ -132,7 +132,7 @@ namespace Game.Tests
 			Assert.Equal(count - 5, all.GetProperty("goal").GetInt32());
 		}
 
-		/// <summary>J59 and J60: after researching cats, the book's detail of a researched cat shows its level and
+		/// <summary>The cat book and the status view: after researching cats, the book's detail of a researched cat shows its level and
 		/// damage bonus, which the status view counts in the damage; hidden rare cats stay out of the list.</summary>
 		[Fact]
 		public void BookShowsResearchedCatsAndStatusCountsTheirBonus()
@@ -148,7 +148,7 @@ namespace Game.Tests
 			Assert.DoesNotContain("BookElement", o.Substring(o.LastIndexOf("\nBookUI")));
 		}
 
-		/// <summary>J61: medals from two achievements buy the fuel tank's first level, which fills the bigger tank.</summary>
+		/// <summary>Masteries: medals from two achievements buy the fuel tank's first level, which fills the bigger tank.</summary>
 		[Fact]
 		public void MasteryLevelsUpWithMedalsAndTheFuelTankRefills()
 		{
@@ -167,7 +167,7 @@ namespace Game.Tests
 			Assert.Equal(6f, Record(p, "AreaRecord").GetProperty("fuel").GetSingle());
 		}
 
-		/// <summary>J63: a quest's help opens its guide's pages, and the help list holds the guides seen.</summary>
+		/// <summary>Guides and help: a quest's help opens its guide's pages, and the help list holds the guides seen.</summary>
 		[Fact]
 		public void GuidesOpenFromAQuestAndFromTheHelpList()
 		{

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 12: the shop, the event shop, letters, coupons and server gifts, played through the player.
+	/// <summary>The shop, the event shop, letters, coupons and server gifts, played through the player.
 	/// What the game's server would answer is written with `db`, as the server would write it.</summary>
 	public class ShopTests
 	{

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 6: the start, from a fresh data folder through the opening to the main screen, and again.</summary>
+	/// <summary>The start, from a fresh data folder through the opening to the main screen, and again.</summary>
 	public class StartTests
 	{
 		/// <summary>The main screen as show prints it: the money counters and the bottom buttons.</summary>

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 14: settings, backup and restore, saving, back and quit, the Facebook and community links, photo mode.</summary>
+	/// <summary>Settings, backup and restore, saving, back and quit, the Facebook and community links, photo mode.</summary>
 	public class SystemTests
 	{
 		static readonly string[] start = { "tap skipPanel", "tap skipPanel", "wait 2" };
