@@ -59,7 +59,11 @@ public class LoadingManager : MonoBehaviour
 			DatabaseManager.Save();
 	}
 
-	void OnApplicationQuit()
+	/// <summary>
+	/// At quit, once every OnApplicationQuit has run (money bundles still on the ground are
+	/// credited there), so that the save holds those credits.
+	/// </summary>
+	void OnDestroy()
 	{
 		DatabaseManager.Save();
 	}

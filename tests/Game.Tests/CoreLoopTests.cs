@@ -11,9 +11,12 @@ namespace Game.Tests
 	public class CoreLoopTests
 	{
 		/// <summary>A new player past the opening reads the first quest and its guide (the tutorial holds the cats
-		/// until then), waits for a stray cat and taps it.</summary>
-		static readonly string[] toCat = { "tap skipPanel", "tap skipPanel", "wait 2", "tap QuestElement(Clone)", "wait 1",
-			"tap QuestDetailView/closeButton", "wait 1", "tap GuidePopup/closeButton", "wait 8", "tap StrayCat(Clone)", "wait 1.5" };
+		/// until then).</summary>
+		static readonly string[] tutorial = { "tap skipPanel", "tap skipPanel", "wait 2", "tap QuestElement(Clone)", "wait 1",
+			"tap QuestDetailView/closeButton", "wait 1", "tap GuidePopup/closeButton" };
+
+		/// <summary>Then waits for a stray cat and taps it.</summary>
+		static readonly string[] toCat = tutorial.Concat(new[] { "wait 8", "tap StrayCat(Clone)", "wait 1.5" }).ToArray();
 
 		/// <summary>Taps on the research area until the cat's heart is won, then the result.</summary>
 		static readonly string[] research = Enumerable.Repeat("tap touchArea0", 20).Append("wait 2").ToArray();
@@ -94,17 +97,48 @@ namespace Game.Tests
 			Assert.True((double)Record(p, "UserRecord")["money"]["fur"] > 0);
 		}
 
+		/// <summary>Past the tutorial, with no cat researched, the player waits 5 s at a time (at most 500 s), tapping the rare
+		/// cats of the given kinds that come (one may every 10 s, at the rate the data gives; it waits 20 s for a tap), until
+		/// one has been tapped; then the commands, and the game quits.</summary>
+		static string TapRareCat(Player p, string[] kinds, params string[] then)
+		{
+			string[] round = kinds.Select(k => "tap " + k + "(Clone)").Prepend("wait 5").ToArray();
+			int rounds = 1;
+			bool tapped = false, sent = false;
+			return p.Play(line =>
+			{
+				if (sent) return null;
+				tapped |= line.StartsWith("tapped") && kinds.Any(k => line.Contains("/" + k + "(Clone)"));
+				if (!line.Contains(kinds.Last() + "(Clone)")) return new string[0];
+				if (!tapped && rounds++ < 100) return round;
+				sent = true;
+				return then.Length > 0 ? then : null;
+			}, tutorial.Concat(round).ToArray());
+		}
+
 		[Fact]
 		public void RareCatTappedGivesItsBuffOrCoinsAndIsSaved()
 		{
 			using var p = new Player();
-			// one may come every 10 s; it waits 20 s for a tap, and its buff lasts 30 s or more
-			string o = Restored(p, r => { }, Enumerable.Range(0, 12).SelectMany(i => new[] { "wait 5", "tap BuffRareCat(Clone)", "tap MoneyRareCat(Clone)" }).ToArray());
+			string o = TapRareCat(p, new[] { "BuffRareCat", "MoneyRareCat" });
 			Assert.Matches("tapped .*RareCat\\(Clone\\)", o);
 			JsonNode rare = Record(p, "CampRecord")["rareCatData"];
 			Assert.StartsWith("Rare_", (string)rare["catName"]);
 			Assert.Equal(1, (int)Record(p, "UserRecord")["catResearches"][(string)rare["catName"]]);
 			Assert.Equal(1, (int)Record(p, "AchievementRecord")["data"]["RareResearch"]["goal"]);
+		}
+
+		/// <summary>The coin bundles a money rare cat sprinkles, still on the ground when the game quits, are credited as
+		/// it quits, and the next start has them.</summary>
+		[Fact]
+		public void CoinsOnTheGroundAtQuitAreThereAtTheNextStart()
+		{
+			using var p = new Player();
+			string o = TapRareCat(p, new[] { "MoneyRareCat" }, "wait 30");
+			int credited = Regex.Matches(p.lastLog, "earn_virtual_currency virtual_currency_name=coin, value=(\\d+), item_get_path=item_drop, drop_kind=RareCat")
+				.Sum(m => int.Parse(m.Groups[1].Value));
+			Assert.True(credited > 0, o);
+			Assert.Equal(credited.ToString(), Label(p.Run("show ResourceViewer"), "moneyLabels0"));
 		}
 
 		/// <summary>The support box, unlocked: its present is there at once; opening it gives a weighted reward.</summary>

@@ -125,6 +125,9 @@ namespace UnityEngine
 		{
 			SendAll("OnApplicationQuit");
 			quitRequested = true;
+			// then every object goes (OnDisable, OnDestroy): at the end of the frame when the game quits in one
+			foreach (GameObject root in GameObject.roots.ToArray())
+				if (inFrame) Object.Destroy(root); else Object.DestroyImmediate(root);
 		}
 
 		sealed class MainThreadScheduler : TaskScheduler
