@@ -157,14 +157,17 @@ namespace UnityEngine
 				Transform found = s == "" ? at : s[0] == '/' ? AcrossScene(s) : at.Find(s);
 				return t == typeof(GameObject) ? found?.gameObject : (object)found?.gameObject.GetComponent(t);
 			}
-			// an event's inspector listener, "Type.Method": that component on this object or above
+			// an event's inspector listener, "Type.Method" or "Type.Method(int)": that component on this object or above
 			if (v is string call && typeof(Events.UnityEventBase).IsAssignableFrom(t))
 			{
 				var e = (Events.UnityEventBase)New(t);
+				int open = call.IndexOf('(');
+				int? argument = open < 0 ? null : int.Parse(call.Substring(open + 1, call.Length - open - 2));
+				if (open >= 0) call = call.Substring(0, open);
 				int dot = call.LastIndexOf('.');
 				Component target = null;
 				for (Transform p = at; target == null && p != null; p = p.parent) target = p.gameObject.components.FirstOrDefault(c => c.GetType().Name == call.Substring(0, dot));
-				e.AddPersistentListener(target, call.Substring(dot + 1));
+				e.AddPersistentListener(target, call.Substring(dot + 1), argument);
 				return e;
 			}
 			if (v is string n && typeof(Object).IsAssignableFrom(t))

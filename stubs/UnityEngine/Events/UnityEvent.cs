@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.Events (UnityEvent, UnityEvent<T0>, UnityAction delegates).
-// The inspector's (persistent) listeners are those a scene list or prefab gives (a target and its method's name);
+// The inspector's (persistent) listeners are those a scene list or prefab gives (a target, its method's name and, for a
+// method that takes an int, the int the inspector saved with the call);
 // they are saved with the object, so a copy calls the copy's target, and they are called before the runtime ones.
 using System;
 using System.Collections.Generic;
@@ -19,16 +20,21 @@ namespace UnityEngine.Events
 		[NonSerialized] private List<Delegate> calls;
 
 		[Serializable]
-		private class PersistentCall { public Object target; public string method; public UnityEventCallState state = UnityEventCallState.RuntimeOnly; }
+		private class PersistentCall { public Object target; public string method; public int? argument; public UnityEventCallState state = UnityEventCallState.RuntimeOnly; }
 		[SerializeField] private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 
-		/// <summary>Stand-in only: what the inspector would save, a public method of the target without arguments.</summary>
-		public void AddPersistentListener(Object target, string method) { m_PersistentCalls.Add(new PersistentCall { target = target, method = method }); }
+		/// <summary>Stand-in only: what the inspector would save, a public method of the target without arguments, or taking an int
+		/// given here.</summary>
+		public void AddPersistentListener(Object target, string method, int? argument = null) { m_PersistentCalls.Add(new PersistentCall { target = target, method = method, argument = argument }); }
 
 		private protected void InvokePersistent()
 		{
 			foreach (PersistentCall c in m_PersistentCalls.ToArray())
-				if (c.state != UnityEventCallState.Off && c.target != null) ((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), c.target, c.method))();
+			{
+				if (c.state == UnityEventCallState.Off || c.target == null) continue;
+				if (c.argument == null) ((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), c.target, c.method))();
+				else ((UnityAction<int>)Delegate.CreateDelegate(typeof(UnityAction<int>), c.target, c.method))(c.argument.Value);
+			}
 		}
 
 		private protected void Add(Delegate d) { (calls ??= new List<Delegate>()).Add(d); }
