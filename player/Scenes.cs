@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using CodeStage.AntiCheat.Detectors;
 using Opening;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -96,7 +97,9 @@ static partial class Scenes
 			R("LoadingManager", typeof(LoadingManager), typeof(StringTableManager)),
 			R("Canvas", typeof(Canvas), typeof(CanvasScaler)).Tag("MainCanvas"),
 			R("InAppPurchaser", typeof(InAppPurchaser)),
-			R("CheatDetectProcessor", typeof(CheatDetectProcessor)),
+			// the anti-cheat detectors beside their receiver, which keeps them through the later scenes
+			R("CheatDetectProcessor", typeof(CheatDetectProcessor), typeof(SpeedHackDetector), typeof(TimeCheatingDetector))
+				.Set("SpeedHackDetector.detectionEvent", "CheatDetectProcessor.OnCheatDetected(0)").Set("TimeCheatingDetector.detectionEvent", "CheatDetectProcessor.OnCheatDetected(1)"),
 			R("TapjoyUnityInit", typeof(TapjoyUnity.Internal.TapjoyUnityInit)),
 			R("EventSystem", typeof(EventSystem), typeof(EventSystemInitSetter)));
 
