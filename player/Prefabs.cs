@@ -45,7 +45,8 @@ static partial class Prefabs
 	{
 		string name = path.Substring(path.LastIndexOf('/') + 1);
 		if (path == CatScheduleManager.STRAY_CAT_PREFAB) return Cat(typeof(StrayCat));
-		if (IDatabase<CatDatabase>.inst.cats.ContainsKey(path)) return Cat(path);
+		// the databases load after the start-up alerts (System/DialogBox) may be asked for
+		if (IDatabase<CatDatabase>.inst?.cats.ContainsKey(path) == true) return Cat(path);
 		if (path.EndsWith("_CampManager")) return Camp();
 		if (path.StartsWith("Interior/")) return Furniture(name.Substring(0, name.Length - "Interior".Length));
 		if (path.StartsWith("Animation/UIAnimation/")) return Animation(name.Substring(0, name.Length - "UIAnimation".Length), true);

@@ -30,8 +30,9 @@ static class Program
 		Prefabs.Register();
 		Scenes.Register();
 		SceneManager.LoadScene(0);
-		// The boot: until the first scene has handed over to Opening or Game (bounded), then a second more.
-		for (int i = 0; i < 60 * 30 && SceneManager.GetActiveScene().buildIndex == 0 && !EngineHost.quitRequested; i++) EngineHost.Frame();
+		// The boot: until the first scene has handed over to Opening or Game, or for 15 s (the start-up alerts wait there,
+		// the server's no answer among them at 10 s), then a second more.
+		for (int i = 0; i < 15 / EngineHost.frameStep && SceneManager.GetActiveScene().buildIndex == 0 && !EngineHost.quitRequested; i++) EngineHost.Frame();
 		EngineHost.Advance(1f);
 		Console.WriteLine("scene " + SceneManager.GetActiveScene().name);
 

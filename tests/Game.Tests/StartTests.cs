@@ -32,6 +32,30 @@ namespace Game.Tests
 			Assert.Equal(money, MainScreen(second));
 		}
 
+		/// <summary>The server's answer read at start-up: a minimum version newer than the build holds the start at the
+		/// forced update's alert, a newer last version asks and goes on to the game when declined, and a server info that
+		/// gives no answer ("alive" missing) ends in the alert to check the connection, then the one to quit.</summary>
+		[Fact]
+		public void UpdateAndNoAnswerAlertsShowAtStartUp()
+		{
+			string Second(string db, params string[] commands)
+			{
+				using var player = new Player();
+				player.Run("db server_info/" + db);
+				return player.Run(commands);
+			}
+			string forced = Second("versions/android/min \"9.9.9\"", "show Canvas");
+			Assert.Contains("scene Loading\nCanvas\n  DialogBox(Clone)", forced);
+			Assert.Contains("_text \"업데이트를 해야 계속할 수 있어요.\"", forced);
+			Assert.Contains("label \"종료\"", forced);
+			string optional = Second("versions/android/last \"9.9.9\"", "show Canvas", "tap DialogBox(Clone)/_container/0", "wait 1");
+			Assert.Contains("_text \"새 버전이 나왔어요. 업데이트할까요?\"", optional);
+			Assert.Contains("tapped Canvas/DialogBox(Clone)/_container/0 (scene Game)", optional);
+			string none = Second("alive null", "show Canvas", "tap DialogBox(Clone)/_container/0", "wait 1", "show Canvas");
+			Assert.Contains("_text \"인터넷 연결이 필요해요.\"", none);
+			Assert.Matches("_text \"인터넷이 연결되어도[^\"]*\"\\n    _container\\n      0 \\[button\\]\\n        label \"종료\"", none);
+		}
+
 		[Fact]
 		public void SkippedOpeningGoesToTheMainScreen()
 		{
