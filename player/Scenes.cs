@@ -91,8 +91,10 @@ static partial class Scenes
 	public static void Register()
 	{
 		UnityEngine.SceneManagement.SceneManager.sceneLoaded += Bind;
-		// The project's script execution order: SpriteChanger wakes first (its owners use its renderer in their Awake).
+		// The project's script execution order: SpriteChanger wakes first (its owners use its renderer in their Awake), and UI
+		// (the camp that AreaManager loads reads UI.inst).
 		EngineHost.earlyScripts.Add(typeof(SpriteChanger));
+		EngineHost.earlyScripts.Add(typeof(UI));
 		UnityEngine.SceneManagement.SceneManager.AddScene("Loading",
 			R("LoadingManager", typeof(LoadingManager), typeof(StringTableManager)),
 			R("Canvas", typeof(Canvas), typeof(CanvasScaler)).Tag("MainCanvas"),
@@ -117,11 +119,21 @@ static partial class Scenes
 			R("EventSystem", typeof(EventSystem), typeof(EventSystemInitSetter)));
 
 		// EditCampPointUI and UI wake before AreaManager, AreaManager (the camp) before the panels; the panels that fill lists and hide themselves start active.
+		// One canvas holds every layer that the back key closes (GameInputSystem.canvas), the panels last.
 		UnityEngine.SceneManagement.SceneManager.AddScene("Game",
 			R("GameManager", typeof(GameManager), typeof(QuestManager), typeof(CatScheduleManager)),
 			// one cat button per camp point (the camps in Prefabs hold 8)
 			R("EditCampPointUI", typeof(EditCampPointUI)).Set("EditCampPointUI.catButtonRoot", "campButtons/catButtonRoot")
 				.With(R("campButtons").With(R("catButtonRoot").With(Enumerable.Range(0, 8).Select(i => R("cat" + i, typeof(Image), typeof(Button))).ToArray()))),
+			// The boss's cool time shows in its layout. The boss grounds (topography): the mole's nine holes; the opera's drop curtain and three stages, each with a
+			// left and a right curtain of eight frames.
+			R("AreaManager", typeof(AreaManager)).With(R("_itemRoot").With(R(ItemNames.IncenseBurner)), R("cooltimeLayout", typeof(RectTransform)).With(R("cooltimeText", typeof(Text))),
+				R("_bossRegenPoint", typeof(CatRegenPoint)).With(R("movePointRoot").With(R("point"))),
+				R("topography0").With(Enumerable.Range(0, 9).Select(i => R("hole" + i, typeof(BossMap), typeof(SpriteRenderer))).ToArray()),
+				R("topography1").With(new[] { R("Curtain") }.Concat(Enumerable.Range(0, 3).Select(i => R("stage" + i, typeof(BossMap)).With(
+					new[] { "left", "right" }.Select(c => R(c, typeof(SpriteChanger), typeof(SpriteRenderer))
+					.Set("SpriteChanger.sprites", Enumerable.Range(0, 8).Select(f => "curtain_" + f).ToArray())).ToArray()))).ToArray()))
+				.Count("AreaManager.topography", 2).Set("AreaManager.cooltimeText", "cooltimeLayout/cooltimeText"),
 			R("Canvas", typeof(Canvas), typeof(CanvasScaler), typeof(ResponseHandler)).Tag("MainCanvas").With(
 				R("UI", typeof(UI)).With(R("moveCampButton", typeof(Button)), R("letterBoxButton", typeof(Button)), R("shopButton", typeof(Button)), R("couponButton", typeof(Button)), R("menuButton", typeof(Button)),
 					// the loading popup, saved hidden: shown while a request waits for the server
@@ -147,7 +159,7 @@ static partial class Scenes
 				R("SupportBox", typeof(SupportBox)).With(R("presentButton", typeof(Button)).Set("Button.m_OnClick", "SupportBox.OnClick"),
 					R("changer", typeof(SpriteChanger), typeof(Image)).Set("SpriteChanger.sprites", new[] { "box0", "box1", "box2" })),
 				// the tutorial's fingers point at the bottom bar's interior button, the map button and the first boss area's point
-				R("QuestUI", typeof(QuestUI)).Set("QuestUI.interiorButton", "/Panels/BottomUI/InteriorButton").Set("QuestUI.mapButton", "/Canvas/UI/mapButton")
+				R("QuestUI", typeof(QuestUI)).Set("QuestUI.interiorButton", "/Canvas/Panels/BottomUI/InteriorButton").Set("QuestUI.mapButton", "/Canvas/UI/mapButton")
 					.Set("QuestUI.bossArea1", "/Canvas/AreaUI/areaPointRoot/Area_Manekineko"),
 				QuestDetailPanel(),
 				// The map: its first child is the background it blocks while flying; points are named by area key, apart enough for a path.
@@ -161,41 +173,32 @@ static partial class Scenes
 						.At(400 * Mathf.Cos((i + 0.5f) * Mathf.PI / 10), 400 * Mathf.Sin((i + 0.5f) * Mathf.PI / 10))).ToArray()),
 					R("detailView", typeof(BuyCampDetailView)).With(new[] { "basecampImage", "basecampSlotImage", "titleImage" }.Select(n => R(n, typeof(Image), typeof(SpriteChanger))).ToArray()))
 					.Count("AreaPoint.campSprites", 2).Count("AreaPoint.ribonSprites", 2),
-				R("FuelUI", typeof(FuelUI)).Count("FuelUI.sprites", 2).With(R("layout").With(Enumerable.Range(0, 10).Select(i => R("fuel" + i, typeof(Image))).ToArray()))),
-			// The boss's cool time shows in its layout. The boss grounds (topography): the mole's nine holes; the opera's drop curtain and three stages, each with a
-			// left and a right curtain of eight frames.
-			R("AreaManager", typeof(AreaManager)).With(R("_itemRoot").With(R(ItemNames.IncenseBurner)), R("cooltimeLayout", typeof(RectTransform)).With(R("cooltimeText", typeof(Text))),
-				R("_bossRegenPoint", typeof(CatRegenPoint)).With(R("movePointRoot").With(R("point"))),
-				R("topography0").With(Enumerable.Range(0, 9).Select(i => R("hole" + i, typeof(BossMap), typeof(SpriteRenderer))).ToArray()),
-				R("topography1").With(new[] { R("Curtain") }.Concat(Enumerable.Range(0, 3).Select(i => R("stage" + i, typeof(BossMap)).With(
-					new[] { "left", "right" }.Select(c => R(c, typeof(SpriteChanger), typeof(SpriteRenderer))
-					.Set("SpriteChanger.sprites", Enumerable.Range(0, 8).Select(f => "curtain_" + f).ToArray())).ToArray()))).ToArray()))
-				.Count("AreaManager.topography", 2).Set("AreaManager.cooltimeText", "cooltimeLayout/cooltimeText"),
-			R("Panels", typeof(Canvas), typeof(CanvasScaler)).With(
-				R("BottomUI", typeof(BottomUI)).With(tabs.Select(t => R(t + "Button", typeof(CustomButton))).ToArray()),
-				R("InteriorUI", typeof(InteriorUI)),
-				R("ToyUI", typeof(ToyUI)).With(R("changeButton", typeof(Button))),
-				// the two tabs (NonConsumable, Consumable by their order) and a totem slot a step of ItemDatabase.slotCost
-				R("GoodsInventory", typeof(GoodsInventory)).With(R("scroll", typeof(ScrollRect)), R("toggleGroup", typeof(ToggleGroup)).With(R("NonConsumable", typeof(Toggle)), R("Consumable", typeof(Toggle))),
-					R("slotViewer", typeof(SlotViewer)).With(Enumerable.Range(0, 7).Select(i => R("slot" + i, typeof(SlotElement), typeof(Button))
-						.Set("SlotElement.price", "lockRoot/price").Set("Button.m_OnClick", "SlotElement.OnClick").With(R("lockRoot").With(R("price", typeof(Text))))).ToArray()),
-					DetailView("goodsDetailView", typeof(GoodsDetailView)), DetailView("totemDetailView", typeof(TotemDetailView))),
-				ShopPanel(), EventPanel(), LetterPanel(), CouponPanel(),
-				MasteryPanel(),
-				InfoPanel(),
-				HelpPanel(),
-				R("RewardPopup", typeof(RewardPopup)).With(R("defaultButtonLayout").With(R("okButton", typeof(Button)).Set("Button.m_OnClick", "RewardPopup.OnOk")),
-					R("adButtonLayout").With(R("adButton", typeof(Button)).Set("Button.m_OnClick", "RewardPopup.OnAd"), R("okButton", typeof(Button)).Set("Button.m_OnClick", "RewardPopup.OnOk"))),
-				R("BuffState", typeof(BuffState)).With(R("bossBuffElement", typeof(BossBuffElement), typeof(LayoutElement))),
-				GachaPanel(),
-				R("LevelupPopup", typeof(LevelupPopup)).With(R("okButton", typeof(Button))),
-				// Guides have up to two pages: a dot and a frame (picture and text) for each.
-				R("GuidePopup", typeof(GuidePopup), typeof(SnapScroller)).Set("SnapScroller.content", "group").With(R("leftArrow", typeof(Image), typeof(Button)),
-					R("rightArrow", typeof(Image), typeof(Button)), R("closeButton", typeof(Button)), R("indexer").With(R("dot0", typeof(Image)), R("dot1", typeof(Image))),
-					R("group").With(Enumerable.Range(0, 2).Select(i => R("frame" + i).With(R("Image", typeof(Image)), R("Explain", typeof(Text)))).ToArray())),
-				R("MeowAlert", typeof(MeowAlert)),
-				R("Toast", typeof(Toast)),
-				R("DamageViewer", typeof(DamageViewer))),
+				R("FuelUI", typeof(FuelUI)).Count("FuelUI.sprites", 2).With(R("layout").With(Enumerable.Range(0, 10).Select(i => R("fuel" + i, typeof(Image))).ToArray())),
+				R("Panels", typeof(Canvas), typeof(CanvasScaler)).With(
+					R("BottomUI", typeof(BottomUI)).With(tabs.Select(t => R(t + "Button", typeof(CustomButton))).ToArray()),
+					R("InteriorUI", typeof(InteriorUI)),
+					R("ToyUI", typeof(ToyUI)).With(R("changeButton", typeof(Button))),
+					// the two tabs (NonConsumable, Consumable by their order) and a totem slot a step of ItemDatabase.slotCost
+					R("GoodsInventory", typeof(GoodsInventory)).With(R("scroll", typeof(ScrollRect)), R("toggleGroup", typeof(ToggleGroup)).With(R("NonConsumable", typeof(Toggle)), R("Consumable", typeof(Toggle))),
+						R("slotViewer", typeof(SlotViewer)).With(Enumerable.Range(0, 7).Select(i => R("slot" + i, typeof(SlotElement), typeof(Button))
+							.Set("SlotElement.price", "lockRoot/price").Set("Button.m_OnClick", "SlotElement.OnClick").With(R("lockRoot").With(R("price", typeof(Text))))).ToArray()),
+						DetailView("goodsDetailView", typeof(GoodsDetailView)), DetailView("totemDetailView", typeof(TotemDetailView))),
+					ShopPanel(), EventPanel(), LetterPanel(), CouponPanel(),
+					MasteryPanel(),
+					InfoPanel(),
+					HelpPanel(),
+					R("RewardPopup", typeof(RewardPopup)).With(R("defaultButtonLayout").With(R("okButton", typeof(Button)).Set("Button.m_OnClick", "RewardPopup.OnOk")),
+						R("adButtonLayout").With(R("adButton", typeof(Button)).Set("Button.m_OnClick", "RewardPopup.OnAd"), R("okButton", typeof(Button)).Set("Button.m_OnClick", "RewardPopup.OnOk"))),
+					R("BuffState", typeof(BuffState)).With(R("bossBuffElement", typeof(BossBuffElement), typeof(LayoutElement))),
+					GachaPanel(),
+					R("LevelupPopup", typeof(LevelupPopup)).With(R("okButton", typeof(Button))),
+					// Guides have up to two pages: a dot and a frame (picture and text) for each.
+					R("GuidePopup", typeof(GuidePopup), typeof(SnapScroller)).Set("SnapScroller.content", "group").With(R("leftArrow", typeof(Image), typeof(Button)),
+						R("rightArrow", typeof(Image), typeof(Button)), R("closeButton", typeof(Button)), R("indexer").With(R("dot0", typeof(Image)), R("dot1", typeof(Image))),
+						R("group").With(Enumerable.Range(0, 2).Select(i => R("frame" + i).With(R("Image", typeof(Image)), R("Explain", typeof(Text)))).ToArray())),
+					R("MeowAlert", typeof(MeowAlert)),
+					R("Toast", typeof(Toast)),
+					R("DamageViewer", typeof(DamageViewer)))),
 			// Puzzle2048 reads its drags in the camera's world: the mini games sit on a canvas drawn by the main camera.
 			R("MiniGameCanvas", typeof(Canvas), typeof(CanvasScaler)).Set("Canvas.m_RenderMode", RenderMode.ScreenSpaceCamera).With(MiniGamePanel()),
 			R("CampParticlePlayer", typeof(CampParticlePlayer)),

@@ -53,7 +53,7 @@ namespace Game.Tests
 				"tap InteriorElement(Clone)#2", "tap detailViewer/yesButton", "tap InteriorElement(Clone)#2", "show detailViewer/yesText");
 			Assert.Contains("_text \"방석 - 여기에 놓을까요?\"", output);
 			// the cushion placed ("remove"), the box it replaced back to bought ("place"), then the cushion removed
-			Assert.Contains("yesText \"치우기\"\ntapped Panels/InteriorUI/layout/InteriorElement(Clone) (scene Game)\nyesText \"배치하기\"", output);
+			Assert.Contains("yesText \"치우기\"\ntapped Canvas/Panels/InteriorUI/layout/InteriorElement(Clone) (scene Game)\nyesText \"배치하기\"", output);
 			Assert.EndsWith("yesText \"배치하기\"\n", output);
 		}
 
@@ -89,7 +89,7 @@ namespace Game.Tests
 				"tap SnackButton", "tap SnackElement(Clone)", "tap detailView/okButton", "wait 1", "show SnackElement(Clone)", "show BuffState",
 				"wait 60", "show BuffState", "tap UI/menuButton", "tap setButton", "tap setPopup/fastSnackUse", "tap setPopup/closeButton",
 				"tap SnackElement(Clone)", "show detailView", "show SnackElement(Clone)", "show BuffState");
-			Assert.DoesNotContain("BuffElement", output.Substring(0, output.IndexOf("tapped Panels/BottomUI/SnackButton")));
+			Assert.DoesNotContain("BuffElement", output.Substring(0, output.IndexOf("tapped Canvas/Panels/BottomUI/SnackButton")));
 			// the snack's minute, then its icon goes; with the fast use set, a tap uses one without asking
 			Assert.Contains("SnackElement(Clone) [button]\n  label \"2\"\nBuffState\n  layout\n    BuffElement(Clone)", output);
 			Assert.Contains("waited 60 (scene Game)\n(nothing to show)\n", output);

@@ -86,11 +86,13 @@ namespace Game.Tests
 		public void BackClosesTheTopLayerThenAsksToQuitAndQuitFromTheMenuSaves()
 		{
 			using var p = new Player();
-			string o = p.Run(Play("tap menuButton", "key Escape", "show Canvas", "key Escape", "show DialogBox(Clone)", "tap DialogBox(Clone)/_container/0",
+			string o = p.Run(Play("tap shopButton", "wait 1", "show ShopUI", "key Escape", "show Canvas", "tap menuButton", "key Escape", "show Canvas", "key Escape",
+				"show DialogBox(Clone)", "tap DialogBox(Clone)/_container/0",
 				"db gifts/{uid}/g {\"kind\":\"Money\",\"items\":{\"coin\":300}}", "wait 1", "tap menuButton", "tap quitButton",
 				"tap DialogBox(Clone)/_container/1", "show"));
 			string closed = o.Substring(o.IndexOf("key Escape"), o.LastIndexOf("key Escape") - o.IndexOf("key Escape"));
-			Assert.DoesNotContain("MenuUI", closed);
+			Assert.Contains("ShopUI\n", o.Substring(0, o.IndexOf("key Escape")));
+			foreach (string layer in new[] { "ShopUI", "MenuUI", "DialogBox" }) Assert.DoesNotContain(layer, closed);
 			Assert.Contains("_text \"게임을 끝낼까요?\"", o);
 			Assert.Equal("", AfterLastTap(o).Trim());
 			Assert.Contains("moneyLabels0 \"300\"", p.Run("show ResourceViewer"));

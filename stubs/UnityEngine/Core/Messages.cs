@@ -44,11 +44,12 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Activation of an object that just became active in the hierarchy, with its active children (the early scripts first).</summary>
-		internal static void Activate(GameObject root)
+		/// <summary>Activation of objects that just became active in the hierarchy (a scene's roots), with their active children:
+		/// the early scripts first, across them all.</summary>
+		internal static void Activate(params GameObject[] roots)
 		{
-			if (EngineHost.earlyScripts.Count > 0) foreach (GameObject go in root.Walk(true).ToArray()) ActivateObject(go, true);
-			foreach (GameObject go in root.Walk(true)) ActivateObject(go);
+			if (EngineHost.earlyScripts.Count > 0) foreach (GameObject go in roots.SelectMany(r => r.Walk(true)).ToArray()) ActivateObject(go, true);
+			foreach (GameObject root in roots) foreach (GameObject go in root.Walk(true)) ActivateObject(go);
 		}
 
 		internal static void Deactivate(GameObject root)

@@ -123,7 +123,7 @@ namespace UnityEngine.SceneManagement
 			bool first = !loadedOnce;
 			loadedOnce = true;
 			if (first) RunInitializers(RuntimeInitializeLoadType.BeforeSceneLoad);
-			foreach (GameObject go in built) if (!go.destroyed && go.activeSelf) Messages.Activate(go);
+			Messages.Activate(built.Where(go => !go.destroyed && go.activeSelf).ToArray());
 			if (first) RunInitializers(RuntimeInitializeLoadType.AfterSceneLoad);
 			activeSceneChanged?.Invoke(old, GetActiveScene());
 			sceneLoaded?.Invoke(GetActiveScene(), LoadSceneMode.Single);
