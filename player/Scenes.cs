@@ -33,6 +33,8 @@ static partial class Scenes
 	/// <summary>The bottom bar's tabs, named as BottomUI.OnChange takes them.</summary>
 	static readonly string[] tabs = { "Interior", "ToyDetailView", "Snack", "Goods", "Info" };
 
+	const string bottomBar = "/Canvas/Panels/BottomUI/";
+
 	/// <summary>What a saved scene's buttons call (their persistent listeners), added once the scene is built.</summary>
 	static void Bind(Scene scene, LoadSceneMode mode)
 	{
@@ -159,7 +161,7 @@ static partial class Scenes
 				R("SupportBox", typeof(SupportBox)).With(R("presentButton", typeof(Button)).Set("Button.m_OnClick", "SupportBox.OnClick"),
 					R("changer", typeof(SpriteChanger), typeof(Image)).Set("SpriteChanger.sprites", new[] { "box0", "box1", "box2" })),
 				// the tutorial's fingers point at the bottom bar's interior button, the map button and the first boss area's point
-				R("QuestUI", typeof(QuestUI)).Set("QuestUI.interiorButton", "/Canvas/Panels/BottomUI/InteriorButton").Set("QuestUI.mapButton", "/Canvas/UI/mapButton")
+				R("QuestUI", typeof(QuestUI)).Set("QuestUI.interiorButton", bottomBar + "InteriorButton").Set("QuestUI.mapButton", "/Canvas/UI/mapButton")
 					.Set("QuestUI.bossArea1", "/Canvas/AreaUI/areaPointRoot/Area_Manekineko"),
 				QuestDetailPanel(),
 				// The map: its first child is the background it blocks while flying; points are named by area key, apart enough for a path.
@@ -175,11 +177,13 @@ static partial class Scenes
 					.Count("AreaPoint.campSprites", 2).Count("AreaPoint.ribonSprites", 2),
 				R("FuelUI", typeof(FuelUI)).Count("FuelUI.sprites", 2).With(R("layout").With(Enumerable.Range(0, 10).Select(i => R("fuel" + i, typeof(Image))).ToArray())),
 				R("Panels", typeof(Canvas), typeof(CanvasScaler)).With(
-					R("BottomUI", typeof(BottomUI)).With(tabs.Select(t => R(t + "Button", typeof(CustomButton))).ToArray()),
-					R("InteriorUI", typeof(InteriorUI)),
+					// the locks of the bottom bar's buttons: the toy button's ToyViewer and the panels opened by the others
+					R("BottomUI", typeof(BottomUI)).With(tabs.Select(t => t == "ToyDetailView" ? R(t + "Button", typeof(CustomButton), typeof(ToyViewer)).Set("ToyViewer.toyButton", "")
+						: R(t + "Button", typeof(CustomButton))).ToArray()).With(R("snackInventory", typeof(SnackInventory)).Set("SnackInventory.snackButton", bottomBar + "SnackButton")),
+					R("InteriorUI", typeof(InteriorUI)).Set("InteriorUI.interiorButton", bottomBar + "InteriorButton"),
 					R("ToyUI", typeof(ToyUI)).With(R("changeButton", typeof(Button))),
 					// the two tabs (NonConsumable, Consumable by their order) and a totem slot a step of ItemDatabase.slotCost
-					R("GoodsInventory", typeof(GoodsInventory)).With(R("scroll", typeof(ScrollRect)), R("toggleGroup", typeof(ToggleGroup)).With(R("NonConsumable", typeof(Toggle)), R("Consumable", typeof(Toggle))),
+					R("GoodsInventory", typeof(GoodsInventory)).Set("GoodsInventory.goodsButton", bottomBar + "GoodsButton").With(R("scroll", typeof(ScrollRect)), R("toggleGroup", typeof(ToggleGroup)).With(R("NonConsumable", typeof(Toggle)), R("Consumable", typeof(Toggle))),
 						R("slotViewer", typeof(SlotViewer)).With(Enumerable.Range(0, 7).Select(i => R("slot" + i, typeof(SlotElement), typeof(Button))
 							.Set("SlotElement.price", "lockRoot/price").Set("Button.m_OnClick", "SlotElement.OnClick").With(R("lockRoot").With(R("price", typeof(Text))))).ToArray()),
 						DetailView("goodsDetailView", typeof(GoodsDetailView)), DetailView("totemDetailView", typeof(TotemDetailView))),

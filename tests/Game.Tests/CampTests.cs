@@ -8,26 +8,44 @@ namespace Game.Tests
 	/// <summary>Camp management from the main screen: interiors, edit mode, toys, snacks, goods, totems.</summary>
 	public class CampTests
 	{
-		/// <summary>A new player past the opening, then the commands; what the player printed.</summary>
+		/// <summary>A player as Restored gives, then the commands; what the player printed.</summary>
 		static string Play(params string[] commands)
 		{
-			using var player = new Player();
-			return player.Run(new[] { "tap skipPanel", "tap skipPanel", "wait 2" }.Concat(commands).ToArray());
+			using Player player = Restored();
+			return player.Run(new[] { "wait 2" }.Concat(commands).ToArray());
 		}
 
 		/// <summary>A player past the opening whose save the server gives back by the game's own restore (a "recover"
-		/// response, applied at the next start) with the interiors, goods, map and bosses unlocked, as later in the game,
-		/// and the given change.</summary>
+		/// response, applied at the next start) with the interiors, toys, snacks, goods, map and bosses unlocked, as later
+		/// in the game, and the given change.</summary>
 		static Player Restored(System.Action<JsonObject> change = null)
 		{
 			var player = new Player();
 			player.Run("tap skipPanel", "tap skipPanel", "wait 2");
 			// the backup the server holds: the records this player saved, with the unlocks added
 			JsonObject records = player.Backup();
-			records["unlockRecord"]["unlockKeys"] = new JsonArray("UI_Interior", "UI_Item", "UI_Map", "AppearBoss");
+			records["unlockRecord"]["unlockKeys"] = new JsonArray("UI_Interior", "UI_Toy", "UI_Snack", "UI_Item", "UI_Map", "AppearBoss");
 			change?.Invoke(records);
 			player.Restore(records);
 			return player;
+		}
+
+		/// <summary>A new player's bottom bar: the interior, toy, snack and goods buttons open nothing until their unlocks
+		/// are reached (here all at once by the debug panel), then each opens its panel.</summary>
+		[Fact]
+		public void BottomBarButtonsOpenTheirPanelsOnceUnlocked()
+		{
+			using var player = new Player();
+			string[] open = { "tap InteriorButton", "show InteriorUI", "tap ToyDetailViewButton", "show ToyUI", "tap SnackButton", "show snackInventory",
+				"tap GoodsButton", "show GoodsInventory" };
+			string output = player.Run(new[] { "tap skipPanel", "tap skipPanel", "wait 2" }.Concat(open)
+				.Concat(new[] { "tap openButton", "tap unlockButton", "tap unlockAllButton", "tap hideButton", "wait 1" }).Concat(open).ToArray());
+			string locked = output.Substring(0, output.IndexOf("tapped DebugCanvas/openButton")), unlocked = output.Substring(output.IndexOf("waited 1"));
+			foreach (string panel in new[] { "InteriorUI", "ToyUI", "snackInventory", "GoodsInventory" })
+			{
+				Assert.Contains("error: no active object " + panel, locked);
+				Assert.Contains("\n" + panel + "\n", unlocked);
+			}
 		}
 
 		[Fact]
@@ -133,8 +151,8 @@ namespace Game.Tests
 		[Fact]
 		public void ServersTotemSlotCountIsReadAtTheStart()
 		{
-			using var player = new Player();
-			player.Run("tap skipPanel", "tap skipPanel", "wait 2", "db users/{uid}/totem_slot 3");
+			using Player player = Restored();
+			player.Run("wait 2", "db users/{uid}/totem_slot 3");
 			Assert.Contains("slot3 [button]\n    lockRoot\n      price \"50\"", player.Run("wait 2", "tap GoodsButton", "show slotViewer"));
 		}
 	}

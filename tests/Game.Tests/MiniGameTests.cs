@@ -17,7 +17,7 @@ namespace Game.Tests
 			var player = new Player();
 			player.Run("tap skipPanel", "tap skipPanel", "wait 2");
 			JsonObject records = player.Backup();
-			records["unlockRecord"]["unlockKeys"] = new JsonArray("UI_Map", "SameCat", "SameBox", "Puzzle2048", "UI_Catnip", "UI_Gacha");
+			records["unlockRecord"]["unlockKeys"] = new JsonArray("UI_Map", "SameCat", "SameBox", "Puzzle2048", "UI_Catnip", "UI_Gacha", "UI_Snack");
 			records["userRecord"]["money"] = new JsonObject { ["fur"] = 100 };
 			player.Restore(records);
 			return player;
