@@ -124,9 +124,12 @@ static partial class Scenes
 		// One canvas holds every layer that the back key closes (GameInputSystem.canvas), the panels last.
 		UnityEngine.SceneManagement.SceneManager.AddScene("Game",
 			R("GameManager", typeof(GameManager), typeof(QuestManager), typeof(CatScheduleManager)),
-			// one cat button per camp point (the camps in Prefabs hold 8)
-			R("EditCampPointUI", typeof(EditCampPointUI)).Set("EditCampPointUI.catButtonRoot", "campButtons/catButtonRoot")
-				.With(R("campButtons").With(R("catButtonRoot").With(Enumerable.Range(0, 8).Select(i => R("cat" + i, typeof(Image), typeof(Button))).ToArray()))),
+			// one cat button per camp point (the camps in Prefabs hold 8), a spot's size, placed over the spots in the camera's world:
+			// a canvas drawn by the main camera
+			R("EditCampPointUI", typeof(Canvas), typeof(CanvasScaler), typeof(EditCampPointUI)).Set("Canvas.m_RenderMode", RenderMode.ScreenSpaceCamera)
+				.Set("Canvas.m_Camera", "/Main Camera").Set("EditCampPointUI.catButtonRoot", "campButtons/catButtonRoot")
+				.With(R("campButtons").With(R("catButtonRoot").With(Enumerable.Range(0, 8).Select(i => R("cat" + i, typeof(Image), typeof(Button))
+					.Set("RectTransform.<sizeDelta>k__BackingField", Vector2.one)).ToArray()))),
 			// The boss's cool time shows in its layout. The boss grounds (topography): the mole's nine holes; the opera's drop curtain and three stages, each with a
 			// left and a right curtain of eight frames.
 			R("AreaManager", typeof(AreaManager)).With(R("_itemRoot").With(R(ItemNames.IncenseBurner)), R("cooltimeLayout", typeof(RectTransform)).With(R("cooltimeText", typeof(Text))),

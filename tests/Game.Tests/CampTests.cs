@@ -81,9 +81,9 @@ namespace Game.Tests
 			// a cat on the first spot, that came a moment ago to play 5 minutes
 			using Player player = Restored(r => r["campRecord"]["campData"][0]["cats"] = JsonNode.Parse("[{\"catKey\":\"Common_Solid_Yellow\",\"startTicks\":" +
 				System.DateTime.UtcNow.Ticks + ",\"aniTicks\":3000000000,\"totalRewardFloccus\":10,\"areaLevel\":1}]"));
-			string output = player.Run("wait 2", "show EditCampPointUI", "hold FunnyCat(Clone) 1.5", "show EditCampPointUI", "tap cat0", "wait 1",
+			string output = player.Run("wait 2", "show EditCampPointUI", "hold FunnyCat(Clone) 1.5", "show EditCampPointUI", "tap FunnyCat(Clone)", "wait 1",
 				"show EditCampPointUI", "tap FunnyCat(Clone)");
-			// the spot's button shows only in edit mode and while a cat sits there
+			// the spot's button shows only in edit mode and while a cat sits there, over the cat: a tap on the cat sends it away
 			Assert.Contains("waited 2 (scene Game)\n(nothing to show)\nheld", output);
 			Assert.Contains("EditCampPointUI\n  campButtons\n    catButtonRoot\n      cat0 [button]\ntapped", output);
 			Assert.EndsWith("(nothing to show)\nerror: no active object FunnyCat(Clone)\n", output);
