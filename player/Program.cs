@@ -141,7 +141,7 @@ static class Program
 		Collider2D col2 = go.GetComponent<Collider2D>();
 		Collider col = go.GetComponent<Collider>();
 		bool world = col2 != null || col != null;
-		if (go.GetComponent<Graphic>() is Graphic g && !g.raycastTarget && !world) return "error: " + path + " takes no touches";
+		if (!world && (go.GetComponent<Graphic>() is Graphic g && !g.raycastTarget || !BlocksRaycasts(go.transform))) return "error: " + path + " takes no touches";
 		if (!world && !(go.transform is RectTransform)) return "error: " + path + " is neither UI nor has a collider";
 		GameObject ui = world ? null : go;
 		Vector3 p = from != null ? (Vector3)from.Value : world ? Camera.main.WorldToScreenPoint(col2 != null ? col2.bounds.center : col.bounds.center)
@@ -185,6 +185,14 @@ static class Program
 		if (drag == Vector2.zero && press != null && press == Handler<IPointerClickHandler>(ui)) ((IPointerClickHandler)press).OnPointerClick(e);
 		Frames(5);
 		return (drag != Vector2.zero ? "dragged " : seconds > 0 ? "held " : "tapped ") + path + Scene();
+	}
+
+	/// <summary>No canvas group above the UI object lets touches through it (a hidden part of the screen).</summary>
+	static bool BlocksRaycasts(Transform t)
+	{
+		for (; t != null; t = t.parent)
+			if (t.GetComponent<CanvasGroup>() is CanvasGroup g && g.enabled && !g.blocksRaycasts) return false;
+		return true;
 	}
 
 	/// <summary>The camera a UI object's canvas is seen through (none for an overlay).</summary>

@@ -66,6 +66,8 @@ static partial class Scenes
 	{
 		InteriorDetailViewer interior = bottom.transform.root.GetComponentInChildren<InteriorDetailViewer>(true);
 		On(interior, "yesButton", interior.OnYesButton);
+		// the button that leaves the placing of a furniture bought
+		On(UI.inst, "escInteriorButton", interior.GetComponentInParent<InteriorUI>().OnCloseBought);
 		On(ToyUI.inst, "upgrade", ToyUI.inst.OnTryUpgrade);
 		On(ToyUI.inst, "changeButton", ToyUI.inst.OnToyChangeUI);
 		On(MeowAlert.inst, "okButton", MeowAlert.inst.OnOkButton);
@@ -140,12 +142,19 @@ static partial class Scenes
 					.Set("SpriteChanger.sprites", Enumerable.Range(0, 8).Select(f => "curtain_" + f).ToArray())).ToArray()))).ToArray()))
 				.Count("AreaManager.topography", 2).Set("AreaManager.cooltimeText", "cooltimeLayout/cooltimeText"),
 			R("Canvas", typeof(Canvas), typeof(CanvasScaler), typeof(ResponseHandler)).Tag("MainCanvas").With(
-				R("UI", typeof(UI)).With(R("moveCampButton", typeof(Button)), R("letterBoxButton", typeof(Button)), R("shopButton", typeof(Button)), R("couponButton", typeof(Button)), R("menuButton", typeof(Button)),
+				// The groups that the UI's states hide (HidableUI): the UI's own, the top bar, the bottom bar (its root too), the support
+				// box on the left, the notice icons on the right, the level bar, the quests and the buffs' layout.
+				R("UI", typeof(UI), typeof(HidableUI), group).With(R("moveCampButton", typeof(Button)), R("letterBoxButton", typeof(Button)), R("shopButton", typeof(Button)),
+					R("couponButton", typeof(Button)), R("menuButton", typeof(Button), group), R("escInteriorButton", typeof(Button), group),
 					// the loading popup, saved hidden: shown while a request waits for the server
-					R("mapButton", typeof(CustomButton)), R("loadingPopup", typeof(LoadingPopup)).Off()).Set("UI.loadingPopup", "loadingPopup"),
+					R("mapButton", typeof(CustomButton)), R("loadingPopup", typeof(LoadingPopup)).Off()).Set("UI.loadingPopup", "loadingPopup")
+					.Set("HidableUI.uiRoot", "").Set("HidableUI.menuButton", "menuButton").Set("HidableUI.topUI", "/Canvas/ResourceViewer")
+					.Set("HidableUI.bottomRoot", bottomBar.TrimEnd('/')).Set("HidableUI.bottomUI", bottomBar.TrimEnd('/')).Set("HidableUI.leftUI", "/Canvas/SupportBox")
+					.Set("HidableUI.rightUI", "/Canvas/NoticeIcon").Set("HidableUI.levelbar", "/Canvas/LevelViewer").Set("HidableUI.questUI", "/Canvas/QuestUI")
+					.Set("HidableUI.snackState", "/Canvas/Panels/BuffState/layout"),
 				// ResearchResult and MenuUI sit under UI's parent, where UI.DisableAll looks for them
 				R("ResearchResult", typeof(ResearchResult)).With(R("closeButton", typeof(Button))), MenuPanel().WithSystem(), PhotoMode(),
-				R("ResourceViewer", typeof(ResourceViewer)).Count("ResourceViewer.moneyLabels", 4).With(R("broomRoot", group), EventMoney())
+				R("ResourceViewer", typeof(ResourceViewer), group).Count("ResourceViewer.moneyLabels", 4).With(R("broomRoot", group), EventMoney())
 					.Set("ResourceViewer.eventKind", "eventRoot/eventKind").Set("ResourceViewer.eventValue", "eventRoot/eventValue"),
 				NoticeIcons(), R("AdBanner", typeof(AdBanner)),
 				// The research status: the grade picture (a frame a grade) and the cancel button.
@@ -159,12 +168,12 @@ static partial class Scenes
 					.Set("RectTransform.<sizeDelta>k__BackingField", i > 0 ? new Vector2(100f, 100f) : new Vector2(Screen.width, Screen.height))
 					.With(i > 0 ? new SceneRoot[0] : new[] { R("backgound"),
 					R("itemTools", typeof(ResearchItemTool)).With(R("snackRoot").With(Enumerable.Range(0, (int)SnackKind.Snack_Catnip).Select(j => R("snack" + j, typeof(SpriteRenderer))).ToArray())) })).ToArray()),
-				R("LevelViewer", typeof(LevelViewer)),
+				R("LevelViewer", typeof(LevelViewer), group),
 				// The support box: its present (shown when a box is due) and its look by the SupportBonus mastery (3 stages).
-				R("SupportBox", typeof(SupportBox)).With(R("presentButton", typeof(Button)).Set("Button.m_OnClick", "SupportBox.OnClick"),
+				R("SupportBox", typeof(SupportBox), group).With(R("presentButton", typeof(Button)).Set("Button.m_OnClick", "SupportBox.OnClick"),
 					R("changer", typeof(SpriteChanger), typeof(Image)).Set("SpriteChanger.sprites", new[] { "box0", "box1", "box2" })),
 				// the tutorial's fingers point at the bottom bar's interior button, the map button and the first boss area's point
-				R("QuestUI", typeof(QuestUI)).Set("QuestUI.interiorButton", bottomBar + "InteriorButton").Set("QuestUI.mapButton", "/Canvas/UI/mapButton")
+				R("QuestUI", typeof(QuestUI), group).Set("QuestUI.interiorButton", bottomBar + "InteriorButton").Set("QuestUI.mapButton", "/Canvas/UI/mapButton")
 					.Set("QuestUI.bossArea1", "/Canvas/AreaUI/areaPointRoot/Area_Manekineko"),
 				QuestDetailPanel(),
 				// The map: its first child is the background it blocks while flying; points are named by area key, apart enough for a path.
@@ -181,7 +190,7 @@ static partial class Scenes
 				R("FuelUI", typeof(FuelUI)).Count("FuelUI.sprites", 2).With(R("layout").With(Enumerable.Range(0, 10).Select(i => R("fuel" + i, typeof(Image))).ToArray())),
 				R("Panels", typeof(Canvas), typeof(CanvasScaler)).With(
 					// the locks of the bottom bar's buttons: the toy button's ToyViewer and the panels opened by the others
-					R("BottomUI", typeof(BottomUI)).With(tabs.Select(t => t == "ToyDetailView" ? R(t + "Button", typeof(CustomButton), typeof(ToyViewer)).Set("ToyViewer.toyButton", "")
+					R("BottomUI", typeof(BottomUI), group).With(tabs.Select(t => t == "ToyDetailView" ? R(t + "Button", typeof(CustomButton), typeof(ToyViewer)).Set("ToyViewer.toyButton", "")
 						: R(t + "Button", typeof(CustomButton))).ToArray()).With(R("snackInventory", typeof(SnackInventory)).Set("SnackInventory.snackButton", bottomBar + "SnackButton")),
 					R("InteriorUI", typeof(InteriorUI)).Set("InteriorUI.interiorButton", bottomBar + "InteriorButton"),
 					R("ToyUI", typeof(ToyUI)).With(R("changeButton", typeof(Button))),
@@ -196,7 +205,7 @@ static partial class Scenes
 					HelpPanel(),
 					R("RewardPopup", typeof(RewardPopup)).With(R("defaultButtonLayout").With(R("okButton", typeof(Button)).Set("Button.m_OnClick", "RewardPopup.OnOk")),
 						R("adButtonLayout").With(R("adButton", typeof(Button)).Set("Button.m_OnClick", "RewardPopup.OnAd"), R("okButton", typeof(Button)).Set("Button.m_OnClick", "RewardPopup.OnOk"))),
-					R("BuffState", typeof(BuffState)).With(R("bossBuffElement", typeof(BossBuffElement), typeof(LayoutElement))),
+					R("BuffState", typeof(BuffState)).With(R("bossBuffElement", typeof(BossBuffElement), typeof(LayoutElement)), R("layout", group)),
 					GachaPanel(),
 					R("LevelupPopup", typeof(LevelupPopup)).With(R("okButton", typeof(Button))),
 					// Guides have up to two pages: a dot and a frame (picture and text) for each.
@@ -211,7 +220,7 @@ static partial class Scenes
 			R("CampParticlePlayer", typeof(CampParticlePlayer)),
 			// the auto-research icon where base camp cats come in: frame 0 would fail, 1 would succeed
 			R("AutoResearchState", typeof(AutoResearchState)).With(R("changer", typeof(SpriteChanger), typeof(SpriteRenderer)).Set("SpriteChanger.sprites", new[] { "autoFail", "autoSuccess" })),
-			R("Main Camera", typeof(Camera), typeof(MeowCamera), typeof(GameInputSystem)).Tag("MainCamera"),
+			R("Main Camera", typeof(Camera), typeof(MeowCamera), typeof(GameInputSystem)).Tag("MainCamera").Set("GameInputSystem.canvas", "/Canvas"),
 			DebugTools(), Capturer(),
 			R("EventSystem", typeof(EventSystem), typeof(EventSystemInitSetter)));
 	}

@@ -54,7 +54,7 @@ static partial class Scenes
 	static SceneRoot NoticeIcons()
 	{
 		Type button = typeof(CustomButton);
-		return R("NoticeIcon", typeof(NoticeIcon)).With(R("achievementButton", button), R("adStoreButton", button), R("adGachaButton", button));
+		return R("NoticeIcon", typeof(NoticeIcon), typeof(CanvasGroup)).With(R("achievementButton", button), R("adStoreButton", button), R("adGachaButton", button));
 	}
 
 	/// <summary>List elements already given their click.</summary>

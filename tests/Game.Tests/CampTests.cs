@@ -65,10 +65,12 @@ namespace Game.Tests
 		public void GiftedCushionReplacesTheBoxThenIsRemoved()
 		{
 			string output = Play("db gifts/{uid}/g1 {\"kind\":\"Interior\",\"items\":{\"Cushion\":1}}", "wait 1",
-				"tap InteriorButton", "tap InteriorElement(Clone)#2", "tap detailViewer/yesButton", "tap point0",
+				"tap InteriorButton", "tap InteriorElement(Clone)#2", "tap detailViewer/yesButton", "tap InteriorButton", "tap point0",
 				"show DialogBox(Clone)/_text", "tap DialogBox(Clone)/_container/1", "wait 1",
 				"tap InteriorElement(Clone)#2", "show detailViewer/yesText", "tap InteriorElement(Clone)", "show detailViewer/yesText",
 				"tap InteriorElement(Clone)#2", "tap detailViewer/yesButton", "tap InteriorElement(Clone)#2", "show detailViewer/yesText");
+			// while it is being placed the bottom bar is hidden
+			Assert.Contains("error: Canvas/Panels/BottomUI/InteriorButton takes no touches", output);
 			Assert.Contains("_text \"방석 - 여기에 놓을까요?\"", output);
 			// the cushion placed ("remove"), the box it replaced back to bought ("place"), then the cushion removed
 			Assert.Contains("yesText \"치우기\"\ntapped Canvas/Panels/InteriorUI/layout/InteriorElement(Clone) (scene Game)\nyesText \"배치하기\"", output);
@@ -81,11 +83,11 @@ namespace Game.Tests
 			// a cat on the first spot, that came a moment ago to play 5 minutes
 			using Player player = Restored(r => r["campRecord"]["campData"][0]["cats"] = JsonNode.Parse("[{\"catKey\":\"Common_Solid_Yellow\",\"startTicks\":" +
 				System.DateTime.UtcNow.Ticks + ",\"aniTicks\":3000000000,\"totalRewardFloccus\":10,\"areaLevel\":1}]"));
-			string output = player.Run("wait 2", "show EditCampPointUI", "hold FunnyCat(Clone) 1.5", "show EditCampPointUI", "tap FunnyCat(Clone)", "wait 1",
+			string output = player.Run("wait 2", "show EditCampPointUI", "hold FunnyCat(Clone) 1.5", "show EditCampPointUI", "tap InteriorButton", "tap FunnyCat(Clone)", "wait 1",
 				"show EditCampPointUI", "tap FunnyCat(Clone)");
 			// the spot's button shows only in edit mode and while a cat sits there, over the cat: a tap on the cat sends it away
 			Assert.Contains("waited 2 (scene Game)\n(nothing to show)\nheld", output);
-			Assert.Contains("EditCampPointUI\n  campButtons\n    catButtonRoot\n      cat0 [button]\ntapped", output);
+			Assert.Contains("EditCampPointUI\n  campButtons\n    catButtonRoot\n      cat0 [button]\nerror: Canvas/Panels/BottomUI/InteriorButton takes no touches\ntapped", output);
 			Assert.EndsWith("(nothing to show)\nerror: no active object FunnyCat(Clone)\n", output);
 		}
 

@@ -17,7 +17,7 @@ namespace Game.Tests
 			var player = new Player();
 			player.Run("tap skipPanel", "tap skipPanel", "wait 2");
 			JsonObject records = player.Backup();
-			records["unlockRecord"]["unlockKeys"] = new JsonArray("UI_Map", "SameCat", "SameBox", "Puzzle2048", "UI_Catnip", "UI_Gacha", "UI_Snack");
+			records["unlockRecord"]["unlockKeys"] = new JsonArray("UI_Map", "SameCat", "SameBox", "Puzzle2048", "UI_Catnip", "UI_Gacha");
 			records["userRecord"]["money"] = new JsonObject { ["fur"] = 100 };
 			player.Restore(records);
 			return player;
@@ -87,12 +87,12 @@ namespace Game.Tests
 			string output = player.Run(TravelTo("SameCat").Concat(new[] { "tap catnipButton", "wait 3", "tap FlowerPot", "wait 1", "tap okButton", "wait 1",
 				"tap Seed" }).Concat(pot).Concat(new[] { "wait 1", "tap Water" }).Concat(pot).Concat(new[] { "wait 2", "tap Fertilizer", "wait 1", "show catnipPointRoot" })
 				// fertilizer skips the bud's wait (the garden grows by the clock), then the flower opens into a snack
-				.Concat(pot).Concat(new[] { "wait 2" }).Concat(pot).Concat(new[] { "wait 3" }).Concat(pot).Concat(new[] { "wait 4", "show ResourceViewer", "tap SnackButton", "wait 1", "show" }).ToArray());
+				.Concat(pot).Concat(new[] { "wait 2" }).Concat(pot).Concat(new[] { "wait 3" }).Concat(pot).Concat(new[] { "wait 4", "show ResourceViewer" }).ToArray());
 			// the bud's 30 s, counted by the clock
 			Assert.Matches("_remainTick \"0:[0-2]\\d\"\\n\\s+_fertilizer \"x1\"", output);
 			Assert.Contains("moneyLabels1 \"90\"", output);
 			// the first harvest is always the first snack, and the snack bag counts it
-			Assert.Matches("SnackElement\\(Clone\\) \\[button\\]\\n\\s+label \"1\"", output);
+			Assert.Equal(1, (int)player.Record("UserRecord")["snacks"]["Snack_Dmg"]["count"]);
 		}
 
 		/// <summary>In the palace: a draw button, its confirmation, then the server's draw (written as the server

@@ -16,11 +16,12 @@ namespace Game.Tests
 			"tap QuestDetailView/closeButton", "wait 1", "tap GuidePopup/closeButton" };
 
 		/// <summary>Some seconds of playing: each half second, tap the cat if one came (which starts its research, then
-		/// taps the research area over it), and close the result and level-up popups.</summary>
+		/// taps the research area over it), and close the result and level-up popups; then the research still going is
+		/// cancelled, which brings back the parts of the screen that a research hides.</summary>
 		static string[] Research(int seconds)
 		{
 			return Enumerable.Repeat(new[] { "wait 0.5", "tap StrayCat(Clone)", "tap ResearchResult/closeButton", "tap LevelupPopup/okButton" },
-				seconds * 2).SelectMany(c => c).ToArray();
+				seconds * 2).SelectMany(c => c).Concat(new[] { "tap StatusBar/cancelButton", "wait 1" }).ToArray();
 		}
 
 		/// <summary>Claiming the top quest's reward, and closing the unlock's notice and the next quest's detail.</summary>
@@ -64,12 +65,12 @@ namespace Game.Tests
 				// the second: three researches; the third: the finger on the interior button, a cushion bought
 				Research(30), claim, close, new[] { "tap GuidePopup/closeButton", "wait 2", "show TouchGuide(Clone)", "tap InteriorButton", "wait 1", "show TouchGuide(Clone)",
 					"tap InteriorElement(Clone)#2", "tap detailViewer/yesButton", "db users/{uid}/interiors/Cushion 1",
-					"db responses/{uid}/r1 {\"category\":\"interior\",\"success\":true}", "wait 1", "tap InteriorButton" },
+					"db responses/{uid}/r1 {\"category\":\"interior\",\"success\":true}", "wait 1", "tap escInteriorButton", "tap InteriorButton" },
 				// the fourth: the cushion placed
 				claim, close, new[] { "tap InteriorButton", "tap InteriorElement(Clone)#2", "tap detailViewer/yesButton", "tap point0", "tap DialogBox(Clone)/_container/1",
 					"wait 1", "show UI" }, claim, new[] { "show" },
 				// the fifth: the map guide, then the trip to the boss area, whose guide unlocks the bosses with an alert; the claim
-				close, new[] { "tap GuidePopup/closeButton", "wait 1", "tap UI/mapButton", "tap Area_Manekineko", "tap Area_Manekineko", "wait 6", "show",
+				close, new[] { "tap GuidePopup/closeButton", "wait 1", "show Toast", "tap UI/mapButton", "tap Area_Manekineko", "tap Area_Manekineko", "wait 6", "show",
 					"tap DialogBox(Clone)/_container/0", "tap GuidePopup/closeButton" }, claim, new[] { "show RewardPopup" }));
 			Assert.Contains("waited 2 (scene Game)\n(nothing to show)\ntapped Canvas/QuestUI", o);
 			Assert.Contains("target0 \"<color=#452100>● 고양이 탐사하기 (0/1)</color>\"\n  nameLabel \"첫 번째 탐사\"", o);
