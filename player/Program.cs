@@ -64,6 +64,7 @@ static class Program
 					InputField field = Find(w[1]).GetComponent<InputField>();
 					if (field == null) return "error: " + w[1] + " is no input field";
 					field.text = Rest(2);
+					field.onEndEdit.Invoke(field.text);
 					Frames(5);
 					return "typed " + field.text;
 				}

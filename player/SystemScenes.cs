@@ -33,6 +33,7 @@ static partial class Scenes
 		LoadDataUI load = menu.GetComponentInChildren<LoadDataUI>(true);
 		On(menu, "loadDataButton", load.OnActive);
 		On(load, "sendButton", load.OnSend);
+		load.GetComponentInChildren<InputField>(true).onEndEdit.AddListener(code => load.OnEndEdit());
 		On(menu, "communityButton", UI.inst.OnNoticeAndQuestion);
 		On(menu, "quitButton", menu.OnQuit);
 		SetPopup set = menu.GetComponentInChildren<SetPopup>(true);

@@ -53,10 +53,11 @@ namespace Game.Tests
 			JsonObject records = p.Backup();
 			records["userRecord"]["money"] = new JsonObject { ["coin"] = 500 };
 			var restore = new JsonObject { ["category"] = "recover", ["success"] = true, ["msg"] = records.ToJsonString() };
-			string o = p.Run("tap menuButton", "tap loadDataButton", "type inputField BADCODE", "tap sendButton",
+			string o = p.Run("tap menuButton", "tap loadDataButton", "type inputField badcode", "tap sendButton",
 				"db responses/{uid}/r0 {\"category\":\"recover\",\"success\":false}", "wait 1", "show LoadDataUI", "show ResourceViewer",
-				"type inputField K3Y0", "tap sendButton", "db requests/{uid}/recover", "db responses/{uid}/r1 " + restore.ToJsonString(), "wait 1",
+				"type inputField k3y0", "tap sendButton", "db requests/{uid}/recover", "db responses/{uid}/r1 " + restore.ToJsonString(), "wait 1",
 				"show DialogBox(Clone)", "tap DialogBox(Clone)/_container/0", "show");
+			// the codes typed in lower case are upper-cased as the typing ends
 			Assert.Contains("inputField [input \"BADCODE\"]", o);
 			Assert.Contains("moneyLabels0 \"0\"", o);
 			Assert.Matches("\\{\"-[^\"]+\":\"BADCODE\",\"-[^\"]+\":\"K3Y0\"\\}", o);

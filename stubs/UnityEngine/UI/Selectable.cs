@@ -231,8 +231,14 @@ namespace UnityEngine.UI
 
 	public class InputField : Selectable
 	{
+		[Serializable] public class SubmitEvent : UnityEvent<string> { }
+
 		[SerializeField] private string m_Text = string.Empty;
 		[SerializeField] private int m_CharacterLimit;
+		[SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
+
+		/// <summary>Raised with the text when the typing ends (the host's part: it types, then leaves the field).</summary>
+		public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
 
 		/// <summary>A text set is cut to characterLimit when one is set.</summary>
 		public string text
