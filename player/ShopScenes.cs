@@ -34,10 +34,11 @@ static partial class Scenes
 			R("closeButton", button));
 	}
 
-	/// <summary>The event shop: its list, buy-all (a price with an outline) and the detail view.</summary>
+	/// <summary>The event shop: its list, buy-all (a price with an outline) and the detail view with its cancel button.</summary>
 	static SceneRoot EventPanel()
 	{
-		return R("EventUI", typeof(EventUI)).With(R("buyAllPriceText", typeof(Text), typeof(UnityEngine.UI.Extensions.NicerOutline)), R("closeButton", typeof(Button)));
+		return R("EventUI", typeof(EventUI)).With(R("buyAllPriceText", typeof(Text), typeof(UnityEngine.UI.Extensions.NicerOutline)), R("closeButton", typeof(Button)),
+			R("detailView", typeof(EventDetailView)).With(R("noButton", typeof(Button))));
 	}
 
 	static SceneRoot LetterPanel() { return R("LetterBox", typeof(LetterBox)).With(R("closeButton", typeof(Button))); }
@@ -91,6 +92,7 @@ static partial class Scenes
 		On(events, "closeButton", events.OnClose);
 		EventDetailView eventDetail = events.GetComponentInChildren<EventDetailView>(true);
 		On(eventDetail, "yesButton", eventDetail.OnYesButton);
+		On(eventDetail, "noButton", eventDetail.OnNoButton);
 
 		LetterBox letters = UnityEngine.Object.FindObjectOfType<LetterBox>();
 		On(UI.inst, "letterBoxButton", () => { letters.Init(); Clicks<LetterBoxElement>(letters, e => e.OnClick); });

@@ -196,11 +196,14 @@ namespace Game.Tests
 			using var player = new Player();
 			string output = player.Run(new[] { winter }.Concat(start).Concat(new[] {
 				"db users/{uid}/money/jelly 25", "db gifts/{uid}/g1 {\"kind\":\"Money\",\"items\":{\"event1\":60}}", "wait 1",
-				"tap eventRoot", "show EventUI", "tap EventElement(Clone)/button", "tap detailView/yesButton", "db requests/{uid}/buy_event_interior",
+				"tap eventRoot", "show EventUI", "tap EventElement(Clone)/button", "tap detailView/noButton", "show detailView",
+				"tap EventElement(Clone)/button", "tap detailView/yesButton", "db requests/{uid}/buy_event_interior",
 				"db users/{uid}/interiors/Notebook_Event 1", "db responses/{uid}/r1 {\"category\":\"interior\",\"success\":true}", "wait 2",
 				"show EventUI", "tap buyAllButton", "tap MeowAlert/okButton", "db requests/{uid}/buy_event_all" }).ToArray());
 			Assert.Contains("buyAllPriceText \"9\"", Shown(output, "EventUI"));
-			Assert.Contains(":\"Notebook_Event\"}", output);
+			// the detail cancelled first, then the item bought: one request
+			Assert.Contains("noButton (scene Game)\nerror: no active object detailView", output);
+			Assert.Matches("\\{\"-[^\"]+\":\"Notebook_Event\"\\}", output);
 			string after = Shown(output, "EventUI", 2);
 			Assert.Contains("moneyPrice \"50\"\n      button [button, off]", after);
 			Assert.Contains("buyAllPriceText \"4\"", after);
