@@ -275,8 +275,8 @@ static partial class Prefabs
 	}
 
 	/// <summary>Names every cat animation that needs no particular furniture; each furniture offers them on
-	/// each of its seats (several on the kinds for many cats, the pirate's own on a particular one) and
-	/// has the pieces ("body", "head"...) the animations move.</summary>
+	/// each of its seats (several on the kinds for many cats; a particular one adds its own cat's, the pirate's,
+	/// since any cat may sit there) and has the pieces ("body", "head"...) the animations move.</summary>
 	static readonly string[] commonAnimations = { "Sleep", "Meatloafing", "Kkukkuk", "Grooming", "GroomingSit", "Stand", "Scratching",
 		"Rolling", "Playing", "Magic", "Floundering", "Overturn", "PillowSleep", "HammockLife", "Comment" };
 
@@ -284,7 +284,7 @@ static partial class Prefabs
 	{
 		var info = IDatabase<ItemDatabase>.inst.GetInteriorInfo(key);
 		bool particular = info.kind == InteriorKind.Particular;
-		string[] names = particular ? IDatabase<CatDatabase>.inst.catAnimations[info.kindData[0]] : commonAnimations;
+		string[] names = particular ? IDatabase<CatDatabase>.inst.catAnimations[info.kindData[0]].Concat(commonAnimations).ToArray() : commonAnimations;
 		var seat = names.Select(n => new CatAnimationInfo { name = n, probability = 1f }).ToArray();
 		int seats = info.kind == InteriorKind.Cats ? 3 : 1;
 		var r = R(key + "Interior", typeof(Interior)).Set("_placeCatCount", seats);

@@ -121,12 +121,15 @@ namespace Game.Tests
 			Assert.EndsWith("(nothing to show)\ntapped DebugCanvas/panel/OnSupportButton (scene Game)\nwaited 1 (scene Game)\nSupportBox\n  presentButton [button]\n", o);
 		}
 
-		/// <summary>The seated-cat viewer: a cat seated by the panel (and played another animation) shows its timers over its spot.</summary>
+		/// <summary>The seated-cat viewer: a cat seated by the panel (and played another animation) shows its timers over its spot;
+		/// furniture and cats placed at random again and again (common cats on the pirate's doll among them) play their animations.</summary>
 		[Fact]
 		public void DebugFunnyCatViewerShowsTheSeatedCatsTimers()
 		{
 			using var p = new Player();
-			string o = Play(p, "show DebugFunnyCatViewer", "tap OnChangeCat", "tap OnAnimation", "wait 2", "show DebugFunnyCatViewer");
+			string[] placed = Enumerable.Repeat(new[] { "tap OnPlaceCat", "wait 1", "tap OnChangeCat", "tap OnAnimation" }, 8).SelectMany(c => c).ToArray();
+			string o = Play(p, new[] { "show DebugFunnyCatViewer", "tap OnChangeCat", "tap OnAnimation", "wait 2", "show DebugFunnyCatViewer" }.Concat(placed).ToArray());
+			Assert.DoesNotContain("error:", o);
 			Assert.Contains("(nothing to show)", o);
 			Assert.Matches("DebugFunnyCatViewer\\n  textPrefab\\(Clone\\) \"T:\\d+,E:\\d+,R:\\d+,F:0\"", o);
 		}
