@@ -95,10 +95,12 @@ static partial class Scenes
 	public static void Register()
 	{
 		UnityEngine.SceneManagement.SceneManager.sceneLoaded += Bind;
-		// The project's script execution order: SpriteChanger wakes first (its owners use its renderer in their Awake), and UI
-		// (the camp that AreaManager loads reads UI.inst).
+		// The project's script execution order: SpriteChanger wakes first (its owners use its renderer in their Awake), UI
+		// (the camp that AreaManager loads reads UI.inst), and the catnip garden, which sets out its pots before MiniGames
+		// switches the games off (the mini-game panel's highlight reads them).
 		EngineHost.earlyScripts.Add(typeof(SpriteChanger));
 		EngineHost.earlyScripts.Add(typeof(UI));
+		EngineHost.earlyScripts.Add(typeof(Catnip));
 		UnityEngine.SceneManagement.SceneManager.AddScene("Loading",
 			R("LoadingManager", typeof(LoadingManager), typeof(StringTableManager)),
 			R("Canvas", typeof(Canvas), typeof(CanvasScaler)).Tag("MainCanvas"),

@@ -93,6 +93,8 @@ namespace Game.Tests
 			Assert.Contains("moneyLabels1 \"90\"", output);
 			// the first harvest is always the first snack, and the snack bag counts it
 			Assert.Equal(1, (int)player.Record("UserRecord")["snacks"]["Snack_Dmg"]["count"]);
+			// the garden is set out at the start, so the mini-game panel's harvest highlight reads it from then on
+			Assert.DoesNotContain("Catnip.IsHarvest", player.lastLog);
 		}
 
 		/// <summary>In the palace: a draw button, its confirmation, then the server's draw (written as the server
