@@ -28,7 +28,7 @@ static partial class Scenes
 	{
 		string[] views = Enum.GetNames(typeof(InfoUI.ViewState)).Where(v => v != "Cnt").ToArray();
 		string[] panels = { "UserStatusUI", "BookUI", "AchievementUI", "MasteryUI" };
-		return R("InfoUI", typeof(InfoUI)).Set("InfoUI.infoButton", bottomBar + "InfoButton").Set("InfoUI.toggleGroup", "toggles")
+		return R("InfoUI", typeof(InfoUI)).Set("InfoUI.infoButton", bottomBar + "/InfoButton").Set("InfoUI.toggleGroup", "toggles")
 			.Set("InfoUI.toggles", views.Select(v => "toggles/" + v).ToArray()).Set("InfoUI.toggleText", views.Select(v => "toggles/" + v + "/label").ToArray())
 			.Set("InfoUI.panels", panels).With(
 			R("toggles", typeof(ToggleGroup)).With(views.Select(v => R(v, typeof(Toggle)).With(R("Lock"), R("label", typeof(Image)))).ToArray()),

@@ -33,7 +33,7 @@ static partial class Scenes
 	/// <summary>The bottom bar's tabs, named as BottomUI.OnChange takes them.</summary>
 	static readonly string[] tabs = { "Interior", "ToyDetailView", "Snack", "Goods", "Info" };
 
-	const string bottomBar = "/Canvas/Panels/BottomUI/";
+	const string bottomBar = "/Canvas/Panels/BottomUI";
 
 	/// <summary>What a saved scene's buttons call (their persistent listeners), added once the scene is built.</summary>
 	static void Bind(Scene scene, LoadSceneMode mode)
@@ -151,7 +151,7 @@ static partial class Scenes
 					// the loading popup, saved hidden: shown while a request waits for the server
 					R("mapButton", typeof(CustomButton)), R("loadingPopup", typeof(LoadingPopup)).Off()).Set("UI.loadingPopup", "loadingPopup")
 					.Set("HidableUI.uiRoot", "").Set("HidableUI.menuButton", "menuButton").Set("HidableUI.topUI", "/Canvas/ResourceViewer")
-					.Set("HidableUI.bottomRoot", bottomBar.TrimEnd('/')).Set("HidableUI.bottomUI", bottomBar.TrimEnd('/')).Set("HidableUI.leftUI", "/Canvas/SupportBox")
+					.Set("HidableUI.bottomRoot", bottomBar).Set("HidableUI.bottomUI", bottomBar).Set("HidableUI.leftUI", "/Canvas/SupportBox")
 					.Set("HidableUI.rightUI", "/Canvas/NoticeIcon").Set("HidableUI.levelbar", "/Canvas/LevelViewer").Set("HidableUI.questUI", "/Canvas/QuestUI")
 					.Set("HidableUI.snackState", "/Canvas/Panels/BuffState/layout"),
 				// ResearchResult and MenuUI sit under UI's parent, where UI.DisableAll looks for them
@@ -175,7 +175,7 @@ static partial class Scenes
 				R("SupportBox", typeof(SupportBox), group).With(R("presentButton", typeof(Button)).Set("Button.m_OnClick", "SupportBox.OnClick"),
 					R("changer", typeof(SpriteChanger), typeof(Image)).Set("SpriteChanger.sprites", new[] { "box0", "box1", "box2" })),
 				// the tutorial's fingers point at the bottom bar's interior button, the map button and the first boss area's point
-				R("QuestUI", typeof(QuestUI), group).Set("QuestUI.interiorButton", bottomBar + "InteriorButton").Set("QuestUI.mapButton", "/Canvas/UI/mapButton")
+				R("QuestUI", typeof(QuestUI), group).Set("QuestUI.interiorButton", bottomBar + "/InteriorButton").Set("QuestUI.mapButton", "/Canvas/UI/mapButton")
 					.Set("QuestUI.bossArea1", "/Canvas/AreaUI/areaPointRoot/Area_Manekineko"),
 				QuestDetailPanel(),
 				// The map: its first child is the background it blocks while flying; points are named by area key, apart enough for a path.
@@ -193,11 +193,11 @@ static partial class Scenes
 				R("Panels", typeof(Canvas), typeof(CanvasScaler)).With(
 					// the locks of the bottom bar's buttons: the toy button's ToyViewer and the panels opened by the others
 					R("BottomUI", typeof(BottomUI), group).With(tabs.Select(t => t == "ToyDetailView" ? R(t + "Button", typeof(CustomButton), typeof(ToyViewer)).Set("ToyViewer.toyButton", "")
-						: R(t + "Button", typeof(CustomButton))).ToArray()).With(R("snackInventory", typeof(SnackInventory)).Set("SnackInventory.snackButton", bottomBar + "SnackButton")),
-					R("InteriorUI", typeof(InteriorUI)).Set("InteriorUI.interiorButton", bottomBar + "InteriorButton"),
+						: R(t + "Button", typeof(CustomButton))).ToArray()).With(R("snackInventory", typeof(SnackInventory)).Set("SnackInventory.snackButton", bottomBar + "/SnackButton")),
+					R("InteriorUI", typeof(InteriorUI)).Set("InteriorUI.interiorButton", bottomBar + "/InteriorButton"),
 					R("ToyUI", typeof(ToyUI)).With(R("changeButton", typeof(Button))),
 					// the two tabs (NonConsumable, Consumable by their order) and a totem slot a step of ItemDatabase.slotCost
-					R("GoodsInventory", typeof(GoodsInventory)).Set("GoodsInventory.goodsButton", bottomBar + "GoodsButton").With(R("scroll", typeof(ScrollRect)), R("toggleGroup", typeof(ToggleGroup)).With(R("NonConsumable", typeof(Toggle)), R("Consumable", typeof(Toggle))),
+					R("GoodsInventory", typeof(GoodsInventory)).Set("GoodsInventory.goodsButton", bottomBar + "/GoodsButton").With(R("scroll", typeof(ScrollRect)), R("toggleGroup", typeof(ToggleGroup)).With(R("NonConsumable", typeof(Toggle)), R("Consumable", typeof(Toggle))),
 						R("slotViewer", typeof(SlotViewer)).With(Enumerable.Range(0, 7).Select(i => R("slot" + i, typeof(SlotElement), typeof(Button))
 							.Set("SlotElement.price", "lockRoot/price").Set("Button.m_OnClick", "SlotElement.OnClick").With(R("lockRoot").With(R("price", typeof(Text))))).ToArray()),
 						DetailView("goodsDetailView", typeof(GoodsDetailView)), DetailView("totemDetailView", typeof(TotemDetailView))),
