@@ -214,7 +214,7 @@ public sealed class ADManager : MonoBehaviour
 		}
 		else
 		{
-			rewardAds = true;
+			rewardAds = false;
 			ShowOptions options = new ShowOptions
 			{
 				resultCallback = result =>
@@ -222,6 +222,7 @@ public sealed class ADManager : MonoBehaviour
 					if (result == ShowResult.Finished)
 					{
 						// 보상형 광고 리워드 지급
+						rewardAds = true;
 						float resetAdCycle = 0f;
 						switch(kind)
 						{
