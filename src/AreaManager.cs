@@ -399,6 +399,7 @@ public class AreaManager : MonoBehaviour
 		// 이전 거점지 정식 제거
 		CampManager.inst.ResetCamp();
 		ObjectPoolManager.inst.Return(CampManager.inst.gameObject);
+		CampManager.inst = null;
 
 		// 바뀐 거점지 설정
 		this.DEFAULT_AREA_KEY = key;
