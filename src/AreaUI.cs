@@ -283,8 +283,8 @@ public class AreaUI : MonoBehaviour, ILayerUI, IPointerClickHandler
 
         float total = Vector2.Distance(targetAreaPoint.GetComponent<RectTransform>().anchoredPosition, currentAreaPoint.GetComponent<RectTransform>().anchoredPosition);
 		// One marker per 100 units of distance, e.g. 450 units gives divide 4 and 3 markers at
-		// 1/4, 2/4 and 3/4 of the way. Under 100 units divide is 0.
-		int divide = (int)total / 100;
+		// 1/4, 2/4 and 3/4 of the way. Under 200 units divide is 2, giving one marker halfway.
+		int divide = Mathf.Max(2, (int)total / 100);
 
 		Vector2 direction = targetAreaPoint.GetComponent<RectTransform>().anchoredPosition - currentAreaPoint.GetComponent<RectTransform>().anchoredPosition;
 		Vector2 distance = direction / divide;
@@ -354,6 +354,7 @@ public class AreaUI : MonoBehaviour, ILayerUI, IPointerClickHandler
                 AreaManager.inst.AccumlateFuel(-fuelCost);
             }
 
+            bool arrived = finish && t > 1f;
             if (!finish)
             {
                 hotAirBalloon.anchoredPosition = Vector3.Lerp(campPoints[point].anchoredPosition, campPoints[point + 1].anchoredPosition, t);
@@ -399,9 +400,10 @@ public class AreaUI : MonoBehaviour, ILayerUI, IPointerClickHandler
             }
 
             scrollRect.horizontalNormalizedPosition = Mathf.Clamp01(scrollRect.horizontalNormalizedPosition);
-            // The arrival check uses x only, with a tolerance of 1e-5.
-            if (Mathf.Abs(hotAirBalloon.anchoredPosition.x - targetPos.x) <= 1e-5f)
+            // The flight arrives once the last segment, to the target, is complete.
+            if (arrived)
             {
+                hotAirBalloon.anchoredPosition = targetPos;
 
                 yield return new WaitForSeconds(0.5f);
                 break;
