@@ -112,9 +112,14 @@ public class BaseCamp3Animation : MonoBehaviour
     {
     }
 
+    private void OnDisable()
+    {
+        StopAllCoroutines();
+    }
+
     private void OnEnable()
     {
-        // Runs on every enable. Unity stops a behaviour's coroutines when it is disabled, so
+        // Runs on every enable. OnDisable stops this behaviour's coroutines, so
         // restarting them here does not stack copies.
         StartCoroutine(UpdateFlyAnimation());
         StartCoroutine(UpdateAnimation());
