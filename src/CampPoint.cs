@@ -237,7 +237,11 @@ public class CampPoint : MonoBehaviour
         // callback added during removal.
         int len = fur.Count;
         for (int i = 0; i < len; i++)
-            RemoveFur(fur[0]);
+        {
+            MoneyBundle bundle = fur[0];
+            RemoveFur(bundle);
+            ObjectPoolManager.inst.Return(bundle);
+        }
         fur.Clear();
     }
 
