@@ -408,8 +408,8 @@ public class CatnipPoint : MonoBehaviour, IPointerClickHandler
 				if (flowerpotInfo.needFertilizer.activeInHierarchy)
 				{
 					// Example: 4 min 10 s remaining costs 5 fertiliser, while exactly 4 min costs
-					// 4. Hours are not counted.
-					fertilizerValue = remainTicks.Minutes;
+					// 4. Hours count as 60 minutes each.
+					fertilizerValue = remainTicks.Hours * 60 + remainTicks.Minutes;
 					if (remainTicks.Seconds > 0)
 					{
 						fertilizerValue++;
