@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using Firebase.Database;
 using UnityEngine;
 using UnityEngine.Events;
@@ -75,7 +76,7 @@ public class CouponUI : MonoBehaviour, ILayerUI {
                     // OnDisable.
                     gameObject.SetActive(false);
                 }
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
             Debug.Log("Coupon Number submitted");
         }
         else {

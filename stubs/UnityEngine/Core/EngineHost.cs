@@ -42,6 +42,8 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			scheduler.main = Thread.CurrentThread;
+			// Unity's main thread has a synchronization context that posts to the next frame
+			if (!(SynchronizationContext.Current is MainThreadContext)) SynchronizationContext.SetSynchronizationContext(new MainThreadContext());
 			var frame = new Task(FrameBody);
 			frame.RunSynchronously(scheduler);
 			if (frame.IsFaulted) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(frame.Exception.InnerException).Throw();
@@ -139,6 +141,11 @@ namespace UnityEngine
 			}
 			protected override bool TryExecuteTaskInline(Task t, bool queued) { return Thread.CurrentThread == main && TryExecuteTask(t); }
 			protected override IEnumerable<Task> GetScheduledTasks() { return null; }
+		}
+
+		sealed class MainThreadContext : SynchronizationContext
+		{
+			public override void Post(SendOrPostCallback d, object state) { EngineHost.Post(() => d(state)); }
 		}
 
 		internal static void LogException(Exception e, Object context) { Debug.LogException(e, context); }
