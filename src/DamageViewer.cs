@@ -172,10 +172,10 @@ public class DamageViewer : MonoBehaviour {
 
         for (int i = 0; i < heartLabels.Length; i++) {
             if (heartLabels[i].gameObject.activeInHierarchy) {
-                time[i] += TimeManager.inst.deltaTime * 2f / 3f;
+                time[i] = Mathf.Min(time[i] + TimeManager.inst.deltaTime * 2f / 3f, 1f);
                 heartLabels[i].transform.position = GameUtils.CubicBezierPoint(heartInfo[i].startPos, heartInfo[i].endPos, heartInfo[i].ctrlPos, ctrl2, time[i]);
                 heartLabels[i].transform.localScale -= new Vector3(TimeManager.inst.deltaTime, TimeManager.inst.deltaTime, TimeManager.inst.deltaTime) / 3f;
-                if (((Vector2)heartLabels[i].transform.position - heartInfo[i].endPos).sqrMagnitude < 0.05f) {
+                if (time[i] >= 1f || ((Vector2)heartLabels[i].transform.position - heartInfo[i].endPos).sqrMagnitude < 0.05f) {
                     heartLabels[i].gameObject.SetActive(false);
                 }
             }
