@@ -29,18 +29,18 @@ public class DialogBox : MonoBehaviour, ILayerUI
 
 	public float width
 	{
-		get{ return _dialog.anchoredPosition.x; }
-		set{ _dialog.anchoredPosition = new Vector2( value, _dialog.anchoredPosition.y ); }
+		get{ return _dialog.sizeDelta.x; }
+		set{ _dialog.sizeDelta = new Vector2( value, _dialog.sizeDelta.y ); }
 	}
 	public float height
 	{
-		get{ return _dialog.anchoredPosition.y; }
-		set{ _dialog.anchoredPosition = new Vector2( _dialog.anchoredPosition.x, value ); }
+		get{ return _dialog.sizeDelta.y; }
+		set{ _dialog.sizeDelta = new Vector2( _dialog.sizeDelta.x, value ); }
 	}
 	public Vector2 size
 	{
-		get{ return _dialog.anchoredPosition; }
-		set{ _dialog.anchoredPosition = value; }
+		get{ return _dialog.sizeDelta; }
+		set{ _dialog.sizeDelta = value; }
 	}
 
 	public Text	textComponent
