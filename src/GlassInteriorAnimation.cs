@@ -52,6 +52,7 @@ public class GlassInteriorAnimation : InteriorAnimation, SwipeAnimation.ISwipeIn
         if(aniUpdate != null)
         {
             StopCoroutine(aniUpdate);
+            aniUpdate = null;
         }
     }
 
