@@ -27,9 +27,9 @@ public class LetterBox : MonoBehaviour, ILayerUI {
         // Claims are ignored while a refresh is running; the flag is set again only at the end.
         dirty = false;
         if(gameObject.activeInHierarchy == true) {
-            // Includes inactive children, so rows already handed back to the pool but still
-            // parented here get reused.
-            var elements = new List<LetterBoxElement>(layout.GetComponentsInChildren<LetterBoxElement>(true));
+            // Active children only; rows already handed back to the pool but still parented here
+            // belong to the pool and are left alone.
+            var elements = new List<LetterBoxElement>(layout.GetComponentsInChildren<LetterBoxElement>(false));
             var letters = IDatabase<UserDatabase>.inst.GetLetter();
             for(int i = 0; i < letters.Count; i++) {
                 LetterBoxElement element;
