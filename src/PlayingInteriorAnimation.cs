@@ -65,7 +65,7 @@ public class PlayingInteriorAnimation : InteriorAnimation
     {
         base.Active(id, ani);
 
-        bool enableAni = false;
+        bool enableAni = type == Type.Ignore;
         // Boss cats are matched by the name "BossIdle" rather than by animationKey.
         if(ani is BossIdleAnimation)
         {
@@ -110,7 +110,7 @@ public class PlayingInteriorAnimation : InteriorAnimation
             }
         }
 
-        // Plays only on a Play-type match. Ignore with no match also leaves this false.
+        // Plays on a Play-type match. Ignore with no match also leaves this true.
         if(enableAni)
         {
             int index = GetAniIndex(id);    // 조건상 충족 관련된 인덱스만 재생하도록 변경
