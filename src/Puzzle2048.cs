@@ -36,6 +36,10 @@ public class Puzzle2048 : MiniGame, IPointerDownHandler, IBeginDragHandler, IDra
     /// one move.
     /// </summary>
     private bool onDrag { get; set; }
+    /// <summary>
+    /// True while a slide animation is running, so a new swipe waits until the board settles.
+    /// </summary>
+    private bool moving;
 
     private List<PuzzlePieceInfo> puzzlePieceInfo = new List<PuzzlePieceInfo>();
     private List<int> possible = new List<int>();
@@ -50,6 +54,7 @@ public class Puzzle2048 : MiniGame, IPointerDownHandler, IBeginDragHandler, IDra
     public override void Init()
     {
         base.Init();
+        moving = false;
         // The configured cooldown is multiplied by 10,000,000, the number of 100-nanosecond ticks
         // in a second, so 30 becomes 300,000,000 ticks.
         miniDB.SetMinigameCoolDownTime(Define.PUZZLE2048, miniDB.miniGameTime[MiniGameKind.Puzzle2048].cooldownTime * 10000000L);
@@ -454,6 +459,7 @@ public class Puzzle2048 : MiniGame, IPointerDownHandler, IBeginDragHandler, IDra
                 {
                     ResetPuzzlePiece(i);
                 }
+                moving = false;
                 // Boards are redrawn even if time ran out mid-slide, but no spawn or end check
                 // follows.
                 if (state != MiniGameState.Progress) yield break;
@@ -487,6 +493,9 @@ public class Puzzle2048 : MiniGame, IPointerDownHandler, IBeginDragHandler, IDra
         // Rows and columns are scanned starting from the wall the tiles slide toward. cur is the
         // next free slot. before is the last placed tile that can still take a merge, and it is
         // set to null after a merge so a tile merges at most once per swipe.
+        if (moving)
+            return;
+        moving = true;
         SoundManager.inst.Play2DSE("Sound/DropBook01 - Mono");
 
         switch (direction)
