@@ -579,6 +579,8 @@ public class QuestDetailView : MonoBehaviour, ILayerUI
 
 		bool init = false;
 		this.bgRoot.anchoredPosition = start;
+		if (open)
+			this.bgRoot.localScale = Vector3.one;
 		while (deltaTime < DURATION)
 		{
 			yield return null;
