@@ -58,6 +58,22 @@ public class QuestUI : MonoBehaviour
 
 	private List<QuestElement> elements = new List<QuestElement>();
 
+	// True while a tutorial guide coroutine started by CheckTutorial is still running.
+	private bool guideRunning;
+
+	private void OnDisable()
+	{
+		// Coroutines stop when the object is disabled, so the running guide is gone too.
+		guideRunning = false;
+	}
+
+	private IEnumerator RunGuide(IEnumerator routine)
+	{
+		guideRunning = true;
+		yield return StartCoroutine(routine);
+		guideRunning = false;
+	}
+
 	private void Awake()
 	{
         //DB 초기화 전이라서 여기서 일단 초기화
@@ -114,33 +130,37 @@ public class QuestUI : MonoBehaviour
     {
         // Only the first active tutorial quest in this chain is checked, and only while its
         // progress is still zero, so a partly done step starts no guide.
+        if (guideRunning)
+        {
+            return;
+        }
         if (QuestManager.inst.IsActiveQuest("Main_Tutorial01"))
         {
             // Tutorial01 points at elements[0], so it needs at least one row in the list.
             if (elements.Count > 0 && QuestManager.inst.GetProgressRatio("Main_Tutorial01") <= 0)
             {
-                StartCoroutine(CheckMain_Tutorial01());
+                StartCoroutine(RunGuide(CheckMain_Tutorial01()));
             }
         }
         else if (QuestManager.inst.IsActiveQuest("Main_Tutorial03"))
         {
             if (QuestManager.inst.GetProgressRatio("Main_Tutorial03") <= 0)
             {
-                StartCoroutine(CheckMain_Tutorial03(interiorButton));
+                StartCoroutine(RunGuide(CheckMain_Tutorial03(interiorButton)));
             }
         }
         else if (QuestManager.inst.IsActiveQuest("Main_Tutorial05"))
         {
             if (QuestManager.inst.GetProgressRatio("Main_Tutorial05") <= 0)
             {
-                StartCoroutine(CheckMain_Tutorial05());
+                StartCoroutine(RunGuide(CheckMain_Tutorial05()));
             }
         }
         else if (QuestManager.inst.IsActiveQuest("Main_Tutorial07"))
         {
             if (QuestManager.inst.GetProgressRatio("Main_Tutorial07") <= 0)
             {
-                StartCoroutine(CheckMain_Tutorial07());
+                StartCoroutine(RunGuide(CheckMain_Tutorial07()));
             }
         }
     }
