@@ -1,6 +1,7 @@
 using CodeStage.AntiCheat.ObscuredTypes;
 using Firebase.Auth;
 using Firebase.Database;
+using Firebase.Extensions;
 using Firebase.Messaging;
 using VelvoMex;
 using System.Collections;
@@ -274,7 +275,7 @@ public class RemoteRecordManager : MonoBehaviour
 
     public void Refresh()
     {
-        FirebaseManager.GetUserReference("messages").GetValueAsync().ContinueWith(task =>
+        FirebaseManager.GetUserReference("messages").GetValueAsync().ContinueWithOnMainThread(task =>
         {
             if (task.IsCanceled || task.IsFaulted)
                 return;
@@ -301,7 +302,7 @@ public class RemoteRecordManager : MonoBehaviour
 
     public void RefreshInteriors()
     {
-        FirebaseManager.GetUserReference("interiors").GetValueAsync().ContinueWith(task =>
+        FirebaseManager.GetUserReference("interiors").GetValueAsync().ContinueWithOnMainThread(task =>
         {
             if (task.IsCanceled || task.IsFaulted)
                 return;
@@ -313,7 +314,7 @@ public class RemoteRecordManager : MonoBehaviour
 
     public void RefreshTotems()
     {
-        FirebaseManager.GetUserReference("totems").GetValueAsync().ContinueWith(task =>
+        FirebaseManager.GetUserReference("totems").GetValueAsync().ContinueWithOnMainThread(task =>
         {
             if (task.IsCanceled || task.IsFaulted)
                 return;
@@ -322,7 +323,7 @@ public class RemoteRecordManager : MonoBehaviour
             IDatabase<UserDatabase>.inst.SetTotems((Dictionary<string, object>)statsSnapshot.Value);
         });
 
-        FirebaseManager.GetUserReference("totem_slot").GetValueAsync().ContinueWith(task =>
+        FirebaseManager.GetUserReference("totem_slot").GetValueAsync().ContinueWithOnMainThread(task =>
         {
             if (task.IsCanceled || task.IsFaulted)
                 return;
@@ -406,7 +407,7 @@ public class RemoteRecordManager : MonoBehaviour
     
     public void RefreshHotDeal()
     {
-        FirebaseManager.GetUserReference("hotdeals").GetValueAsync().ContinueWith(task =>
+        FirebaseManager.GetUserReference("hotdeals").GetValueAsync().ContinueWithOnMainThread(task =>
         {
             if (task.Result != null)
             {
@@ -430,7 +431,7 @@ public class RemoteRecordManager : MonoBehaviour
 
     public void RefreshEvent()
     {
-        FirebaseDatabase.DefaultInstance.GetReference("event_info").GetValueAsync().ContinueWith(task => {
+        FirebaseDatabase.DefaultInstance.GetReference("event_info").GetValueAsync().ContinueWithOnMainThread(task => {
             if (task.IsCanceled || task.IsFaulted)
                 return;
             if (task.Result == null)
@@ -449,7 +450,7 @@ public class RemoteRecordManager : MonoBehaviour
                 IDatabase<UserDatabase>.inst.SetMoney(MoneyKind.event4, 0);
             }
 
-            eventProgress = (float)(double)dataSnapshot.Child("progress").Value;
+            eventProgress = (float)Convert.ToDouble(dataSnapshot.Child("progress").Value);
             isEventActive = (bool)dataSnapshot.Child("active").Value;
             long val = (long)dataSnapshot.Child("end_time").Value;
             eventEndTime = new DateTime(1970, 1, 1).AddMilliseconds(val).Ticks;
@@ -459,7 +460,7 @@ public class RemoteRecordManager : MonoBehaviour
 
     public void RefreshAuth()
     {
-        FirebaseManager.GetUserReference("auth").GetValueAsync().ContinueWith(task =>
+        FirebaseManager.GetUserReference("auth").GetValueAsync().ContinueWithOnMainThread(task =>
         {
             if (task.IsCanceled || task.IsFaulted)
                 return;
@@ -468,7 +469,7 @@ public class RemoteRecordManager : MonoBehaviour
             else
             {
                 string email = (string)task.Result.Child("email").Value;
-                string pw = (string)task.Result.Child("email").Value;
+                string pw = (string)task.Result.Child("password").Value;
                 if (String.IsNullOrEmpty(email))
                 {
                     FirebaseManager.GetRequestReference("create_auth").Push().SetValueAsync(true);

@@ -174,12 +174,13 @@ namespace Game.Tests
 			Assert.Contains("banner YOUR_ANDROID_AD_UNIT_ID show", log.Substring(hidden));
 		}
 
-		/// <summary>With the event's progress far ahead of what was earned, each research drops the most (5).</summary>
+		/// <summary>With the event's progress far ahead of what was earned, each research drops the most (5); a whole
+		/// number of progress comes back from the database as a long.</summary>
 		[Fact]
 		public void ResearchEarnsEventMoneyWhichANewEventResets()
 		{
 			using var player = new Player();
-			string output = player.Run(new[] { "db event_info {\"name\":\"winter\",\"active\":true,\"progress\":10000000000.5,\"end_time\":4102444800000}" }
+			string output = player.Run(new[] { "db event_info {\"name\":\"winter\",\"active\":true,\"progress\":10000000000,\"end_time\":4102444800000}" }
 				.Concat(Research(15)).Append("show eventRoot").ToArray());
 			int earned = int.Parse(System.Text.RegularExpressions.Regex.Match(Shown(output, "eventRoot"), "eventValue \"(\\d+)\"").Groups[1].Value);
 			Assert.True(earned > 0 && earned % 5 == 0, output);
