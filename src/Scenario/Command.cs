@@ -33,7 +33,7 @@ namespace Scenario
 		private static string[] _unloadImage = { "UnloadImage", Scenario.Defines.Atr.Name, Scenario.Defines.Atr.Time};
 		private static string[] _sound = { "Sound", Scenario.Defines.Atr.Type, Scenario.Defines.Atr.Resource, Scenario.Defines.Atr.SoundPosition };
 		private static string[] _offSound = { "OffSound", Scenario.Defines.Atr.Type, Scenario.Defines.Atr.Name };
-		private static string[] _createParticle = { "CreateParticle", Scenario.Defines.Atr.Resource, Scenario.Defines.Atr.Name, Scenario.Defines.Atr.Position, Scenario.Defines.Atr.Rotation, Scenario.Defines.Atr.Scale, UnityEngine.NPOTSupport.Full.ToString() };
+		private static string[] _createParticle = { "CreateParticle", Scenario.Defines.Atr.Resource, Scenario.Defines.Atr.Name, Scenario.Defines.Atr.Position, Scenario.Defines.Atr.Rotation, Scenario.Defines.Atr.Scale, Scenario.Defines.Atr.Time };
 		private static string[] _deleteParticle = { "DeleteParticle", Scenario.Defines.Atr.Name, Scenario.Defines.Atr.Immediate };
 		private static string[] _effect = { "Effect", Scenario.Defines.Atr.Name, Scenario.Defines.Atr.Time, Scenario.Defines.Atr.Effect, Scenario.Defines.Atr.Value, Scenario.Defines.Atr.EaseType, Scenario.Defines.Atr.LoopType };
 		private static string[] _deleteEffect = { "DeleteEffect", Scenario.Defines.Atr.Name};
