@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -20,7 +21,7 @@ namespace Scenario
             return (value ? "y" : "n");
         }
         /// <summary>
-        /// Formatting here and the float.Parse calls below both use the current culture.
+        /// Formatting here and the float.Parse in ToFloat both use the current culture.
         /// </summary>
         public static string ToString(float value)
         {
@@ -32,15 +33,15 @@ namespace Scenario
         /// </summary>
         public static string ToString(Vector2 value)
         {
-            return string.Format("{0}, {1}", value.x, value.y);
+            return string.Format(CultureInfo.InvariantCulture, "{0}, {1}", value.x, value.y);
         }
         public static string ToString(Vector3 value)
         {
-            return string.Format("{0}, {1}, {2}", value.x, value.y, value.z);
+            return string.Format(CultureInfo.InvariantCulture, "{0}, {1}, {2}", value.x, value.y, value.z);
         }
         public static string ToString(Vector4 value)
         {
-            return string.Format("{0}, {1}, {2}, {3}", value.x, value.y, value.z, value.w);
+            return string.Format(CultureInfo.InvariantCulture, "{0}, {1}, {2}, {3}", value.x, value.y, value.z, value.w);
         }
         /// <summary>
         /// Stored as Euler angles in degrees, which ToRotation turns back into a rotation; angles
@@ -186,8 +187,8 @@ namespace Scenario
 
             try
             {
-                convert.x = float.Parse(data[0]);
-                convert.y = float.Parse(data[1]);
+                convert.x = float.Parse(data[0], CultureInfo.InvariantCulture);
+                convert.y = float.Parse(data[1], CultureInfo.InvariantCulture);
             }
             catch
             {
@@ -226,9 +227,9 @@ namespace Scenario
 
             try
             {
-                convert.x = float.Parse(data[0]);
-                convert.y = float.Parse(data[1]);
-                convert.z = float.Parse(data[2]);
+                convert.x = float.Parse(data[0], CultureInfo.InvariantCulture);
+                convert.y = float.Parse(data[1], CultureInfo.InvariantCulture);
+                convert.z = float.Parse(data[2], CultureInfo.InvariantCulture);
             }
             catch
             {
@@ -268,10 +269,10 @@ namespace Scenario
 
             try
             {
-                convert.x = float.Parse(data[0]);
-                convert.y = float.Parse(data[1]);
-                convert.z = float.Parse(data[2]);
-                convert.w = float.Parse(data[3]);
+                convert.x = float.Parse(data[0], CultureInfo.InvariantCulture);
+                convert.y = float.Parse(data[1], CultureInfo.InvariantCulture);
+                convert.z = float.Parse(data[2], CultureInfo.InvariantCulture);
+                convert.w = float.Parse(data[3], CultureInfo.InvariantCulture);
             }
             catch
             {
