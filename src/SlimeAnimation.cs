@@ -44,10 +44,10 @@ public class SlimeAnimation : BossIdleAnimation
     public override bool useCustomAnimationInfo { get { return true; } }
 
     /// <summary>
-    /// Only Splitting counts, so the random wobble targets in ModifyXScale/ModifyYScale are picked
-    /// only during that 0.2 phase.
+    /// Only Normal counts, so the random wobble targets in ModifyXScale/ModifyYScale are picked
+    /// only during the idle period.
     /// </summary>
-    private bool animating { get { return state == State.Splitting; } }
+    private bool animating { get { return state == State.Normal; } }
 
     public override void Fever()
     {
