@@ -118,6 +118,10 @@ public class SpriteChanger : MonoBehaviour {
     /// </summary>
     public void CrossFadeAlpha(float alpha, float time) {
         StopFadeAlpha();
+        if (time <= 0) {
+            this.alpha = alpha;
+            return;
+        }
         alphaUpdate = StartCoroutine(AlphaUpdate(alpha, time));
     }
 
