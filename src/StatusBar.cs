@@ -81,6 +81,7 @@ public class StatusBar : MonoBehaviour
 
         RefreshHP();
         RefreshSnack();
+        StopAllCoroutines();
         StartCoroutine(StatusUpdate());
     }
 
