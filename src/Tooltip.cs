@@ -21,7 +21,7 @@ public class Tooltip : MonoBehaviour
         }
         else
         {
-            RectTransformUtility.ScreenPointToLocalPointInRectangle(trans, worldPos, canvas.worldCamera, out pos);
+            RectTransformUtility.ScreenPointToLocalPointInRectangle((RectTransform)canvas.transform, worldPos, canvas.worldCamera, out pos);
             pos = canvas.transform.TransformPoint(pos);
         }
 
