@@ -89,7 +89,7 @@ public class ToyTrainInteriorAnimation : InteriorAnimation
 
         // The wheel spin comes from the actual distance travelled, so it eases with moveScale.
         // Dividing by 0.7 turns units per second into degrees per frame.
-        float moveSpeed = ((train.position - oldPos) / TimeManager.inst.deltaTime).magnitude;
+        float moveSpeed = TimeManager.inst.deltaTime > 0F ? ((train.position - oldPos) / TimeManager.inst.deltaTime).magnitude : 0F;
         float angle = moveSpeed / 0.7F;
 
         if (wheels.Length > 0)
