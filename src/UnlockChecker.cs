@@ -33,4 +33,9 @@ public class UnlockChecker : MonoBehaviour
             IDatabase<UnlockDatabase>.inst.RemoveUnlockEvent(OnUnlock);
         }
     }
+
+    private void OnDestroy()
+    {
+        IDatabase<UnlockDatabase>.inst.RemoveUnlockEvent(OnUnlock);
+    }
 }
