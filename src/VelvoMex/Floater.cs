@@ -115,7 +115,7 @@ namespace VelvoMex
             angle += cyclePerSec * 360f * deltaTime;
 
             Vector3 direction = dirSpace == Space.Self ? dir : transform.TransformDirection(dir);
-            Vector3 offset = offsetSpace == Space.Self ? this.offset : transform.TransformPoint(this.offset);
+            Vector3 offset = offsetSpace == Space.Self ? this.offset : (transform.parent != null ? transform.parent.InverseTransformPoint(this.offset) : this.offset);
 
             direction.Normalize();
 
