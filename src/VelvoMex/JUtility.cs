@@ -519,7 +519,7 @@ namespace VelvoMex
 		{
 			Transform t = root.FindChildInHierarchy("center_of_mass");
 			if (t == null) { return Vector3.zero; }
-			else { return t.InverseTransformPoint(t.position); }
+			else { return root.InverseTransformPoint(t.position); }
 		}
 
 		public static T FindComponentWithTag<T>(string tag) where T : Component
@@ -874,9 +874,9 @@ namespace VelvoMex
 		{
 			// Unity's BoxCollider.size is in local space, so half of it is scaled by lossyScale to
 			// get world half-extents. For example, size 2 with scale 3 gives half-extent 3. The
-			// center is added without rotation or scale, so the box is placed correctly only when
-			// box.center is zero or the transform is unscaled and unrotated.
-			int count = Physics.OverlapBoxNonAlloc(box.transform.position + box.center, Vector3.Scale(box.size * 0.5f, box.transform.lossyScale), preAllocCols, box.transform.rotation);
+			// center is transformed into world space with the object's position, rotation and
+			// scale.
+			int count = Physics.OverlapBoxNonAlloc(box.transform.TransformPoint(box.center), Vector3.Scale(box.size * 0.5f, box.transform.lossyScale), preAllocCols, box.transform.rotation);
 			for (int i = 0; i < count; i++)
 			{
 				if (preAllocCols[i] == other) { return true; }
