@@ -56,9 +56,9 @@ namespace VelvoMex {
 		public	virtual			float				dist						{ get { return Vector3.Distance(currSpacePos, targetPos);		} }
 		public	virtual			float				passedTime					{ get { return timer.passedTime; }	}
 		public	virtual			float				moveRatio					{ 
-			// In Speed mode this is the start-to-target distance divided by the remaining
-			// distance, clamped to 0..1.
-			get { return moveType == MoveType.Speed ? Mathf.InverseLerp(0f, dist, Vector3.Distance(startPos, targetPos)) :  timer.passedRatio;	}
+			// In Speed mode this is the share of the start-to-target distance already covered,
+			// clamped to 0..1.
+			get { return moveType == MoveType.Speed ? Mathf.InverseLerp(Vector3.Distance(startPos, targetPos), 0f, dist) :  timer.passedRatio;	}
 			set {	switch(moveType) {
 						case MoveType.Speed	: currSpacePos		= Vector3.Lerp(startPos, targetPos, value);	break;
 						case MoveType.Time	: timer.passedRatio	= value;	break;
