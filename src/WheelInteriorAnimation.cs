@@ -90,7 +90,7 @@ public class WheelInteriorAnimation : InteriorAnimation
             // The rotation follows the actual displacement, so the clamped frame at an edge spins
             // less. For example, moving 2 units per second with bounds 2.29 turns about 1.37
             // degrees.
-            float moveSpeed = (body.transform.localPosition.x - oldPos.x) / TimeManager.inst.deltaTime;
+            float moveSpeed = TimeManager.inst.deltaTime > 0F ? (body.transform.localPosition.x - oldPos.x) / TimeManager.inst.deltaTime : 0F;
             float angle = moveSpeed / bounds * 1.57F;
 
             // The subtraction makes the wheel roll clockwise when it moves right.
