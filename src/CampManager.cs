@@ -284,7 +284,7 @@ public class CampManager : MonoBehaviour
 
             // Set rareCatKey.
             if (!string.IsNullOrEmpty(record.rareCatData.catName))
-                if ((long)record.rareCatData.expirationTicks > TimeManager.inst.utcNow.Ticks)
+                if (record.rareCatData.expirationTicks > TimeManager.inst.utcNow.Ticks)
                     CatScheduleManager.inst.LoadRareCat(record.rareCatData);
 
             // make bossQueue.

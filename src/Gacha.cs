@@ -379,7 +379,7 @@ public class Gacha : MonoBehaviour
                     {
                         Vector3 p0 = pos;
                         Vector3 targetPos = UI.inst.GetRewardTargetPosition(ItemKind.Money, MoneyKind.fur.ToString());
-                        Vector3 ctrlPos = (Vector2)new Vector2(Random.Range(-10.0f, 10.0f), p0.y + Random.Range(-4.0f, 4.0f));
+                        Vector3 ctrlPos = new Vector2(Random.Range(-10.0f, 10.0f), p0.y + Random.Range(-4.0f, 4.0f));
                         var anim = ObjectPoolManager.inst.GetObjectComponent<ItemMoveAnimation>("ItemMoveAnimation");
                         anim.Init(AtlasManager.Get(ItemKind.Money).Find(MoneyKind.fur.ToString()), p0, targetPos, ctrlPos, true);
                     }

@@ -449,7 +449,7 @@ public class QuestDetailView : MonoBehaviour, ILayerUI
             for (int j = 0; j < this.info.rewards[i]; j++)
             {
                 // The curve's control point uses a random x in [-10, 10] and the start height ±4.
-                var ctrlPos = new Vector2(UnityEngine.Random.Range(-10f, 10f), ((Vector2)startPos).y + UnityEngine.Random.Range(-4f, 4f));
+                var ctrlPos = new Vector2(UnityEngine.Random.Range(-10f, 10f), startPos.y + UnityEngine.Random.Range(-4f, 4f));
 
                 // 여기서 아이템 이펙트를 호출, 연출을 위한 장치
                 var item = ObjectPoolManager.inst.GetObjectComponent<ItemMoveAnimation>("ItemMoveAnimation");

@@ -75,15 +75,15 @@ public struct UserRecord {
     /// precision.
     /// </summary>
     public float totalPlayMins {
-        get { return ((float)JUtility.SecondsToMinutes(totalPlaySecs)); }
+        get { return JUtility.SecondsToMinutes(totalPlaySecs); }
     } //totalPlayMins
 
     public float totalPlayHours {
-        get { return ((float)JUtility.SecondsToHours(totalPlaySecs)); }
+        get { return JUtility.SecondsToHours(totalPlaySecs); }
     } //totalPlayHours
 
     public float totalPlayDays {
-        get { return ((float)JUtility.SecondsToDays(totalPlaySecs)); }
+        get { return JUtility.SecondsToDays(totalPlaySecs); }
     } //totalPlayDays
 
     /// <summary>

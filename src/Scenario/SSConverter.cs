@@ -127,7 +127,7 @@ namespace Scenario
             catch
             {
                 result = false;
-                return (int)0;
+                return 0;
             }
             result = true;
             return convert;
