@@ -42,8 +42,7 @@ public sealed class ADManager : MonoBehaviour
 		DontDestroyOnLoad(go);
 		var h = go.AddComponent<UserServerHandler>();
 		h._handlerName = "NasHandler";
-		var abc = go.AddComponent<ADManager>();
-		inst = abc;
+		inst = go.AddComponent<ADManager>();
 	}
 
 	private IEnumerator Start()

@@ -59,8 +59,7 @@ public class AreaManager : MonoBehaviour
 		DEFAULT_AREA_KEY = db.GetDefaultArea();
 		// The camp object is taken from the pool under a key built from the area name plus
 		// "_CampManager"; ChangeBaseCamp uses the same naming.
-		CampManager c = ObjectPoolManager.inst.GetNewObjectComponent<CampManager>(this.DEFAULT_AREA_KEY + "_CampManager");
-		CampManager.inst = c;
+		CampManager.inst = ObjectPoolManager.inst.GetNewObjectComponent<CampManager>(this.DEFAULT_AREA_KEY + "_CampManager");
 		CampManager.inst.Initialize (true);
 	}
 

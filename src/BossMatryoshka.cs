@@ -175,8 +175,7 @@ public class BossMatryoshka : AreaCat
     {
         _dmgRatio = touchAreaIndex == 1 ? 1 : _noHitDmgRatio;
         _isDefaultTouchAnimated = touchAreaIndex == 1 ? true : false;
-        bool ret = base.TouchCat(touchAreaIndex);
-        return ret;
+        return base.TouchCat(touchAreaIndex);
     }
 
     private System.Collections.IEnumerator ChangeBodyUpdate(Transform breakChild, Transform moveChild)

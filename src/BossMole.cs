@@ -230,8 +230,7 @@ public class BossMole : AreaCat
         _dmgRatio = touchAreaIndex == 1 ? 1 : _noHitDmgRatio;
         _isDefaultTouchAnimated = touchAreaIndex == 1 ? true : false;
 
-        bool ret = base.TouchCat(touchAreaIndex);
-        return ret;
+        return base.TouchCat(touchAreaIndex);
     }
 
     protected override bool EndUpdate()

@@ -167,8 +167,7 @@ public class BossSpihinx : AreaCat
             this._isDefaultTouchAnimated = false;
             spriteChanger.Change((int)State.Entry);
         }
-        bool b = base.TouchCat(touchAreaIndex);
-        return b;
+        return base.TouchCat(touchAreaIndex);
     }
 
     protected override bool ResearchFailUpdate()

@@ -283,14 +283,13 @@ public class QuestUI : MonoBehaviour
 
     public Vector2 GetIconAnchoredPosition(QuestDatabase.QuestInfo info)
     {
-        var tmpElements = elements;
-        for (int i = 0; i < tmpElements.Count; i++)
+        for (int i = 0; i < elements.Count; i++)
         {
-            if (tmpElements[i].info.key == info.key)
+            if (elements[i].info.key == info.key)
             {
                 // Converts the row's world position to screen space, then to detailView's local
                 // space, so the detail view can anchor to the icon.
-                RectTransformUtility.ScreenPointToLocalPointInRectangle(detailView.GetComponent<RectTransform>(), RectTransformUtility.WorldToScreenPoint(MeowCamera.cam, tmpElements[i].GetComponent<RectTransform>().position), MeowCamera.cam, out Vector2 delta);
+                RectTransformUtility.ScreenPointToLocalPointInRectangle(detailView.GetComponent<RectTransform>(), RectTransformUtility.WorldToScreenPoint(MeowCamera.cam, elements[i].GetComponent<RectTransform>().position), MeowCamera.cam, out Vector2 delta);
                 return delta;
             }
         }
@@ -300,12 +299,11 @@ public class QuestUI : MonoBehaviour
 
 	public Vector2 GetIconWorldPosition(QuestDatabase.QuestInfo info)
 	{
-		var tmpElements = elements;
-		for (int i = 0; i < tmpElements.Count; i++)
+		for (int i = 0; i < elements.Count; i++)
 		{
-			if (tmpElements[i].info.key == info.key)
+			if (elements[i].info.key == info.key)
 			{
-				return tmpElements[i].transform.position;
+				return elements[i].transform.position;
 			}
 		}
         return Vector2.zero;

@@ -165,8 +165,7 @@ public class SameBox : MiniGame
         int cur = 0;
         for (int cc = 0; cc < useCatImage.Length; cc++)
         {
-            string animationName = string.Empty;
-            animationName = ChooseCatName(useCatImage[cc]);
+            string animationName = ChooseCatName(useCatImage[cc]);
             for (int j = cur; j < cur + 2; j++)
             {
                 PlayAnimation(cats[j].transform, useCatImage[cc], animationName);

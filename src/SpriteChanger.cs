@@ -135,8 +135,7 @@ public class SpriteChanger : MonoBehaviour {
         while (deltaTime < time) {
             yield return null;
             deltaTime += TimeManager.inst.deltaTime;
-            var l = Mathf.Lerp(originAlpha, alpha, deltaTime / time);
-            this.alpha = l;
+            this.alpha = Mathf.Lerp(originAlpha, alpha, deltaTime / time);
         }
         // Sets the exact target, since the last step can overshoot time; a time of 0 or less jumps
         // straight here.

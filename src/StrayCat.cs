@@ -1162,8 +1162,7 @@ public class StrayCat : VisitCat
         {
             yield return null;
             deltaTime += TimeManager.inst.deltaTime;
-            var a = Mathf.Lerp(originAlpha, alpha, deltaTime / time);
-            spriteChanger.alpha = a;
+            spriteChanger.alpha = Mathf.Lerp(originAlpha, alpha, deltaTime / time);
         }
         spriteChanger.alpha = alpha;
     }
