@@ -80,7 +80,7 @@ public class BossMatryoshka : AreaCat
     /// </summary>
     public static float CalcNextScale(int phase)
     {
-        return 0.1125f * (8 - phase - 1.0f) + MIN_SCALE;
+        return 0.1125f * (MAX_PHASE - phase - 1.0f) + MIN_SCALE;
     }
 
     protected override void InitStatus(double defaultHP, float defaultResearchTime)
@@ -258,7 +258,7 @@ public class BossMatryoshka : AreaCat
             // Moves to x = +3 or -3 over ANIMATION_TIME, with its height taken from the curve
             // scaled by 5.
             var newPos = Vector3.Lerp(originPos, (useChild1 ? new Vector3(3, 0, 0) : new Vector3(-3, 0, 0)), ct);
-            newPos.y = (curve.Evaluate(ct) * 5);
+            newPos.y = (curve.Evaluate(ct) * JUMP_HEIGHT);
 
             child.localPosition = newPos;
         }

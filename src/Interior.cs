@@ -31,7 +31,7 @@ public class Interior : MonoBehaviour
     private float positionScale;
     
     [SerializeField]
-    [RangeAttribute(1, 5)]
+    [RangeAttribute(1, ANIMATION_INFO_COUNT)]
     [HeaderAttribute("애니메이션 정보에 placeCatCount만큼 추가해줘야 함")]
     private int _placeCatCount = 1;
     public int placeCatCount

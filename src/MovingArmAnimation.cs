@@ -137,7 +137,7 @@ public class MovingArmAnimation : BossIdleAnimation
                 {
                     // vel starts at 0 and is shared by both arms, so each arm's update within one
                     // frame changes the speed seen by the next.
-                    this.distance += 3.0f * vel * deltaTime;
+                    this.distance += SPEED * vel * deltaTime;
                     for (int i = 0; i < this.moveableArms.Length; i++)
                     {
                         if (!this.armParticles[i].isPlaying)

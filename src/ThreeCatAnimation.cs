@@ -54,7 +54,7 @@ public class ThreeCatAnimation : BossIdleAnimation
                     {
                         // Frame advances every 0.14; with i × 2, the second cat lags 0.28 and the
                         // third 0.56, e.g. elapsed 0.7 gives frames 5, 3, 1.
-                        int ix = (int)(aniElapsedTime / 0.14f) - i * 2;
+                        int ix = (int)(aniElapsedTime / BossThreeCat.FRAME_TIME) - i * 2;
                         // Clamped so the later cats hold frame 0 until their turn instead of
                         // taking a negative index.
                         if (ix < 0)

@@ -79,7 +79,7 @@ public class TimeManager : MonoBehaviour
 	void Update()
 	{
 		if (DatabaseManager.ready)
-			IDatabase<UserDatabase>.inst.AccumPlayTIme((long)(deltaTime * 10000000));
+			IDatabase<UserDatabase>.inst.AccumPlayTIme((long)(deltaTime * Second2Ticks));
 	}
 
 	/// <summary>

@@ -65,7 +65,7 @@ public class WhisperAnimation : BossIdleAnimation
                 var pos = childs[i].transform.localPosition;
                 // Even-indexed children start on the left half and odd-indexed ones on the right
                 // half.
-                pos.x = i % 2 == 0 ? Random.Range(-3f, 0) : Random.Range(0, 3f);
+                pos.x = i % 2 == 0 ? Random.Range(-X_RANGE, 0) : Random.Range(0, X_RANGE);
                 // Each child is raised by i * 0.5 so the copies sit on separate rows. The loop
                 // below halves the bob amplitude relative to this start.
                 pos.y = Mathf.Sin(distance[i]) * Y_RANGE + i * 0.5f;
@@ -164,7 +164,7 @@ public class WhisperAnimation : BossIdleAnimation
             yield return new WaitForAnimationTime(this, baseTime);
 
             // Moved while invisible so the jump in position is not seen.
-            childs[index].transform.localPosition = new Vector3(Random.Range(-3f, 3f), childs[index].transform.localPosition.y, 0);
+            childs[index].transform.localPosition = new Vector3(Random.Range(-X_RANGE, X_RANGE), childs[index].transform.localPosition.y, 0);
 
             deltaTime = 0f;
             while (deltaTime < alphaTime)
