@@ -166,12 +166,12 @@ public class QuestElement : MonoBehaviour
 	{
 		var info = IDatabase<QuestDatabase>.inst.GetInfo(this.info.key);
 		// REPORT conditions count for nothing; with no other condition the row is full.
-		var farm = (float)(info.targets.Length + (info.ContainsTarget("REPORT") ? -1 : 0));
-		if (farm == 0)
+		var conditionCount = (float)(info.targets.Length + (info.ContainsTarget("REPORT") ? -1 : 0));
+		if (conditionCount == 0)
 		{
 			return 1f;
 		}
-		var farmTemp = 1f / farm;
+		var conditionShare = 1f / conditionCount;
 		var num = 0f;
 		var progress = IDatabase<QuestDatabase>.inst.GetProgress(info.key);
 
@@ -192,7 +192,7 @@ public class QuestElement : MonoBehaviour
             // 0.5·1 = 0.75.
             if (info.@if[i] != 0 && progress[i] != 0)
             {
-				num += farmTemp * Mathf.Clamp01((float)progress[i] / info.@if[i]);
+				num += conditionShare * Mathf.Clamp01((float)progress[i] / info.@if[i]);
             }
 		}
 
