@@ -48,7 +48,7 @@ public class ShopElement : MonoBehaviour
         if(this.info.priceKind == "cash")
         {
 	        this.priceKind.gameObject.SetActive(false);
-	        // Cash prices are shown as a whole number with commas, e.g. 3300 becomes "\ 3,300".
+	        // Cache prices are shown as a whole number with commas, e.g. 3300 becomes "\ 3,300".
 	        this.price.text = "\\ " + GameUtils.CommaString((int)info.price);
         }
         else

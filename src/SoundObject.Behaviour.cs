@@ -14,7 +14,7 @@ public sealed class SoundObject : JMonoBehaviour
 	[SerializeField, HideInInspector]
 	[FormerlySerializedAs("audioSrc")]
 	AudioSource _audioSource;
-	AudioSource audioSrc { get { return JUtility.CashComponent(gameObject, ref _audioSource); } }
+	AudioSource audioSrc { get { return JUtility.CacheComponent(gameObject, ref _audioSource); } }
 
 	[SerializeField, HideInInspector]
 	[FormerlySerializedAs("_pause")]

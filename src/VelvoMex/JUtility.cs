@@ -59,7 +59,7 @@ namespace VelvoMex
 		/// only through UnityEngine.Object, and T here is a plain class constraint, so == is the
 		/// reference check.
 		/// </summary>
-		public static T Cash<T>(ref T field, Func<T> search) where T : class
+		public static T Cache<T>(ref T field, Func<T> search) where T : class
 		{
 			if (field == null) { field = search(); }
 			return field;
@@ -67,15 +67,15 @@ namespace VelvoMex
 
 		public static T CreateIfNull<T>(ref T field) where T : class, new ()
 		{
-			return Cash<T>(ref field, () => { return Activator.CreateInstance<T>(); });
+			return Cache<T>(ref field, () => { return Activator.CreateInstance<T>(); });
 		}
 
-		public static T CashComponent<T>(GameObject obj, ref T field, bool searchChildren = false) where T : class
+		public static T CacheComponent<T>(GameObject obj, ref T field, bool searchChildren = false) where T : class
 		{
-			return Cash<T>(ref field, () => { return searchChildren ? obj.GetComponentInChildren<T>(true) : obj.GetComponent<T>(); });
+			return Cache<T>(ref field, () => { return searchChildren ? obj.GetComponentInChildren<T>(true) : obj.GetComponent<T>(); });
 		}
 
-		public static T[] CashComponentsInChildren<T>(GameObject obj, ref T[] arr, bool includeInactive = true) where T : class
+		public static T[] CacheComponentsInChildren<T>(GameObject obj, ref T[] arr, bool includeInactive = true) where T : class
 		{
 			// Fills the array only the first time. Later calls return the cached array even if the
 			// children have changed since.
@@ -83,7 +83,7 @@ namespace VelvoMex
 			return arr;
 		}
 
-		public static List<T> CashComponentsInChildren<T>(GameObject obj, ref List<T> list, bool includeInactive = true) where T : class
+		public static List<T> CacheComponentsInChildren<T>(GameObject obj, ref List<T> list, bool includeInactive = true) where T : class
 		{
 			if (list == null)
 			{
