@@ -95,7 +95,7 @@ public class CampManager : MonoBehaviour
             IDatabase<UserDatabase>.inst.AddUseGoodsListener((key, use) => {
                 if(key == ItemNames.Broom)
                 {
-                    useBroom = use;
+                    inst.useBroom = use;
                     inst.ResetBroomTimer();
                 }
             });

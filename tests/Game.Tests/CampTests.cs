@@ -134,6 +134,18 @@ namespace Game.Tests
 			Assert.Contains("BuffState\n  layout\n    BuffElement(Clone) [tap]\ntapped AreaManager/_bossRegenPoint/BossManekineko(Clone)", output);
 		}
 
+		/// <summary>A second camp made home has a camp manager of its own, which a broom put to use then sweeps.</summary>
+		[Fact]
+		public void BroomSweepsASecondCampMadeHome()
+		{
+			using Player player = Restored(r => r["areaRecord"]["boughtCamp"] = new JsonArray("BaseCamp", "BaseCamp2"));
+			string output = player.Run("wait 2", "tap UI/mapButton", "tap BaseCamp2", "tap BaseCamp2", "tap _container/1", "wait 6", "show UI/mapLabel",
+				"db gifts/{uid}/g1 {\"kind\":\"Item\",\"items\":{\"Broom\":2}}", "wait 1", "tap GoodsButton", "tap Consumable", "tap GoodsElement(Clone)",
+				"tap goodsDetailView/yesButton", "wait 11", "show ResourceViewer/broomText");
+			Assert.Contains("mapLabel \"호숫가 캠프\"", output);
+			Assert.EndsWith("broomText \"1\"\n", output);
+		}
+
 		[Fact]
 		public void TotemsFillTheFreeSlotsAndAnExtendedSlotTakesOneMore()
 		{
