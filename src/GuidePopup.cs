@@ -64,15 +64,12 @@ public class GuidePopup : MonoBehaviour, ILayerUI
 
         GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
         gameObject.SetActive(false);
-        // The listener is registered in Awake and runs even while hidden, but returns early then.
+        // The listener is registered in Awake and runs even while hidden.
         IDatabase<QuestDatabase>.inst.AddQuestChangeListener(OnQuestChange);
     }
 
     void OnQuestChange(QuestDatabase.EventType type, string key)
     {
-        if (!gameObject.activeInHierarchy)
-            return;
-
         if (type == QuestDatabase.EventType.Remove)
         {
             // A completed quest can open a guide, which then appears in the help list.

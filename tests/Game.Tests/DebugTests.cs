@@ -93,7 +93,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>The debug quest list opened from the panel clears the first main quest (its coins paid, the next quest held)
-		/// and closes.</summary>
+		/// and closes; a main quest with a guide cleared there, its detail never shown, opens the guide for the help list.</summary>
 		[Fact]
 		public void DebugQuestClearsTheMainQuest()
 		{
@@ -104,6 +104,11 @@ namespace Game.Tests
 			Assert.Contains("dataText \"[Main_Tutorial02] False : 0\\n\"", o);
 			Assert.Contains("moneyLabels0 \"50\"", o);
 			Assert.EndsWith("error: no active object DebugQuest\n", o);
+			JsonObject records = p.Backup();
+			records["questRecord"]["mainQuestKeys"][0]["key"] = "Main_Tutorial03";
+			p.Restore(records);
+			p.Run("wait 2", "tap openButton", "tap questButton", "wait 1", "tap DebugQuest/list/elementPrefab(Clone)/Button#3", "wait 1");
+			Assert.Contains("Guide_Interior", p.Record("GuideRecord")["openedGuide"].ToJsonString());
 		}
 
 		/// <summary>The debug unlock list shows every key locked, then unlocked; the support box that comes with the unlocks
