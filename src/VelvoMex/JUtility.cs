@@ -759,9 +759,9 @@ namespace VelvoMex
 		public static float ParabolaStartForcePower(float time, float gravity, float hei)
 		{
 			// Returns the starting vertical speed that reaches height hei after the given time: v
-			// = (g t²/2 - hei)/t. Gravity is taken as a signed value here, so with g = -10, t = 1
-			// and hei = 0 the result is -5. A time of zero divides by zero.
-			return (0.5f * gravity * time * time - hei) / time;
+			// = (g t²/2 + hei)/t. Gravity is taken as a positive size here, so with g = 10, t = 1
+			// and hei = 0 the result is 5. A time of zero divides by zero.
+			return (0.5f * gravity * time * time + hei) / time;
 		}
 
 		//0~360도까지 표현하는 반시계 방향의 각도.
